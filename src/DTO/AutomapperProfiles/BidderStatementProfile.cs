@@ -1,0 +1,20 @@
+using AutoMapper;
+using Biding.Database.Models;
+using BidderStatementDTORequest = BidderStatementDTO.Request;
+using BidderStatementDTOResult = BidderStatementDTO.Result;
+
+namespace Biding.Database.DTO.AutomapperProfiles
+{
+    /// <summary>
+    /// Bidder statements map both ways for the administrator request and result by matching member
+    /// names.
+    /// </summary>
+    public class BidderStatementProfile : Profile
+    {
+        public BidderStatementProfile()
+        {
+            CreateMap<BidderStatement, BidderStatementDTORequest.Administrator>().ReverseMap();
+            CreateMap<BidderStatement, BidderStatementDTOResult.Administrator>().ReverseMap();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using AutoMapper;
+using Biding.Database.Models;
+using Biding.Database.Service;
+
+namespace Biding.Database.DTO.AutomapperProfiles
+{
+    /// <summary>
+    /// Sets the administrator view's publisher flag by asking the company service about this
+    /// company's id.
+    /// </summary>
+    public class CompanyIsPublisherResolverAdministrator : IValueResolver<Company, CompanyDTO.Result.Administrator, bool>
+    {
+        private ICompanyService CompanyService;
+
+        public CompanyIsPublisherResolverAdministrator(ICompanyService companyService)
+        {
+            CompanyService = companyService;
+        }
+
+        public bool Resolve(Company source, CompanyDTO.Result.Administrator destination, bool destMember, ResolutionContext context)
+        {
+            bool member = false;
+            // A null company or an empty id gives false without asking the service.
+            if (source != null && !string.IsNullOrEmpty(source.Id))
+            {
+                member = CompanyService.IsPublisher(source.Id).Result;
+            }
+            return member;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Biding.Database.Models
+{
+    /// <summary>
+    /// Tied to a required company. Country and company names are [NotMapped] and never persisted.
+    /// </summary>
+    public class Commercial : Entity
+    {
+        [ForeignKey("Company")]
+        [Required]
+        public string IdCompany { get; set; }
+
+        public bool Active { get; set; }
+
+        [NotMapped]
+        public string CountryName { get; set; }
+
+        [NotMapped]
+        public string CompanyName { get; set; }
+
+        [NotMapped]
+        public string ParentCompanyName { get; set; }
+    }
+}

@@ -1,0 +1,171 @@
+using Biding.Database.ApplicationException;
+using Biding.Database.Models;
+using Microsoft.EntityFrameworkCore;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Biding.Database.Repository
+{
+    public class AggregatedAdDisplayRepository : Repository<AggregatedAdDisplay>, IAggregatedAdDisplayRepository
+    {
+        public AggregatedAdDisplayRepository(BidingContext context, IDbContextFactory<BidingContext> contextFactory) : base(context, contextFactory)
+        {
+        }
+
+        public async Task<List<AggregatedAdDisplay>> GetByDatesAndSiteAndFormat(DateTime beginDateTime, DateTime endDateTime, string idSite, string idFormat)
+        {
+            // Only the date range is applied in the database, on the site format creation date
+            // rather than the display's own date; site and format filters run in memory
+            // afterwards.
+            var result = await (from aad in Context.AggregatedAdDisplays
+                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                where sf.CreationDate.Date >= beginDateTime.Date && sf.CreationDate.Date <= endDateTime.Date
+                                select new { aad, sf }).ToListAsync();
+
+            // A null or empty site id means no site filter.
+            if (result != null && !string.IsNullOrEmpty(idSite))
+                result = result.Where(r => r.sf.IdSite == idSite).ToList();
+
+            if (result != null && !string.IsNullOrEmpty(idFormat))
+                result = result.Where(r => r.sf.IdFormat == idFormat).ToList();
+
+            var listAad = result.Select(r => r.aad);
+
+            return listAad == null ? null : listAad.OrderByDescending(aad => aad.CreationDate).ToList();
+        }
+
+        public async Task<List<AggregatedAdDisplay>> CreateRange(List<AggregatedAdDisplay> adDisplays)
+        {
+            await Context.AddRangeAsync(adDisplays);
+
+            // Zero saved rows is treated as a failure, so an empty list throws as well.
+            if (await Context.SaveChangesAsync() == 0)
+            {
+                throw new CommonException(ErrorCodes.DB_SAVE_CHANGE);
+            }
+
+            return adDisplays;
+        }
+
+        public virtual async Task DeleteRange(List<string> ids)
+        {
+            // Builds one numbered placeholder per id, e.g. three ids give "IN ({0},{1},{2})"; the
+            // ids travel as parameters and are never spliced into the SQL text.
+            var sql = @"DELETE FROM ""AggregatedAdDisplays"" WHERE ""Id"" IN (";
+            var index = 0;
+            foreach (var id in ids)
+            {
+                sql = sql + "{" + index++ + "},";
+            }
+            // Drops the trailing comma after the last placeholder; with no ids nothing is removed
+            // and the statement ends as "IN ()".
+            if (index > 0)
+                sql = sql.Remove(sql.Length - 1, 1);
+            sql = sql + ")";
+            await Context.Database.ExecuteSqlRawAsync(sql, ids.Cast<object>());
+        }
+
+        public async Task<List<(AggregatedAdDisplay, Site, Format, Bidder, SiteFormat, Company)>> GetByFilter(AggregatedAdDisplayFilter filter)
+        {
+            // As in GetByDatesAndSiteAndFormat, the range is checked against the site format
+            // creation date and the site and format filters run in memory.
+            var result = await (from aad in Context.AggregatedAdDisplays
+                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                where sf.CreationDate.Date >= filter.BeginDate.Date && sf.CreationDate.Date <= filter.EndDate.Date
+                                select new { aad, sf }).ToListAsync();
+
+            // Unlike GetByDatesAndSiteAndFormat, an empty string here still filters; only null
+            // skips it.
+            if (result != null && filter.IdSite != null)
+                result = result.Where(r => r.sf.IdSite == filter.IdSite).ToList();
+
+            if (result != null && filter.IdFormat != null)
+                result = result.Where(r => r.sf.IdFormat == filter.IdFormat).ToList();
+
+            // The bidder comes from the first user of the publisher company; navigation properties
+            // are read without an Include, so they are filled only if already tracked by the
+            // context.
+            return result == null ? null : result.Select(result => (result.aad, result.sf.Site, result.sf.Format, result.sf.Site.PublisherCompany.Users.FirstOrDefault().Bidder, result.sf, result.sf.Site.PublisherCompany)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
+        }
+
+        public async Task<List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, Company bidderCompany, Commercial commercial, Company commercialCompany)>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate)
+        {
+            var result = await (from aad in Context.AggregatedAdDisplays
+                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                where sf.CreationDate.Date >= beginDate.Date && sf.CreationDate.Date <= endDate.Date
+                                select new { aad, sf }).ToListAsync();
+
+            // The publisher company appears twice, in the publisherCompany and bidderCompany
+            // slots.
+            var results = result.Select(result => (result.aad, result.sf, result.sf.Site.PublisherCompany.Publisher, result.sf.Site.PublisherCompany, result.sf.Site, result.sf.Format, result.sf.Site.PublisherCompany.Users.FirstOrDefault().Bidder, result.sf.Site.PublisherCompany, result.sf.Site.PublisherCompany.Commercial, result.sf.Site.PublisherCompany.Commercial.Company)).ToList();
+
+            return results == null ? null : results.OrderByDescending(aad => aad.aad.CreationDate).ToList();
+        }
+
+        public async Task<List<(AggregatedAdDisplay aad, Site s, Format f, Bidder b, SiteFormat sf)>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter)
+        {
+            var result = await (from aad in Context.AggregatedAdDisplays
+                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                join b in Context.Bidders on aad.IdBidder equals b.Id
+                                where b.IdAdvertiser == filter.IdAdvertiser && aad.CreationDate.Date == filter.Date.Date && aad.IdSite == filter.IdSite
+                                select new { aad, sf, s = sf.Site, f = sf.Format, b }).ToListAsync();
+
+            return result == null ? null : result.Select(result => (result.aad, result.s, result.f, result.b, result.sf)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
+        }
+
+        public async Task<decimal> GetCANetByDayAndSiteAndAdvertiser(DateTime day, string idSite, string idAdvertiser)
+        {
+            // Grouping by site over a query already limited to one site yields at most one sum;
+            // with no matching rows FirstOrDefault gives 0.
+            var result = (from aad in Context.AggregatedAdDisplays
+                          join b in Context.Bidders on aad.IdBidder equals b.Id
+                          where b.IdAdvertiser == idAdvertiser && aad.CreationDate.Date == day.Date && aad.IdSite == idSite
+                          select aad).GroupBy(gr => gr.IdSite).Select(res => res.Sum(aad => aad.CANetEuros)).FirstOrDefault();
+
+            return result;
+        }
+
+        public async Task<List<AggregatedAdDisplay>> GetByDayAndSiteAndAdvertiser(DateTime day, string idSite, string idAdvertiser)
+        {
+            var result = await (from aad in Context.AggregatedAdDisplays
+                                join b in Context.Bidders on aad.IdBidder equals b.Id
+                                where b.IdAdvertiser == idAdvertiser && aad.CreationDate.Date == day.Date && aad.IdSite == idSite
+                                select aad).ToListAsync();
+
+            return result;
+        }
+
+        public async Task<decimal> GetFillrateByDayAndSiteFormat(DateTime day, SiteFormat siteFormat)
+        {
+            var requetes = (from aad in Context.AggregatedAdDisplays select aad);
+
+            // A null site format means no site format filter; all rows are counted.
+            if (siteFormat != null)
+                requetes = requetes.Where(aad => aad.IdSiteFormat == siteFormat.Id);
+
+            // DateTime.MinValue means no day filter, so every day of the selected site format is
+            // summed.
+            if (day != DateTime.MinValue)
+                requetes = requetes.Where(aad => aad.CreationDate.Date == day.Date);
+
+            // Rows are loaded into memory and summed there, so a wide filter pulls every matching
+            // row.
+            var dbRequetes = await requetes.ToListAsync();
+
+            decimal bidRequests = dbRequetes.Sum(aad => aad.BidRequests);
+            decimal impressions = dbRequetes.Sum(aad => aad.Impressions);
+            decimal fillRates = 0;
+            if (bidRequests != 0)
+            {
+                // Fill rate is a percentage rounded to two places, e.g. 37 impressions over 120
+                // bid requests gives 30.83; zero bid requests leaves it at 0 rather than dividing
+                // by zero.
+                fillRates = Math.Round(impressions / bidRequests * 100, 2, MidpointRounding.AwayFromZero);
+            }
+
+            return fillRates;
+        }
+    }
+}

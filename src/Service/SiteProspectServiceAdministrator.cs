@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using AutoMapper;
+using Biding.Database.ApplicationException;
+using Biding.Database.DTO.SiteProspectDTO.Request;
+using Biding.Database.DTO.SiteProspectDTO.Result;
+using Biding.Database.Models;
+using Biding.Database.Repository;
+
+namespace Biding.Database.Service
+{
+    /// <summary>
+    /// Administrator service for prospective websites. Stamps creation and modification dates, and
+    /// on create rejects duplicate ids and domains.
+    /// </summary>
+    public class SiteProspectServiceAdministrator : ISiteProspectServiceAdministrator
+    {
+        private readonly IMapper Mapper;
+
+        private readonly ISiteProspectRepository SiteProspectRepository;
+
+        public SiteProspectServiceAdministrator(ISiteProspectRepository siteProspectRepository, IMapper mapper)
+        {
+            SiteProspectRepository = siteProspectRepository;
+            Mapper = mapper;
+        }
+
+        private async Task<DTO.SiteProspectDTO.Result.Administrator> Save(DTO.SiteProspectDTO.Request.Administrator siteProspectDTO)
+        {
+            if (siteProspectDTO != null)
+            {
+                SiteProspect siteProspect = Mapper.Map<SiteProspect>(siteProspectDTO);
+                // An empty Id means a new record: only CreationDate is set. Otherwise only
+                // ModificationDate is set, using the mapped value for the other date.
+                if (string.IsNullOrEmpty(siteProspect.Id))
+                {
+                    siteProspect.CreationDate = DateTime.UtcNow;
+                }
+                else
+                {
+                    siteProspect.ModificationDate = DateTime.UtcNow;
+                }
+
+                siteProspect = await SiteProspectRepository.Save(siteProspect);
+                var result = Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
+                return result;
+            }
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+        }
+
+        public async Task<DTO.SiteProspectDTO.Result.Administrator> Create(DTO.SiteProspectDTO.Request.Administrator siteProspectDTO)
+        {
+            if (siteProspectDTO != null)
+            {
+                // Both the Id and the domain must be unused. Either conflict gives the same
+                // ALREADY_EXIST code, so the caller cannot tell which one failed.
+                if (SiteProspectRepository.Exist(siteProspectDTO.Id))
+                {
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                }
+                if (await SiteProspectRepository.ExistByDomainName(siteProspectDTO.Domain))
+                {
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                }
+                // The Id is blanked after the checks, so Save treats this as a new record and the
+                // repository assigns the Id.
+                siteProspectDTO.Id = "";
+                return await Save(siteProspectDTO);
+            }
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+        }
+
+        public async Task<DTO.SiteProspectDTO.Result.Administrator> Update(DTO.SiteProspectDTO.Request.Administrator siteProspectDTO)
+        {
+            if (siteProspectDTO == null)
+            {
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            }
+            if (SiteProspectRepository.Exist(siteProspectDTO.Id) == false)
+            {
+                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+            }
+            // Update does not re-check domain uniqueness, so it can give a prospect a domain
+            // already used by another one.
+            return await Save(siteProspectDTO);
+        }
+
+        public async Task Delete(string id)
+        {
+            if(string.IsNullOrEmpty(id))
+            {
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+            }
+            if (SiteProspectRepository.Exist(id) == false)
+            {
+                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+            }
+            await SiteProspectRepository.Delete(id);
+        }
+
+        public async Task<DTO.SiteProspectDTO.Result.Administrator> Get(string id)
+        {
+            if (string.IsNullOrEmpty(id))
+            {
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+            }
+            SiteProspect siteProspect = await SiteProspectRepository.GetById(id);
+            if (siteProspect != null)
+            {
+                var siteProspectDTOResult = Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
+                return siteProspectDTOResult;
+            }
+            // A missing id returns null rather than throwing.
+            return null;
+        }
+
+        public async Task<List<DTO.SiteProspectDTO.Result.Administrator>> GetAll()
+        {
+            List<SiteProspect> siteProspects = await SiteProspectRepository.GetAll();
+            if(siteProspects != null)
+            {
+                var siteProspectDTOResults = Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
+                return siteProspectDTOResults;
+            }
+            return null;
+        }
+
+        public async Task<List<DTO.SiteProspectDTO.Result.Administrator>> GetByFilter(SiteProspectFilterAdministrator filter)
+        {
+            if(filter == null)
+            {
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            }
+            List<SiteProspect> siteProspects = await SiteProspectRepository.GetByFilter(filter);
+            var siteProspectDTOResults = Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
+            return siteProspectDTOResults;
+        }
+
+        public async Task<int> CountByFilter(SiteProspectFilterAdministrator filter)
+        {
+            if (filter == null)
+            {
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            }
+            return await SiteProspectRepository.CountByFilter(filter);
+        }
+
+        public async Task<bool> ExistByDomainName(string domainName)
+        {
+            return await SiteProspectRepository.ExistByDomainName(domainName);
+        }
+
+        /// <summary>
+        /// Both arguments default to empty strings. How an empty value is matched is left to the
+        /// repository.
+        /// </summary>
+        public async Task<bool> ExistByDomainNameOrName(string domainName = "", string name = "")
+        {
+            return await SiteProspectRepository.ExistByDomainNameOrName(domainName, name);
+        }
+    }
+}
