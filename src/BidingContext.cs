@@ -102,5 +102,26 @@ namespace Biding.Database
         public DbSet<AggregatedTagRequest> AggregatedTagRequests { get; set; }
         public DbSet<ResponseTime> ResponseTimes { get; set; }
         public DbSet<AggregatedResponseTime> AggregatedResponseTimes { get; set; }
+        public DbSet<UserPublisher> UserPublishers { get; set; }
+        public DbSet<CommercialUserByCompany> CommercialUsersByCompany { get; set; }
+        public DbSet<CommercialCompanyPublisher> CommercialCompanyPublisher { get; set; }
+        public DbSet<InternalAdvertiser> InternalAdvertisers { get; set; }
+
+        /// <summary>
+        /// Bidders as a query, for callers that add their own filters.
+        /// </summary>
+        public IQueryable<Bidder> BiddersComplete() => Bidders;
+
+        /// <summary>
+        /// Formats linked to any parameter of the bidder, each once.
+        /// </summary>
+        public List<Format> GetAdFormats(string idBidder)
+        {
+            return (from bp in BidderParams
+                    join fbp in FormatBidderParams on bp.Id equals fbp.IdBidderParam
+                    join f in Formats on fbp.IdFormat equals f.Id
+                    where bp.IdBidder == idBidder
+                    select f).Distinct().ToList();
+        }
     }
 }

@@ -45,5 +45,16 @@ namespace Biding.Database.ApplicationException
             : base(msg)
         {
         }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CommonException"/> class.
+        /// </summary>
+        /// <param name="errorCode">Error Code.</param>
+        /// <param name="innerException">Inner exception.</param>
+        public CommonException(ErrorCode errorCode, Exception innerException)
+            : base(errorCode.Message, innerException)
+        {
+            this.ErrorCode = errorCode;
+        }
     }
 }

@@ -252,5 +252,10 @@ namespace Biding.Database.ApplicationException
         /// Gets  Not exist.
         /// </summary>
         public static ErrorCode NOT_EXIST => new ErrorCode("1000042", "Not exist");
+
+        /// <summary>
+        /// Gets  Known data access layer exception.
+        /// </summary>
+        public static ErrorCode DAL_KNOWN_EXCEPTION => new ErrorCode("1000043", "Data access error");
     }
 }

@@ -33,5 +33,14 @@ namespace Biding.Database.ApplicationException
             // into a response needs a fallback for both.
             this.StatusCode = statusCode;
         }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceException"/> class.
+        /// </summary>
+        /// <param name="errorCode">Error Code.</param>
+        public ServiceException(ErrorCode errorCode)
+            : base(errorCode)
+        {
+        }
     }
 }

@@ -1,4 +1,3 @@
-using Biding.Database.Entities;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 

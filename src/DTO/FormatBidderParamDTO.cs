@@ -1,5 +1,4 @@
 using AutoMapper;
-using Biding.Database.Entities;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Biding.Database.DTO

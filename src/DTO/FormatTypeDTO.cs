@@ -1,4 +1,3 @@
-using Biding.Database.Entities;
 
 namespace Biding.Database.DTO
 {

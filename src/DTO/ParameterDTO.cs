@@ -1,4 +1,3 @@
-using Biding.Database.Entities;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Biding.Database.DTO

@@ -12,5 +12,2755 @@ namespace Biding.Database.Migrations
     [Migration("20200905170720_Initial")]
     public partial class Initial : Migration
     {
+        /// <inheritdoc />
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+#pragma warning disable 612, 618
+            modelBuilder
+                .HasAnnotation("ProductVersion", "10.0.15")
+                .HasAnnotation("Relational:MaxIdentifierLength", 63);
+
+            NpgsqlModelBuilderExtensions.UseIdentityByDefaultColumns(modelBuilder);
+
+            modelBuilder.Entity("Biding.Database.Models.AdDisplay", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdId")
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdUnitCode")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Archived")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("AuctionId")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("BidFloor")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("BidderCode")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("Cpm")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Currency")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Failed")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("Height")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("IdAggregatedAdDisplay")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Mediatype")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("NetRevenue")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("NumberOfImpressions")
+                        .HasColumnType("integer");
+
+                    b.Property<int>("NumberOfRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("Params")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Size")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Status")
+                        .HasColumnType("text");
+
+                    b.Property<string>("StatusMessage")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Width")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("AdDisplays");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AdDisplaysSum", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("BidFloor")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("BidRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("BidderCode")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Currency")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Failed")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("Height")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Impressions")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("Mediatype")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("NetRevenue")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("PrebidBidRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<int>("PrebidImpressions")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("StatusMessage")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("TotalCPM")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("Width")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("AdDisplaysSums");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Advertiser", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdsTxtContent")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdDSP")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Advertisers");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AdvertiserAdjustementPercentage", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CANetAdvertiser")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CANetEvlaVo")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Day")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("IdAdvertiser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("ImpressionsPercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("NameBidder")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("Percentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("impressionsAdvertiser")
+                        .HasColumnType("integer");
+
+                    b.Property<int>("impressionsEvlaVo")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("AdvertiserAdjustementPercentages");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AggregatedAdDisplay", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("AdvertiserRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("AdvertiserRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("BidFloor")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("BidRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("BidderCode")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CADollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CAEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CANetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CANetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommercialRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommercialRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionAdvertiser")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionCommercial")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionEvlaVo")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Currency")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("ECpm")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNet")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNetDollarsPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNetEurosPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECpmNetPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("FillRate")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("Height")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("IdAdvertiser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPublisher")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Impressions")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("Mediatype")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("NetRevenue")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("PrebidBidRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<decimal>("PrebidECpm")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNet")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNetDollarsPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNetEurosPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECpmNetPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("PrebidImpressions")
+                        .HasColumnType("integer");
+
+                    b.Property<decimal>("PublisherRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PublisherRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("StatusMessage")
+                        .HasColumnType("text");
+
+                    b.Property<int>("TagRequests")
+                        .HasColumnType("integer");
+
+                    b.Property<decimal>("TotalCPM")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNet")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetDollarsPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetEurosPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<int>("Width")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("AggregatedAdDisplays");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AggregatedResponseTime", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("BidderCode")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("Delay")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdSite");
+
+                    b.ToTable("AggregatedResponseTimes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AggregatedTagRequest", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<int>("Count")
+                        .HasColumnType("integer");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("AggregatedTagRequests");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Alert", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Code")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdEntity")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Message")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("NameEntity")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Alerts");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Bidder", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdsTxtContent")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Deleted")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("IdAdvertiser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("PrebidName")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<string>("TagModel")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("active")
+                        .HasColumnType("boolean");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("PrebidName")
+                        .IsUnique()
+                        .HasDatabaseName("IndexBidderPrebidName");
+
+                    b.ToTable("Bidders");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.BidderParam", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("DomainName")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("DynamicAdSize")
+                        .HasColumnType("boolean");
+
+                    b.Property<bool>("DynamicCurrency")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("GarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdAdvertiser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormatDiffusion")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoSite")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Param")
+                        .HasColumnType("text");
+
+                    b.Property<string>("PrebidBidderName")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("BidderParams");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.BidderSite", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdSite", "IdBidder")
+                        .IsUnique()
+                        .HasDatabaseName("indexBidderSite");
+
+                    b.ToTable("BidderSites");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.BidderStatement", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdvertiserName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("BidderCANetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("BidderCANetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<long>("BidderImpressions")
+                        .HasColumnType("bigint");
+
+                    b.Property<string>("BidderName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CANetDifference")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Day")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<decimal>("EvlaVoCANetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoCANetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<long>("EvlaVoImpressions")
+                        .HasColumnType("bigint");
+
+                    b.Property<decimal>("EvlaVoRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("IdAdvertiser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("ImpressionsDifference")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("PublisherRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PublisherRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("SiteName")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("BidderStatements");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.BlacklistToken", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("ApplicationUserId")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Expires")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Token")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("BlacklistTokens");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Commercial", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPublisher")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<int>("RecordType")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Commercials");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.CommercialCompanyPublisher", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCommercialCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPublisher")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("CommercialCompanyPublisher");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.CommercialUserByCompany", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdUser")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("CommercialUsersByCompany");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Company", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Address1")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<string>("Address2")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<string>("Address3")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<string>("City")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompanyType")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCountry")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdParentCompany")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPaymentMethod")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<string>("NumeroTVA")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<int>("PaymentPeriod")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("PostalCode")
+                        .HasColumnType("varchar(50)");
+
+                    b.Property<string>("SIREN")
+                        .HasColumnType("varchar(50)");
+
+                    b.Property<string>("SIRET")
+                        .HasColumnType("varchar(50)");
+
+                    b.Property<string>("Status")
+                        .HasColumnType("varchar(50)");
+
+                    b.Property<bool>("TVA")
+                        .HasColumnType("boolean");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Companies");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.CompanyContact", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdContact")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdCompany", "IdContact")
+                        .IsUnique()
+                        .HasDatabaseName("IndexCompanyContact");
+
+                    b.ToTable("CompanyContacts");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Contact", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("DateOfBirth")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("Firstname")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<string>("IdContactType")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Lastname")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<string>("Mail1")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<string>("Mail2")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<string>("Mail3")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Phone1")
+                        .HasColumnType("varchar(30)");
+
+                    b.Property<string>("Phone2")
+                        .HasColumnType("varchar(30)");
+
+                    b.Property<string>("Phone3")
+                        .HasColumnType("varchar(30)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Contacts");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.ContactType", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(50)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("ContactTypes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Country", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Alpha2ISOCode")
+                        .HasColumnType("varchar(2)");
+
+                    b.Property<string>("Alpha3ISOCode")
+                        .HasColumnType("varchar(3)");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("FrenchName")
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(200)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Countries");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Currency", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Base")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Day")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ISOCode")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("Rate")
+                        .HasColumnType("numeric");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Currencies");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.DisplayStat", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("AdvertiserRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("AdvertiserRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("BidFloor")
+                        .HasColumnType("numeric");
+
+                    b.Property<long>("BidRequests")
+                        .HasColumnType("bigint");
+
+                    b.Property<string>("BidderName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CADollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CAEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CANetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CANetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("CommercialCompanyName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CommercialRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommercialRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionAdvertiser")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionEvlaVo")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Date")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<decimal>("ECPMDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("ECPMEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EvlaVoRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("FillRate")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("FormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdAggregatedAdDisplay")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidder")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompanyCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompanyPublisher")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormat")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<long>("Impressions")
+                        .HasColumnType("bigint");
+
+                    b.Property<bool>("ManualInput")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<long>("PrebidBidRequests")
+                        .HasColumnType("bigint");
+
+                    b.Property<decimal>("PrebidECPMDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidECPMEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PrebidFillRate")
+                        .HasColumnType("numeric");
+
+                    b.Property<long>("PrebidImpressions")
+                        .HasColumnType("bigint");
+
+                    b.Property<string>("PublisherCompanyName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("PublisherRevenuNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PublisherRevenuNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("SiteFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("SiteName")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("TagBidRequestsDifference")
+                        .HasColumnType("numeric");
+
+                    b.Property<long>("TagRequests")
+                        .HasColumnType("bigint");
+
+                    b.Property<decimal>("TotalCPMNetDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetDollarsPublisher")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("TotalCPMNetEurosPublisher")
+                        .HasColumnType("numeric");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("DisplayStats");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Format", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<int>("DemoHeight")
+                        .HasColumnType("integer");
+
+                    b.Property<int>("DemoWidth")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("IdFormatDiffusion")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormatJs")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormatType")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdVideoContext")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Informations")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasColumnType("varchar(100)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Formats");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.FormatBidderParam", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdBidderParam")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormat")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ParameterTags")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Value")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdFormat", "IdBidderParam")
+                        .IsUnique()
+                        .HasDatabaseName("indexFormatBidderParam");
+
+                    b.ToTable("FormatBidderParams");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.FormatJs", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("DemoLink")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Informations")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(100)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("FormatJs");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.FormatSize", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormat")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSize")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdFormat", "IdSize")
+                        .IsUnique()
+                        .HasDatabaseName("IndexFormatSize");
+
+                    b.ToTable("FormatSizes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.GarraVoFormatNameSize", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSize")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("GarraVoFormatNameSizes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.IdentifierSellerJSON", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Value")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("IdentifierSellerJSONs");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.InternalAdvertiser", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdAd")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdAdvertiser")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("InternalAdvertisers");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Parameter", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("CMP")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("DefaultMargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("DollarToEuroExchangeRate")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("EuroToDollarExchangeRate")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Parameters");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.PaymentMethod", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(100)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PaymentMethods");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Publisher", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Currency")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ExportImportType")
+                        .HasColumnType("text");
+
+                    b.Property<string>("FirstExportBuyer")
+                        .HasColumnType("text");
+
+                    b.Property<string>("FirstExportBuyerTransactionId")
+                        .HasColumnType("text");
+
+                    b.Property<string>("FirstExportDomains")
+                        .HasColumnType("text");
+
+                    b.Property<string>("FirstExportFtp")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportCredentials")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportFormat")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportFtp")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportHandler")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("IncrementalExportHaveHeader")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("IncrementalExportMappings")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportSAS")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IncrementalExportUrl")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("IncrementalExportUseFTP")
+                        .HasColumnType("boolean");
+
+                    b.Property<bool>("IncrementalExportUseFTPS")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("InvoiceInfo")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MalusPercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("PostbackEventTypeClick")
+                        .HasColumnType("boolean");
+
+                    b.Property<bool>("PostbackEventTypeIframe")
+                        .HasColumnType("boolean");
+
+                    b.Property<bool>("PostbackEventTypePixel")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("PostbackEventTypes")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Stage")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Publishers");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.PublisherPayment", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("CommercialIncomesDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommercialIncomesEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("CommissionCommercial")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("Country")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("Date")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<DateTime?>("FormatSignatureDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("IdCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompanyCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPublisher")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Impressions")
+                        .HasColumnType("integer");
+
+                    b.Property<decimal>("IncomesDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("IncomesEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime?>("InvoiceSentDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModelPaymentType")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Paid")
+                        .HasColumnType("boolean");
+
+                    b.Property<decimal>("PublisherIncomesDollars")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("PublisherIncomesEuros")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime?>("StartDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("Status")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("PublisherPayments");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.ResponseTime", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("BidderCode")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("Delay")
+                        .HasColumnType("numeric");
+
+                    b.Property<string>("IdSite")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("ResponseTimes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Rib", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("BIC")
+                        .HasColumnType("varchar(11)");
+
+                    b.Property<string>("Cle")
+                        .HasColumnType("varchar(2)");
+
+                    b.Property<string>("CodeBanque")
+                        .HasColumnType("varchar(5)");
+
+                    b.Property<string>("CodeGuichet")
+                        .HasColumnType("varchar(5)");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Domiciliation")
+                        .HasColumnType("varchar(100)");
+
+                    b.Property<string>("IBAN")
+                        .HasColumnType("varchar(50)");
+
+                    b.Property<string>("IdCompany")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("NomTitulaire")
+                        .HasColumnType("varchar(150)");
+
+                    b.Property<string>("NumeroCompte")
+                        .HasColumnType("varchar(21)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("Ribs");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SellerJSON", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("ContactAddress")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ContactEmail")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Ext")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Version")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("SellerJSONs");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SellersSellerJSON", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Comment")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Domain")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Ext")
+                        .HasColumnType("text");
+
+                    b.Property<int>("IsConfidential")
+                        .HasColumnType("integer");
+
+                    b.Property<int>("IsPassthrough")
+                        .HasColumnType("integer");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("text");
+
+                    b.Property<string>("SellerId")
+                        .HasColumnType("text");
+
+                    b.Property<string>("SellerType")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("SellersSellerJSONs");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Site", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<int>("AdsTxt")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("AdsTxtContent")
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdsTxtMissingContent")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("BidFloorAutoActive")
+                        .HasColumnType("boolean");
+
+                    b.Property<decimal>("BidFloorAutoAmountIncrement")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("BidFloorAutoReferenceFillrate")
+                        .HasColumnType("numeric");
+
+                    b.Property<bool>("Cmp")
+                        .HasColumnType("boolean");
+
+                    b.Property<decimal>("CommercialMarge")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Domain")
+                        .IsRequired()
+                        .HasColumnType("varchar(253)");
+
+                    b.Property<string>("IdCommercial")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCountry")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoVisitorsNumber")
+                        .HasColumnType("varchar(10)");
+
+                    b.Property<string>("IdPublisher")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteCategory")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteStatus")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Informations")
+                        .HasColumnType("Text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(150)");
+
+                    b.Property<int>("TagRefreshDelaySeconds")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("Domain")
+                        .IsUnique()
+                        .HasDatabaseName("IndexSiteDomain");
+
+                    b.HasIndex("IdCompany");
+
+                    b.ToTable("Sites");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteCategory", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVo")
+                        .HasColumnType("varchar(10)");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("varchar(100)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("SiteCategories");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteFormat", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<bool>("Active")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("AdServerIntegration")
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdSizes")
+                        .HasColumnType("text");
+
+                    b.Property<string>("AdUnit")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("BidFloor")
+                        .HasColumnType("numeric");
+
+                    b.Property<bool>("BidFloorAutoActive")
+                        .HasColumnType("boolean");
+
+                    b.Property<decimal>("BidFloorAutoAmountIncrement")
+                        .HasColumnType("numeric");
+
+                    b.Property<decimal>("BidFloorAutoReferenceFillrate")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Currency")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("DemoMode")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("DirectTag")
+                        .HasColumnType("text");
+
+                    b.Property<string>("GarraVoAdUnit")
+                        .HasColumnType("text");
+
+                    b.Property<string>("GarraVoTag")
+                        .HasColumnType("text");
+
+                    b.Property<string>("HardIntegration")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormat")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSite")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Informations")
+                        .HasColumnType("text");
+
+                    b.Property<decimal>("MargePercentage")
+                        .HasColumnType("numeric");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Passback")
+                        .HasColumnType("text");
+
+                    b.Property<int>("TagRefreshDelaySeconds")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdFormat");
+
+                    b.HasIndex("IdSite");
+
+                    b.ToTable("SiteFormats");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteFormatSize", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdFormatSize")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdGarraVoFormatName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSize")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdFormatSize");
+
+                    b.HasIndex("IdSiteFormat", "IdSize")
+                        .IsUnique()
+                        .HasDatabaseName("IndexSiteFormatSize");
+
+                    b.ToTable("SiteFormatSizes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteProspect", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<string>("ContactFirstName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ContactLastName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ContactMeans")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Domain")
+                        .IsRequired()
+                        .HasColumnType("varchar(253)");
+
+                    b.Property<string>("IdSiteProspectStatus")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Informations")
+                        .HasColumnType("Text");
+
+                    b.Property<DateTime>("LastMail")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("text");
+
+                    b.Property<string>("UserName")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("SiteProspects");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Size", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Height")
+                        .HasColumnType("integer");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<int>("Width")
+                        .HasColumnType("integer");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("Width", "Height")
+                        .IsUnique()
+                        .HasDatabaseName("IndexSize");
+
+                    b.ToTable("Sizes");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.TagRequest", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<int>("Count")
+                        .HasColumnType("integer");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdSiteFormat")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("TagRequests");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.User", b =>
+                {
+                    b.Property<string>("Id")
+                        .HasColumnType("text");
+
+                    b.Property<int>("AccessFailedCount")
+                        .HasColumnType("integer");
+
+                    b.Property<string>("ConcurrencyStamp")
+                        .IsConcurrencyToken()
+                        .HasColumnType("text");
+
+                    b.Property<string>("CurrentToken")
+                        .HasColumnType("text");
+
+                    b.Property<DateTime?>("CurrentTokenExpires")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("Email")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.Property<bool>("EmailConfirmed")
+                        .HasColumnType("boolean");
+
+                    b.Property<bool>("LockoutEnabled")
+                        .HasColumnType("boolean");
+
+                    b.Property<DateTimeOffset?>("LockoutEnd")
+                        .HasColumnType("timestamp with time zone");
+
+                    b.Property<string>("NormalizedEmail")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.Property<string>("NormalizedUserName")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.Property<string>("PasswordHash")
+                        .HasColumnType("text");
+
+                    b.Property<string>("PhoneNumber")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("PhoneNumberConfirmed")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("SecurityStamp")
+                        .HasColumnType("text");
+
+                    b.Property<bool>("TwoFactorEnabled")
+                        .HasColumnType("boolean");
+
+                    b.Property<string>("UserName")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("NormalizedEmail")
+                        .HasDatabaseName("EmailIndex");
+
+                    b.HasIndex("NormalizedUserName")
+                        .IsUnique()
+                        .HasDatabaseName("UserNameIndex");
+
+                    b.ToTable("ApplicationUser", (string)null);
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.UserCompany", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdCompany")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdUser")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("IdCompany", "IdUser")
+                        .IsUnique()
+                        .HasDatabaseName("IndexUserCompany");
+
+                    b.ToTable("UserCompanies");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.UserPublisher", b =>
+                {
+                    b.Property<string>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("CreationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("CreationIdUser")
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdPublisher")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<string>("IdUser")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.Property<DateTime>("ModificationDate")
+                        .HasColumnType("timestamp without time zone");
+
+                    b.Property<string>("ModificationIdUser")
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("UserPublishers");
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityRole", b =>
+                {
+                    b.Property<string>("Id")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ConcurrencyStamp")
+                        .IsConcurrencyToken()
+                        .HasColumnType("text");
+
+                    b.Property<string>("Discriminator")
+                        .IsRequired()
+                        .HasMaxLength(13)
+                        .HasColumnType("character varying(13)");
+
+                    b.Property<string>("Name")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.Property<string>("NormalizedName")
+                        .HasMaxLength(256)
+                        .HasColumnType("character varying(256)");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("NormalizedName")
+                        .IsUnique()
+                        .HasDatabaseName("RoleNameIndex");
+
+                    b.ToTable("ApplicationRole", (string)null);
+
+                    b.HasDiscriminator<string>("Discriminator").HasValue("IdentityRole");
+
+                    b.UseTphMappingStrategy();
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityRoleClaim<string>", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<string>("ClaimType")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ClaimValue")
+                        .HasColumnType("text");
+
+                    b.Property<string>("RoleId")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("RoleId");
+
+                    b.ToTable("AspNetRoleClaims", (string)null);
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserClaim<string>", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("integer");
+
+                    NpgsqlPropertyBuilderExtensions.UseIdentityByDefaultColumn(b.Property<int>("Id"));
+
+                    b.Property<string>("ClaimType")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ClaimValue")
+                        .HasColumnType("text");
+
+                    b.Property<string>("UserId")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("UserId");
+
+                    b.ToTable("AspNetUserClaims", (string)null);
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserLogin<string>", b =>
+                {
+                    b.Property<string>("LoginProvider")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ProviderKey")
+                        .HasColumnType("text");
+
+                    b.Property<string>("ProviderDisplayName")
+                        .HasColumnType("text");
+
+                    b.Property<string>("UserId")
+                        .IsRequired()
+                        .HasColumnType("text");
+
+                    b.HasKey("LoginProvider", "ProviderKey");
+
+                    b.HasIndex("UserId");
+
+                    b.ToTable("AspNetUserLogins", (string)null);
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserRole<string>", b =>
+                {
+                    b.Property<string>("UserId")
+                        .HasColumnType("text");
+
+                    b.Property<string>("RoleId")
+                        .HasColumnType("text");
+
+                    b.HasKey("UserId", "RoleId");
+
+                    b.HasIndex("RoleId");
+
+                    b.ToTable("AspNetUserRoles", (string)null);
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserToken<string>", b =>
+                {
+                    b.Property<string>("UserId")
+                        .HasColumnType("text");
+
+                    b.Property<string>("LoginProvider")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Name")
+                        .HasColumnType("text");
+
+                    b.Property<string>("Value")
+                        .HasColumnType("text");
+
+                    b.HasKey("UserId", "LoginProvider", "Name");
+
+                    b.ToTable("AspNetUserTokens", (string)null);
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Role", b =>
+                {
+                    b.HasBaseType("Microsoft.AspNetCore.Identity.IdentityRole");
+
+                    b.HasDiscriminator().HasValue("Role");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.AggregatedResponseTime", b =>
+                {
+                    b.HasOne("Biding.Database.Models.Site", "Site")
+                        .WithMany()
+                        .HasForeignKey("IdSite");
+
+                    b.Navigation("Site");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.Site", b =>
+                {
+                    b.HasOne("Biding.Database.Models.Company", "Company")
+                        .WithMany()
+                        .HasForeignKey("IdCompany");
+
+                    b.Navigation("Company");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteFormat", b =>
+                {
+                    b.HasOne("Biding.Database.Models.Format", "Format")
+                        .WithMany()
+                        .HasForeignKey("IdFormat");
+
+                    b.HasOne("Biding.Database.Models.Site", "Site")
+                        .WithMany()
+                        .HasForeignKey("IdSite")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.Navigation("Format");
+
+                    b.Navigation("Site");
+                });
+
+            modelBuilder.Entity("Biding.Database.Models.SiteFormatSize", b =>
+                {
+                    b.HasOne("Biding.Database.Models.FormatSize", "FormatSize")
+                        .WithMany()
+                        .HasForeignKey("IdFormatSize");
+
+                    b.Navigation("FormatSize");
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityRoleClaim<string>", b =>
+                {
+                    b.HasOne("Microsoft.AspNetCore.Identity.IdentityRole", null)
+                        .WithMany()
+                        .HasForeignKey("RoleId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserClaim<string>", b =>
+                {
+                    b.HasOne("Biding.Database.Models.User", null)
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserLogin<string>", b =>
+                {
+                    b.HasOne("Biding.Database.Models.User", null)
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserRole<string>", b =>
+                {
+                    b.HasOne("Microsoft.AspNetCore.Identity.IdentityRole", null)
+                        .WithMany()
+                        .HasForeignKey("RoleId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("Biding.Database.Models.User", null)
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityUserToken<string>", b =>
+                {
+                    b.HasOne("Biding.Database.Models.User", null)
+                        .WithMany()
+                        .HasForeignKey("UserId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+#pragma warning restore 612, 618
+        }
+    
     }
 }

@@ -20,6 +20,8 @@ namespace Biding.Database.Models
         [Column(TypeName = "text")]
         public string AdsTxtContent { get; set; }
 
+        public string IdDSP { get; set; }
+
         [NotMapped]
         public string CountryName { get; set; }
 

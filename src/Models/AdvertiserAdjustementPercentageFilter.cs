@@ -14,5 +14,18 @@ namespace Biding.Database.Models
         public string IdAdvertiser { get; set; }
         public string IdPublisher { get; set; }
         public string IdBidder { get; set; }
+        public DateTime SelectedDay { get; set; }
+        /// <summary>
+        /// Advertiser DSP ids to keep or to leave out, publisher and site ids to leave out.
+        /// </summary>
+        public List<string> IdDSPAdvertiser { get; set; }
+        public List<string> IdDSPAdvertiserDisable { get; set; }
+        public List<string> IDAPubDisable { get; set; }
+        public List<string> IDSitesDisable { get; set; }
+        /// <summary>
+        /// Row range to return; -1 in either returns every row.
+        /// </summary>
+        public int from { get; set; }
+        public int to { get; set; }
     }
 }

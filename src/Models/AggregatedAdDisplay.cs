@@ -69,6 +69,10 @@ namespace Biding.Database.Models
         public decimal PrebidECpmNetDollarsPublisher { get; set; }
         public decimal ECpmNetEurosPublisher { get; set; }
         public decimal PrebidECpmNetEurosPublisher { get; set; }
+        public decimal TotalCPMNetDollarsPublisher { get; set; }
+        public decimal TotalCPMNetEurosPublisher { get; set; }
+        public int TagRequests { get; set; }
+        public decimal FillRate { get; set; }
 
         /// <summary>
         /// Revenue is split per party (advertiser, EvlaVo, publisher, commercial), each kept in

@@ -30,5 +30,7 @@ namespace Biding.Database.Models
         public bool DisplayBidFloor { get; set; }
         public bool GroupByBidder { get; set; }
         public bool ManualInput { get; set; }
+        public string PublisherName { get; set; }
+        public string SiteName { get; set; }
     }
 }

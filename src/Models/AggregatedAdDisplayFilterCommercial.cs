@@ -25,5 +25,7 @@ namespace Biding.Database.Models
         public string PublisherName { get; set; }
         public string SiteName { get; set; }
         public bool DisplayBidFloor { get; set; }
+        public DateTime Date { get; set; }
+        public string IdAdvertiser { get; set; }
     }
 }

@@ -36,5 +36,11 @@ namespace Biding.Database.Models
         public bool active { get; set; }
         [Column(TypeName = "text")]
         public string AdsTxtContent { get; set; }
+        public bool Deleted { get; set; }
+        /// <summary>
+        /// Formats the bidder has parameters for, set by the repository and never stored.
+        /// </summary>
+        [NotMapped]
+        public List<Format> AdFormatBidder { get; set; }
     }
 }

@@ -28,6 +28,17 @@ namespace Biding.Database.Models
         public string Param { get; set; }
         public string IdFormatDiffusion { get; set; }
         public bool Active { get; set; }
+        /// <summary>
+        /// Site domain, prebid bidder name and format name the parameter was imported for.
+        /// </summary>
+        public string DomainName { get; set; }
+        public string PrebidBidderName { get; set; }
+        public string GarraVoFormatName { get; set; }
+        /// <summary>
+        /// Ask for the size and currency markers of the format links to be added.
+        /// </summary>
+        public bool DynamicAdSize { get; set; }
+        public bool DynamicCurrency { get; set; }
 
     }
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Biding.Database.Models.Dtos;
 
 namespace Biding.Database.Models
 {
@@ -13,6 +14,19 @@ namespace Biding.Database.Models
         public string IdCompany { get; set; }
 
         public bool Active { get; set; }
+
+        [ForeignKey("Publisher")]
+        public string IdPublisher { get; set; }
+
+        public decimal MargePercentage { get; set; }
+
+        public RecordType RecordType { get; set; }
+
+        /// <summary>
+        /// Read in memory only; not mapped, so it stays null unless set.
+        /// </summary>
+        [NotMapped]
+        public Company Company { get; set; }
 
         [NotMapped]
         public string CountryName { get; set; }

@@ -50,5 +50,14 @@ namespace Biding.Database.Models
         /// No [ForeignKey] here. CompanyType is [NotMapped], so it has no table to reference.
         /// </summary>
         public string IdCompanyType { get; set; }
+        /// <summary>
+        /// Related rows read in memory only; not mapped, so they stay null unless set.
+        /// </summary>
+        [NotMapped]
+        public Commercial Commercial { get; set; }
+        [NotMapped]
+        public Publisher Publisher { get; set; }
+        [NotMapped]
+        public List<User> Users { get; set; }
     }
 }

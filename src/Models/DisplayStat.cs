@@ -21,6 +21,9 @@ namespace Biding.Database.Models
         [ForeignKey("Bidder")]
         public string IdBidder { get; set; }
 
+        [ForeignKey("AggregatedAdDisplay")]
+        public string IdAggregatedAdDisplay { get; set; }
+
         public DateTime Date { get; set; }
         public bool ManualInput { get; set; }
 

@@ -23,5 +23,10 @@ namespace Biding.Database.Models
 
         [ForeignKey("User")]
         public string ModificationIdUser { get; set; }
+
+        /// <summary>
+        /// Shallow copy of the entity; related objects are shared, not copied.
+        /// </summary>
+        public T Clone<T>() where T : Entity => (T)MemberwiseClone();
     }
 }

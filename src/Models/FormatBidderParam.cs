@@ -13,5 +13,9 @@ namespace Biding.Database.Models
         public string IdFormat { get; set; }
         [ForeignKey("BidderParam")]
         public string IdBidderParam { get; set; }
+        [Column(TypeName = "text")]
+        public string ParameterTags { get; set; }
+        [Column(TypeName = "text")]
+        public string Value { get; set; }
     }
 }

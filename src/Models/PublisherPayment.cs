@@ -39,5 +39,16 @@ namespace Biding.Database.Models
         /// Paid marks the row as settled.
         /// </summary>
         public bool Paid { get; set; }
+        /// <summary>
+        /// Contract dates, status, commission type and country used by the payment filters.
+        /// </summary>
+        public DateTime? StartDate { get; set; }
+        public DateTime? FormatSignatureDate { get; set; }
+        public DateTime? InvoiceSentDate { get; set; }
+        public string Status { get; set; }
+        [ForeignKey("Company")]
+        public string IdCompanyCommercial { get; set; }
+        public string ModelPaymentType { get; set; }
+        public string Country { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace Biding.Database.Models
         public List<string> IdSites { get; set; }
         public string IdPublisher { get; set; }
         public string IdUser { get; set; }
+        public string PublisherId { get; set; }
+        public string CommercialId { get; set; }
     }
 }

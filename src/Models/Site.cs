@@ -13,6 +13,15 @@ namespace Biding.Database.Models
         [ForeignKey("Publisher")]
         [Required]
         public string IdPublisher { get; set; }
+        /// <summary>
+        /// Company of the publisher, as given by the site request.
+        /// </summary>
+        [ForeignKey("Company")]
+        public string IdCompany { get; set; }
+        public Company Company { get; set; }
+        [ForeignKey("Commercial")]
+        public string IdCommercial { get; set; }
+        public bool Active { get; set; }
         [ForeignKey("Country")]
         public string IdCountry { get; set; }
         [ForeignKey("SiteCategory")]

@@ -35,6 +35,11 @@ namespace Biding.Database.Models
         /// Fixed bid floor, stored beside the automatic floor settings.
         /// </summary>
         public decimal BidFloor { get; set; }
+        /// <summary>
+        /// Sizes separated by ';', and the currency code of the format.
+        /// </summary>
+        public string AdSizes { get; set; }
+        public string Currency { get; set; }
         public string Passback { get; set; }
         public bool DemoMode { get; set; }
         public bool BidFloorAutoActive { get; set; }

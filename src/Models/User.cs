@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
 using Microsoft.AspNetCore.Identity;
 
 namespace Biding.Database.Models
@@ -10,5 +11,10 @@ namespace Biding.Database.Models
     {
         public string CurrentToken { get; set; }
         public DateTime? CurrentTokenExpires { get; set; }
+        /// <summary>
+        /// Read in memory only; not mapped, so it stays null unless set.
+        /// </summary>
+        [NotMapped]
+        public Bidder Bidder { get; set; }
     }
 }

@@ -162,8 +162,8 @@ namespace Biding.Database.Repository
                         select new
                         {
                             ad = adDisplay,
-                            siteName = site.Description,
-                            formatName = format.Code
+                            siteName = site.Name,
+                            formatName = format.Name
                         };
 
             var resultQuery = await query.ToListAsync();
@@ -202,8 +202,8 @@ namespace Biding.Database.Repository
                         select new
                         {
                             ad = adDisplay,
-                            siteName = site.Description,
-                            formatName = format.Code
+                            siteName = site.Name,
+                            formatName = format.Name
                         };
 
             var resultQuery = await query.FirstOrDefaultAsync();
@@ -252,8 +252,8 @@ namespace Biding.Database.Repository
                         select new
                         {
                             ad = adDisplay,
-                            siteName = site.Description,
-                            formatName = format.Code
+                            siteName = site.Name,
+                            formatName = format.Name
                         };
 
             var resultQuery = await query.ToListAsync();
@@ -406,8 +406,8 @@ namespace Biding.Database.Repository
                         select new
                         {
                             ad = adDisplay,
-                            siteName = site.Description,
-                            formatName = format.Code
+                            siteName = site.Name,
+                            formatName = format.Name
                         };
 
             var resultQuery = await query.ToListAsync();
@@ -446,8 +446,8 @@ namespace Biding.Database.Repository
                         select new
                         {
                             ad = adDisplay,
-                            siteName = site.Description,
-                            formatName = format.Code
+                            siteName = site.Name,
+                            formatName = format.Name
                         };
 
             // The whole joined table is loaded, then one page is cut in memory.
@@ -464,7 +464,7 @@ namespace Biding.Database.Repository
             // Page is 1-based. Example: Page 3 with 20 per page skips 40 and takes rows 41 to 60.
             // Page 0 gives a negative skip, which Skip treats as 0. No ordering is applied, so
             // page contents depend on the order the database returns.
-            return adDisplays.Skip((filter.Page - 1) * filter.RecordNumberByPage).Take(filter.RecordNumberByPage).ToList();
+            return adDisplays.Skip((filter.Position - 1) * filter.Slice).Take(filter.Slice).ToList();
         }
 
         /// <summary>

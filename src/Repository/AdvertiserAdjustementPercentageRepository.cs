@@ -374,7 +374,7 @@ namespace Biding.Database.Repository
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
-                    .GroupJoin(Context.Publisher, x => x.s.IdPub, pub => pub.Id, (x, pub) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.a, x.s, x.subadv, pub.FirstOrDefault(), x.subadvc, x.subbc, null, null))
+                    .GroupJoin(Context.Publishers, x => x.s.IdPublisher, pub => pub.Id, (x, pub) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.a, x.s, x.subadv, pub.FirstOrDefault(), x.subadvc, x.subbc, null, null))
                     .GroupJoin(Context.Bidders, x => x.aap.IdBidder, b => b.Id, (x, b) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.aap, x.s, x.subadv, x.subp, x.subadvc, x.subcomp, b.FirstOrDefault(), null))
                     .GroupJoin(Context.Companies, x => x.subb != null ? x.subb.IdCompany : null, c => c.Id, (x, c) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.aap, x.s, x.subadv, x.subp, x.subadvc, x.subcomp, x.subb, c.FirstOrDefault()));
                 // Days are compared by calendar date only, so any time part on either side is
@@ -387,10 +387,10 @@ namespace Biding.Database.Repository
                     requestBuilder = requestBuilder.Where(a => a.aap.IdBidder == filter.IdBidder);
                 // A null or empty list means no restriction on that field. The same holds for each
                 // list filter below.
-                if (filter.IdSite != null && filter.IdSite.Count > 0)
-                    requestBuilder = requestBuilder.Where(a => filter.IdSite.Contains(a.aap.IdSite));
-                if (filter.IdPublisher != null && filter.IdPublisher.Count > 0)
-                    requestBuilder = requestBuilder.Where(a => filter.IdPublisher.Contains(a.s.IdPub));
+                if (!string.IsNullOrEmpty(filter.IdSite))
+                    requestBuilder = requestBuilder.Where(a => filter.IdSite == a.aap.IdSite);
+                if (!string.IsNullOrEmpty(filter.IdPublisher))
+                    requestBuilder = requestBuilder.Where(a => filter.IdPublisher == a.s.IdPublisher);
                 // An adjustment with no advertiser has a null subadv, so these advertiser-based
                 // conditions depend on how the provider translates a null member access.
                 if (filter.IdDSPAdvertiser != null && filter.IdDSPAdvertiser.Count > 0)
@@ -398,7 +398,7 @@ namespace Biding.Database.Repository
                 if (filter.IdDSPAdvertiserDisable != null && filter.IdDSPAdvertiserDisable.Count > 0)
                     requestBuilder = requestBuilder.Where(a => !filter.IdDSPAdvertiserDisable.Contains(a.subadv.IdDSP));
                 if (filter.IDAPubDisable != null && filter.IDAPubDisable.Count > 0)
-                    requestBuilder = requestBuilder.Where(a => !filter.IDAPubDisable.Contains(a.s.IdPub));
+                    requestBuilder = requestBuilder.Where(a => !filter.IDAPubDisable.Contains(a.s.IdPublisher));
                 if (filter.IDSitesDisable != null && filter.IDSitesDisable.Count > 0)
                     requestBuilder = requestBuilder.Where(a => !filter.IDSitesDisable.Contains(a.s.Id));
 

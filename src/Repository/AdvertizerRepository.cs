@@ -24,9 +24,9 @@ namespace Biding.Database.Repository
             // through DefaultIfEmpty.
             var advertisers = await (from adv in Context.Advertisers
                                      join c in Context.Companies on adv.IdCompany equals c.Id
-                                     join pc in Context.Companies on adv.ParentCompanyId equals pc.Id into parentCompanies
+                                     join pc in Context.Companies on c.IdParentCompany equals pc.Id into parentCompanies
                                      from pc in parentCompanies.DefaultIfEmpty()
-                                     join co in Context.Countries on adv.CountryId equals co.Id into countries
+                                     join co in Context.Countries on c.IdCountry equals co.Id into countries
                                      from co in countries.DefaultIfEmpty()
                                      select new { adv, c, pc, co }).ToListAsync();
 
@@ -51,9 +51,9 @@ namespace Biding.Database.Repository
         {
             var advertisers = await (from adv in Context.Advertisers
                                      join c in Context.Companies on adv.IdCompany equals c.Id
-                                     join pc in Context.Companies on adv.ParentCompanyId equals pc.Id into parentCompanies
+                                     join pc in Context.Companies on c.IdParentCompany equals pc.Id into parentCompanies
                                      from pc in parentCompanies.DefaultIfEmpty()
-                                     join co in Context.Countries on adv.CountryId equals co.Id into countries
+                                     join co in Context.Countries on c.IdCountry equals co.Id into countries
                                      from co in countries.DefaultIfEmpty()
                                      where adv.Id == id
                                      select new { adv, c, pc, co }).ToListAsync();
@@ -75,9 +75,9 @@ namespace Biding.Database.Repository
         {
             var advertisers = await (from adv in Context.Advertisers
                                      join c in Context.Companies on adv.IdCompany equals c.Id
-                                     join pc in Context.Companies on adv.ParentCompanyId equals pc.Id into parentCompanies
+                                     join pc in Context.Companies on c.IdParentCompany equals pc.Id into parentCompanies
                                      from pc in parentCompanies.DefaultIfEmpty()
-                                     join co in Context.Countries on adv.CountryId equals co.Id into countries
+                                     join co in Context.Countries on c.IdCountry equals co.Id into countries
                                      from co in countries.DefaultIfEmpty()
                                      where c.Id == idCompany
                                      select new { adv, c, pc, co }).ToListAsync();
@@ -233,11 +233,11 @@ namespace Biding.Database.Repository
         {
             var advertisers = await (from adv in Context.Advertisers
                                      join c in Context.Companies on adv.IdCompany equals c.Id
-                                     join pc in Context.Companies on adv.ParentCompanyId equals pc.Id into parentCompanies
+                                     join pc in Context.Companies on c.IdParentCompany equals pc.Id into parentCompanies
                                      from pc in parentCompanies.DefaultIfEmpty()
-                                     join co in Context.Countries on adv.CountryId equals co.Id into countries
+                                     join co in Context.Countries on c.IdCountry equals co.Id into countries
                                      from co in countries.DefaultIfEmpty()
-                                     where adv.UserId == id
+                                     where adv.CreationIdUser == id
                                      select new { adv, c, pc, co }).ToListAsync();
 
             return advertisers

@@ -67,13 +67,13 @@ namespace Biding.Database.Repository
             await Context.Database.ExecuteSqlRawAsync(sql, ids.Cast<object>());
         }
 
-        public async Task<List<(AggregatedAdDisplay, Site, Format, Bidder, SiteFormat, Company)>> GetByFilter(AggregatedAdDisplayFilter filter)
+        public async Task<List<(AggregatedAdDisplay AggregatedAdDisplay, Site Site, Format Format, Bidder Bidder, SiteFormat SiteFormat, Company Company)>> GetByFilter(AggregatedAdDisplayFilter filter)
         {
             // As in GetByDatesAndSiteAndFormat, the range is checked against the site format
             // creation date and the site and format filters run in memory.
             var result = await (from aad in Context.AggregatedAdDisplays
                                 join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
-                                where sf.CreationDate.Date >= filter.BeginDate.Date && sf.CreationDate.Date <= filter.EndDate.Date
+                                where sf.CreationDate.Date >= filter.BeginDateTime.Date && sf.CreationDate.Date <= filter.EndDateTime.Date
                                 select new { aad, sf }).ToListAsync();
 
             // Unlike GetByDatesAndSiteAndFormat, an empty string here still filters; only null
@@ -87,10 +87,10 @@ namespace Biding.Database.Repository
             // The bidder comes from the first user of the publisher company; navigation properties
             // are read without an Include, so they are filled only if already tracked by the
             // context.
-            return result == null ? null : result.Select(result => (result.aad, result.sf.Site, result.sf.Format, result.sf.Site.PublisherCompany.Users.FirstOrDefault().Bidder, result.sf, result.sf.Site.PublisherCompany)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
+            return result == null ? null : result.Select(result => (result.aad, result.sf.Site, result.sf.Format, result.sf.Site.Company.Users.FirstOrDefault().Bidder, result.sf, result.sf.Site.Company)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }
 
-        public async Task<List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, Company bidderCompany, Commercial commercial, Company commercialCompany)>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate)
+        public async Task<List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, (Company bidderCompany, Commercial commercial, Company commercialCompany) commercial)>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate)
         {
             var result = await (from aad in Context.AggregatedAdDisplays
                                 join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
@@ -99,7 +99,7 @@ namespace Biding.Database.Repository
 
             // The publisher company appears twice, in the publisherCompany and bidderCompany
             // slots.
-            var results = result.Select(result => (result.aad, result.sf, result.sf.Site.PublisherCompany.Publisher, result.sf.Site.PublisherCompany, result.sf.Site, result.sf.Format, result.sf.Site.PublisherCompany.Users.FirstOrDefault().Bidder, result.sf.Site.PublisherCompany, result.sf.Site.PublisherCompany.Commercial, result.sf.Site.PublisherCompany.Commercial.Company)).ToList();
+            var results = result.Select(result => (result.aad, result.sf, result.sf.Site.Company.Publisher, result.sf.Site.Company, result.sf.Site, result.sf.Format, result.sf.Site.Company.Users.FirstOrDefault().Bidder, (result.sf.Site.Company, result.sf.Site.Company.Commercial, result.sf.Site.Company.Commercial.Company))).ToList();
 
             return results == null ? null : results.OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }

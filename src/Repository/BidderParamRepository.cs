@@ -185,7 +185,7 @@ namespace Biding.Database.Repository
         {
             // The format name is resolved through the format name repository's list, and its
             // stored Name is what the query compares.
-            GarraVoFormatName garraVoFormatNameObj = GarraVoFormatNameRepository.GetAll().Find(fn => fn.Name == garraVoFormatName);
+            GarraVoFormatName garraVoFormatNameObj = (await GarraVoFormatNameRepository.GetAll()).Find(fn => fn.Name == garraVoFormatName);
             return await Context.BidderParams.Where(bp =>
                    bp.DomainName == domainName &&
                    bp.PrebidBidderName == prebidName &&
@@ -205,7 +205,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public async Task<BidderParam> GetBidderParamBySiteAndPrebidNameAndGarraVoFormatName(string domainName, string prebidName, string garraVoFormatName)
         {
-            GarraVoFormatName garraVoFormatNameObj = GarraVoFormatNameRepository.GetAll().Find(fn => fn.Name == garraVoFormatName);
+            GarraVoFormatName garraVoFormatNameObj = (await GarraVoFormatNameRepository.GetAll()).Find(fn => fn.Name == garraVoFormatName);
             return await Context.BidderParams.Where(bp => 
                 bp.DomainName == domainName &&
                 bp.PrebidBidderName == prebidName &&

@@ -1,5 +1,4 @@
 using Biding.Database.ApplicationException;
-using Biding.Database.Database;
 using Biding.Database.Models;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -233,7 +232,7 @@ namespace Biding.Database.Repository
             {
                 // Filters on CreatedBy, so "user" means the user who created the bidder.
                 var result = _context.BiddersComplete()
-                       .Where(b => b.CreatedBy == id)
+                       .Where(b => b.CreationIdUser == id)
                        .Where(b => !b.Deleted)
                        .ToList();
                 // Ad formats are loaded once per bidder, so this costs one extra lookup per

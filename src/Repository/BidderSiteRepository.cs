@@ -214,6 +214,7 @@ namespace Biding.Database.Repository
         }
     }
 
+#if false
     public interface IBidderSiteRepository : IRepository<BidderSite>
     {
         Task<List<BidderSite>> GenerateForABidder(string idBidder);
@@ -224,4 +225,5 @@ namespace Biding.Database.Repository
         Task<List<BidderSite>> GetByIdBidder(string idBidder);
         Task<BidderSite> GetBySiteAndBidder(string idSite, string idBidder);
     }
+#endif
 }

@@ -35,7 +35,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})                
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(
@@ -73,7 +73,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
@@ -105,7 +105,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
@@ -137,7 +137,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
@@ -320,7 +320,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
@@ -352,7 +352,7 @@ namespace Biding.Database.Repository
                 cp => cp.Id,
                 (cpm, cp) => new { Commercial = cpm, Company = cp})
                 .GroupJoin(Context.Companies, 
-                cpm => cpm.Company.ParentCompanyId, 
+                cpm => cpm.Company.IdParentCompany, 
                 p=> p.Id,
                 (cpm1, pcp) => new { c = cpm1.Company, cms = cpm1.Commercial, pc = pcp})
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),

@@ -38,7 +38,7 @@ namespace Biding.Database.Repository
             var httpClient = new HttpClient();
             // A new HttpClient is made on each call; a network failure or an error status throws
             // out of this method, and no countries are returned.
-            var json = await httpClient.GetStringAsync("https://restcountries.eu/rest/v2/all");
+            var json = await httpClient.GetStringAsync(Environment.GetEnvironmentVariable("COUNTRIES_URL") ?? "https://restcountries.eu/rest/v2/all");
             JArray results = JArray.Parse(json);
             
             dynamic jsonResult;

@@ -291,7 +291,7 @@ namespace Biding.Database.Repository
             using BidingContext Context = ContextFactory.CreateDbContext();
             try
             {
-                List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, (Company company, Commercial commercial, Company companyCommercial) commercial)> aggregatedAdDisplays = await AggregatedAdDisplayRepository.Get(day);
+                List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, (Company company, Commercial commercial, Company companyCommercial) commercial)> aggregatedAdDisplays = await AggregatedAdDisplayRepository.GetForGenerateDiplayStats(day, day);
                 List<AdvertiserAdjustementPercentage> advertiserAdjustementPercentages = await AdvertiserAdjustementPercentageRepository.GetAll();
                 // Removes the day's earlier generated rows before inserting, so a rerun does not
                 // double the figures; manual rows stay.
@@ -325,10 +325,10 @@ namespace Biding.Database.Repository
                             TagRequests = (long)aggregatedAdDisplay.TagRequests,
                             PrebidBidRequests = (long)aggregatedAdDisplay.PrebidBidRequests,
                             Date = aggregatedAdDisplay.CreationDate,
-                            ECPMDollars = aggregatedAdDisplay.ECPMDollars,
-                            PrebidECPMDollars = aggregatedAdDisplay.PrebidECPMDollars,
-                            ECPMEuros = aggregatedAdDisplay.ECPMEuros,
-                            PrebidECPMEuros = aggregatedAdDisplay.PrebidECPMEuros,
+                            ECPMDollars = aggregatedAdDisplay.ECpmNetDollars,
+                            PrebidECPMDollars = aggregatedAdDisplay.PrebidECpmNetDollars,
+                            ECPMEuros = aggregatedAdDisplay.ECpmNetEuros,
+                            PrebidECPMEuros = aggregatedAdDisplay.PrebidECpmNetEuros,
                             FillRate = aggregatedAdDisplay.FillRate,
                             FormatName = format.Name,
                             SiteFormatName = siteFormat.Name,
@@ -356,7 +356,7 @@ namespace Biding.Database.Repository
                             IdFormat = format.Id,
                             IdBidder = bidder.Id,
                             IdSiteFormat = siteFormat.Id,
-                            BidderName = bidder.Name,
+                            BidderName = bidder.CompanyName,
                             CommissionAdvertiser = publisherMargePercentage,
                             CommissionEvlaVo = publisherMargePercentage,
                             IdCompanyPublisher = publisherCompany?.Id,

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Biding.Database.Interface;
 using Biding.Database.Models;
 using Microsoft.EntityFrameworkCore;
 

@@ -10,6 +10,6 @@ namespace Biding.Database.Repository
         Task<Advertiser> GetByCompanyId(string idCompany);
         Task<Advertiser> Save(Advertiser advertiser);
         Task<List<Advertiser>> GetByUserId(string id);
-        Task<(Advertiser, Company)> CreateIfNotExist(Company company, Advertiser advertiser);
+        Task<(Advertiser rAdvertiser, Company rCompany)> CreateIfNotExist(Company company, Advertiser advertiser);
     }
 }

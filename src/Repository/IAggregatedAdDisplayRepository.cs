@@ -16,11 +16,11 @@ namespace Biding.Database.Repository
         /// <summary>
         /// A method that is adapted to the performance monitoring screen
         /// </summary>
-        Task<List<(AggregatedAdDisplay, Site, Format, Bidder, SiteFormat, Company)>> GetByFilter(AggregatedAdDisplayFilter filter);
+        Task<List<(AggregatedAdDisplay AggregatedAdDisplay, Site Site, Format Format, Bidder Bidder, SiteFormat SiteFormat, Company Company)>> GetByFilter(AggregatedAdDisplayFilter filter);
         /// <summary>
         /// A method that is adapted to the commercial director screen
         /// </summary>
-        Task<List<(AggregatedAdDisplay, Site, Format, Bidder, SiteFormat)>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter);
+        Task<List<(AggregatedAdDisplay aad, Site s, Format f, Bidder b, SiteFormat sf)>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter);
         /// <summary>
         /// Returns a decimal amount for one day, one site and one advertiser, instead of the rows
         /// themselves.
@@ -34,6 +34,6 @@ namespace Biding.Database.Repository
         /// format and bidder. The nested triple holds a company, a commercial and another company,
         /// in that order.
         /// </summary>
-        Task<List<(AggregatedAdDisplay, SiteFormat, Publisher, Company, Site, Format, Bidder,(Company, Commercial, Company))>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate);
+        Task<List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, (Company bidderCompany, Commercial commercial, Company commercialCompany) commercial)>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate);
     }
 }

@@ -28,8 +28,8 @@ namespace Biding.Database.Repository
         /// <summary>
         /// Deletes in bulk across all sites. The overload below limits the deletion to one site.
         /// </summary>
-        Task DeleteCyvoToOldParams();
-        Task DeleteCyvoToOldParamsByIdSite(string idSite);
+        Task DeleteTheGalnorelOldParams();
+        Task DeleteTheGalnorelOldParamsByIdSite(string idSite);
         Task CreateRange(List<BidderParam> bidderParams);
         Task<List<BidderParam>> GetBidderParamsGarraVo();
         Task<List<BidderParam>> GetAllAsNoTracking();

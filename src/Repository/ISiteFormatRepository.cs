@@ -2,6 +2,7 @@ using Biding.Database.DTO;
 using Biding.Database.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Biding.Database.Repository
@@ -102,5 +103,10 @@ namespace Biding.Database.Repository
         /// <param name="id">The unique id of the site format</param>
         /// <returns>A Task that not return anything</returns>
         Task GenerateMissingBidderParamsAlertsBySiteFormatId(string id);
+
+        /// <summary>
+        /// Runs the given query over the site formats.
+        /// </summary>
+        Task<List<SiteFormat>> Query(Func<IQueryable<SiteFormat>, IQueryable<SiteFormat>> query);
     }
 }

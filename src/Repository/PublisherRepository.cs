@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Biding.Database.ApplicationException;
-using Biding.Database.Extension;
 using Biding.Database.Models;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -192,7 +191,7 @@ namespace Biding.Database.Repository
                     c => c.Id,
                     (p, companyList) => new {p, c = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Companies,
-                    pc => pc.p.IdParentCompany,
+                    pc => pc.c.IdParentCompany,
                     co => co.Id,
                     (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Countries,
@@ -202,10 +201,10 @@ namespace Biding.Database.Repository
                         new {p = pcc.p, c = pcc.c, pc = pcc.pc, co = countryList.FirstOrDefault()})
                 .Select(res => new
                 {
-                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreatedAt = res.p.CreatedAt,
-                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.p.IdParentCompany,
+                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreatedAt = res.p.CreationDate,
+                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.c.IdParentCompany,
                     InvoiceInfo = res.p.InvoiceInfo, ParentCompanyName = res.pc.Name, CountryName = res.co.Name,
-                    UpdatedAt = res.p.UpdatedAt, IsActive = res.p.IsActive,
+                    UpdatedAt = res.p.ModificationDate, IsActive = res.p.Active,
                     FirstExportFtp = res.p.FirstExportFtp, FirstExportDomains = res.p.FirstExportDomains,
                     FirstExportBuyer = res.p.FirstExportBuyer, FirstExportBuyerTransactionId = res.p.FirstExportBuyerTransactionId,
                     IncrementalExportFtp = res.p.IncrementalExportFtp, IncrementalExportUrl = res.p.IncrementalExportUrl,
@@ -227,10 +226,10 @@ namespace Biding.Database.Repository
             // the Publisher defaults.
             return new Publisher()
             {
-                Id = result.Id, IdCompany = result.IdCompany, CreatedAt = result.CreatedAt,
+                Id = result.Id, IdCompany = result.IdCompany, CreationDate = result.CreatedAt,
                 Currency = result.Currency, CompanyName = result.CompanyName, ParentCompanyName = result.ParentCompanyName ?? string.Empty, IdParentCompany = result.IdParentCompany,
                 InvoiceInfo = result.InvoiceInfo, CountryName = result.CountryName ?? string.Empty,
-                UpdatedAt = result.UpdatedAt, IsActive = result.IsActive,
+                ModificationDate = result.UpdatedAt, Active = result.IsActive,
                 FirstExportFtp = result.FirstExportFtp, FirstExportDomains = result.FirstExportDomains,
                 FirstExportBuyer = result.FirstExportBuyer, FirstExportBuyerTransactionId = result.FirstExportBuyerTransactionId,
                 IncrementalExportFtp = result.IncrementalExportFtp, IncrementalExportUrl = result.IncrementalExportUrl,
@@ -254,7 +253,7 @@ namespace Biding.Database.Repository
                     c => c.Id,
                     (p, companyList) => new {p, c = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Companies,
-                    pc => pc.p.IdParentCompany,
+                    pc => pc.c.IdParentCompany,
                     co => co.Id,
                     (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Countries,
@@ -264,10 +263,10 @@ namespace Biding.Database.Repository
                         new {p = pcc.p, c = pcc.c, pc = pcc.pc, co = countryList.FirstOrDefault()})
                 .Select(res => new Publisher()
                 {
-                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreatedAt = res.p.CreatedAt,
-                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.p.IdParentCompany,
+                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreationDate = res.p.CreationDate,
+                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.c.IdParentCompany,
                     InvoiceInfo = res.p.InvoiceInfo, ParentCompanyName = res.pc.Name ?? string.Empty, CountryName = res.co.Name ?? string.Empty,
-                    UpdatedAt = res.p.UpdatedAt, IsActive = res.p.IsActive,
+                    ModificationDate = res.p.ModificationDate, Active = res.p.Active,
                     FirstExportFtp = res.p.FirstExportFtp, FirstExportDomains = res.p.FirstExportDomains,
                     FirstExportBuyer = res.p.FirstExportBuyer, FirstExportBuyerTransactionId = res.p.FirstExportBuyerTransactionId,
                     IncrementalExportFtp = res.p.IncrementalExportFtp, IncrementalExportUrl = res.p.IncrementalExportUrl,
@@ -297,7 +296,7 @@ namespace Biding.Database.Repository
                     c => c.Id,
                     (p, companyList) => new {p, c = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Companies,
-                    pc => pc.p.IdParentCompany,
+                    pc => pc.c.IdParentCompany,
                     co => co.Id,
                     (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
                 .GroupJoin(Context.Countries,
@@ -308,10 +307,10 @@ namespace Biding.Database.Repository
                 .Where(res => res.c.Name.ToLower().Contains(name))            
                 .Select(res => new Publisher()
                 {
-                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreatedAt = res.p.CreatedAt,
-                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.p.IdParentCompany,
+                    Id = res.p.Id, IdCompany = res.p.IdCompany, CreationDate = res.p.CreationDate,
+                    Currency = res.p.Currency, CompanyName = res.c.Name, IdParentCompany = res.c.IdParentCompany,
                     InvoiceInfo = res.p.InvoiceInfo, ParentCompanyName = res.pc.Name ?? string.Empty, CountryName = res.co.Name ?? string.Empty,
-                    UpdatedAt = res.p.UpdatedAt, IsActive = res.p.IsActive,
+                    ModificationDate = res.p.ModificationDate, Active = res.p.Active,
                     FirstExportFtp = res.p.FirstExportFtp, FirstExportDomains = res.p.FirstExportDomains,
                     FirstExportBuyer = res.p.FirstExportBuyer, FirstExportBuyerTransactionId = res.p.FirstExportBuyerTransactionId,
                     IncrementalExportFtp = res.p.IncrementalExportFtp, IncrementalExportUrl = res.p.IncrementalExportUrl,
@@ -404,7 +403,7 @@ namespace Biding.Database.Repository
         public async Task<Publisher?> GetByIdAndCommercialUserId(string id, string commercialUserId)
         {
         
-            return await GetPublisher()
+            return await Context.Publishers
                 .Join(Context.CommercialUsersByCompany,
                         p => p.IdCompany,
                         cu => cu.IdCompany,
@@ -421,7 +420,7 @@ namespace Biding.Database.Repository
         public async Task<List<Publisher>> GetAllByCommercialUserId(string commercialUserId)
         {
                 
-            return await GetPublisher()
+            return await Context.Publishers
                 .Join(Context.CommercialUsersByCompany,
                 p => p.IdCompany,
                     cu => cu.IdCompany,
@@ -435,7 +434,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public async Task<Publisher?> GetByCompanyIdAndCommercialUserId(string idPublisherCompany, string idCommercialUser)
         {
-            return await GetPublisher()
+            return await Context.Publishers
                 .Join(Context.CommercialUsersByCompany,
                     p => p.IdCompany,
                     cu => cu.IdCompany,
@@ -448,7 +447,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public async Task<List<Publisher>> GetByCommercialCompanyId(string idCommercialCompany, string idCommercialUser)
         {
-            return await GetPublisher()
+            return await Context.Publishers
                 .Join(Context.CommercialCompanyPublisher,
                     p => p.IdCompany,
                         cu => cu.IdPublisher,

@@ -33,6 +33,7 @@ namespace Biding.Database.Repository
 
         protected BidingContext Context { get; set; }
         protected IDbContextFactory<BidingContext> ContextFactory { get; set; }
+        protected DbSet<EntityType> dbSet => Context.Set<EntityType>();
 
         public virtual bool Exist(string id)
         {

@@ -2,6 +2,7 @@ using Biding.Database.ApplicationException;
 using Biding.Database.Models;
 using Microsoft.EntityFrameworkCore;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -33,6 +34,17 @@ namespace Biding.Database.Repository
         public async Task<bool> ExistBySize(int width, int height)
         {
             return await Context.Sizes.Where(s => s.Width == width).Where(s => s.Height == height).FirstOrDefaultAsync() != null;
+        }
+
+        /// <summary>
+        /// Sizes bound to the site format through its SiteFormatSizes rows.
+        /// </summary>
+        public async Task<List<Size>> GetBySiteFormatId(string id)
+        {
+            return await (from sfs in Context.SiteFormatSizes
+                          join s in Context.Sizes on sfs.IdSize equals s.Id
+                          where sfs.IdSiteFormat == id
+                          select s).ToListAsync();
         }
     }
 }

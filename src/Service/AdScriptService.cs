@@ -29,7 +29,7 @@ namespace Biding.Database.Service
             if (!String.IsNullOrEmpty(jsName)) 
             {
                 // On ouvre le fichier Javascript et on le lit.
-                string wholeJsFile = await File.OpenText(Directory.GetCurrentDirectory() + "\\Js\\" + jsName).ReadToEndAsync();
+                string wholeJsFile = await File.OpenText(Path.Combine(Directory.GetCurrentDirectory(), "Js", jsName)).ReadToEndAsync();
                 if (!String.IsNullOrEmpty(wholeJsFile))
                 {
                     textJsToWrite = addDivScript + getDivScript + wholeJsFile;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.Controllers;
 using Biding.Database.DTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;

@@ -1,5 +1,5 @@
 using AutoMapper;
-using Biding.Database.DTO.BidderSiteDTO.Request;
+using static Biding.Database.DTO.BidderSiteDTO.Request;
 using Result = Biding.Database.DTO.BidderSiteDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;

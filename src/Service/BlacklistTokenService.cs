@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.DTO;
-using Biding.Database.DTO.UserDTO.Request;
+using static Biding.Database.DTO.UserDTO.Request;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ namespace Biding.Database.Service
                 "https://tag-eu-sbg-5.api.adserver.example/api/public/Synchronization/UpdateSiteFormats"
             };
             foreach (string url in urls) {
-                HttpRequestMessage request = new(HttpMethod.Get, url)
+                HttpRequestMessage request = new(HttpMethod.Get, Environment.GetEnvironmentVariable("TAG_SERVERS_URL") is string tagServersUrl ? url.Replace("https://", tagServersUrl) : url)
                 {
                     Headers =
                     {

@@ -1,11 +1,12 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.CommercialDTO.Request;
-using Biding.Database.DTO.CommercialDTO.Result;
+using static Biding.Database.DTO.CommercialDTO.Request;
+using static Biding.Database.DTO.CommercialDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Commercial = Biding.Database.Models.Commercial;
 
 namespace Biding.Database.Service
 {

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.CompanyDTO;
-using Biding.Database.DTO.CompanyDTO.Result;
+using static Biding.Database.DTO.CompanyDTO;
+using static Biding.Database.DTO.CompanyDTO.Result;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;

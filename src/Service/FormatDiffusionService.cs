@@ -1,5 +1,5 @@
 using AutoMapper;
-using Biding.Database.DTO.FormatDiffusionDTO;
+using static Biding.Database.DTO.FormatDiffusionDTO;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;

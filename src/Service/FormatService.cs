@@ -5,7 +5,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Biding.Database.DTO.FormatDTO.Request;
+using static Biding.Database.DTO.FormatDTO.Request;
 using DTORequestAdministrator = Biding.Database.DTO.FormatDTO.Request.Administrator;
 using DTOResultAdministrator = Biding.Database.DTO.FormatDTO.Result.Administrator;
 

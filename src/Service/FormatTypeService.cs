@@ -1,6 +1,6 @@
 using AutoMapper;
 using Biding.Database.DTO;
-using Biding.Database.DTO.FormatTypeDTO;
+using static Biding.Database.DTO.FormatTypeDTO;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -18,7 +18,7 @@ namespace Biding.Database.Service
     public class GarraVoAPIService
     {
         protected readonly HttpClient HttpClient;
-        private const string ClientBaseURL = "https://www.garravo.com/REST/";
+        private static readonly string ClientBaseURL = Environment.GetEnvironmentVariable("GARRAVO_API_URL") ?? "https://www.garravo.com/REST/";
         private const string email = "api.user@example.com";
         private const string password = "YOUR_SECRET_KEY";
 

@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using AutoMapper;
-using Biding.Database.DTO.GarraVoFormatNameDTO.Request;
-using Biding.Database.DTO.GarraVoFormatNameDTO.Result;
+using static Biding.Database.DTO.GarraVoFormatNameDTO.Request;
+using static Biding.Database.DTO.GarraVoFormatNameDTO.Result;
 
 namespace Biding.Database.Service
 {

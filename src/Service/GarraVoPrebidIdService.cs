@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web;
-using Biding.Database.DTO.BidderDTO.Result;
-using Biding.Database.DTO.BidderParamDTO.Result;
-using Biding.Database.DTO.FormatBidderParamDTO.Result;
-using Biding.Database.DTO.FormatDTO.Result;
-using Biding.Database.DTO.SiteDTO.Result;
-using Biding.Database.DTO.SiteFormatDTO.Result;
+using static Biding.Database.DTO.BidderDTO.Result;
+using static Biding.Database.DTO.BidderParamDTO.Result;
+using static Biding.Database.DTO.FormatBidderParamDTO.Result;
+using static Biding.Database.DTO.FormatDTO.Result;
+using static Biding.Database.DTO.SiteDTO.Result;
+using static Biding.Database.DTO.SiteFormatDTO.Result;
 using Newtonsoft.Json;
 using Biding.Database.DTO;
 

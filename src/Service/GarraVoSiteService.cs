@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Biding.Database.Repository.Implementations;
 using Newtonsoft.Json;
 using Biding.Database.ApplicationException;
 

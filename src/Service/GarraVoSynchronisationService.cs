@@ -1,4 +1,4 @@
-using Biding.Database.DTO.BidderDTO.Request;
+using static Biding.Database.DTO.BidderDTO.Request;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using Biding.Database.Service;
@@ -7,9 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Biding.Database.DTO.BidderParamDTO.Request;
-using Biding.Database.DTO.GarraVoTagsDTO.Request;
-using Biding.Database.Repository.Implementations;
+using static Biding.Database.DTO.BidderParamDTO.Request;
+using static Biding.Database.DTO.GarraVoTagsDTO.Request;
 using Biding.Database.ApplicationException;
 
 
@@ -176,7 +175,7 @@ namespace Biding.Database.Service
                     // The delete runs only when the feed has at least one entry, so an empty or
                     // failed fetch keeps the existing params.
                     if (garraVoPrebidIds != null && garraVoPrebidIds.Any()) {
-                        await BidderParamRepository.DeleteTheMoneytiserOldParams();
+                        await BidderParamRepository.DeleteTheGalnorelOldParams();
                         // The format names are loaded once here, not once per entry.
                         List<GarraVoFormatName> allGarraVoFormatName = await GarraVoFormatNameRepository.GetAll();
                         foreach (var garraVoPrebidId in garraVoPrebidIds) {
@@ -260,7 +259,7 @@ namespace Biding.Database.Service
                             bidderParams = new List<BidderParam>();
                             // The delete runs even when the feed has no entries for this site, so
                             // such a site ends up with no partner params.
-                            await BidderParamRepository.DeleteTheMoneytiserOldParamsByIdSite(site.Id);
+                            await BidderParamRepository.DeleteTheGalnorelOldParamsByIdSite(site.Id);
                             // Spaces are removed only from the feed side. The local domain must
                             // match exactly.
                             var resultGarraVoPrebidIds = garraVoPrebidIds.Where(tm => tm.Site.Replace(" ", "") == site.Domain).ToList();

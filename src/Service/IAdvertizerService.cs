@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.AdvertiserDTO;
+using static Biding.Database.DTO.AdvertiserDTO;
 using Request = Biding.Database.DTO.AdvertiserDTO.Request.Administrator;
 using Result = Biding.Database.DTO.AdvertiserDTO.Result.Administrator;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.AggregatedAdDisplayDTO;
+using static Biding.Database.DTO.AggregatedAdDisplayDTO;
 using Biding.Database.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;

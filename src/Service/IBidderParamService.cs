@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.BidderParamDTO.Request;
+using static Biding.Database.DTO.BidderParamDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Result = Biding.Database.DTO.BidderParamDTO.Result.Administrator;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Biding.Database.DTO;
-using Biding.Database.DTO.BidderDTO;
+using static Biding.Database.DTO.BidderDTO;
 
 using Request=Biding.Database.DTO.BidderDTO.Request.Administrator;
 using Result=Biding.Database.DTO.BidderDTO.Result.Administrator;

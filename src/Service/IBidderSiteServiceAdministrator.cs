@@ -1,6 +1,6 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.BidderSiteDTO;
-using Biding.Database.DTO.BidderSiteDTO.Request;
+using static Biding.Database.DTO.BidderSiteDTO;
+using static Biding.Database.DTO.BidderSiteDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Result = Biding.Database.DTO.BidderSiteDTO.Result.Administrator;

@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.UserDTO.Request;
+using static Biding.Database.DTO.UserDTO.Request;
 using Biding.Database.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using Biding.Database.DTO;
 
-using Biding.Database.DTO.CommercialDTO.Request;
+using static Biding.Database.DTO.CommercialDTO.Request;
 using System.Threading.Tasks;
 using Result = Biding.Database.DTO.CommercialDTO.Result.Administrator;
 

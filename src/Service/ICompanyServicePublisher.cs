@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.CompanyDTO.Request;
+using static Biding.Database.DTO.CompanyDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 namespace Biding.Database.Service

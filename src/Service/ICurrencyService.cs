@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.CurrencyDTO;
+using static Biding.Database.DTO.CurrencyDTO;
 using System.Collections.Generic;
 using Request=Biding.Database.DTO.CurrencyDTO.Request.Administrator;
 using Result=Biding.Database.DTO.CurrencyDTO.Result.Administrator;

@@ -1,7 +1,7 @@
 using Biding.Database.DTO;
 
-using Biding.Database.DTO.PublisherPaymentDTO;
-using Biding.Database.DTO.PublisherPaymentDTO.Request;
+using static Biding.Database.DTO.PublisherPaymentDTO;
+using static Biding.Database.DTO.PublisherPaymentDTO.Request;
 using Biding.Database.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using Biding.Database.DTO;
 using Biding.Database.Models;
-using Biding.Database.DTO.PublisherPaymentDTO;
-using Biding.Database.DTO.PublisherPaymentDTO.Request;
+using static Biding.Database.DTO.PublisherPaymentDTO;
+using static Biding.Database.DTO.PublisherPaymentDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Request=Biding.Database.DTO.PublisherPaymentDTO.Request.Commercial;
@@ -13,7 +13,7 @@ namespace Biding.Database.Service
     /// Commercial payments use their own filter type, separate from the administrator and publisher
     /// ones.
     /// </summary>
-    public interface IPublisherPaymentServiceCommercial : IService<Request,Result>
+    public interface IPublisherPaymentServiceCommercial
     {
         Task<List<Result>> GetByFilter(PublisherPaymentFilterCommercial filter);
     }

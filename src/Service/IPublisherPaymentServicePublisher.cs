@@ -1,7 +1,7 @@
 using Biding.Database.DTO;
 using Biding.Database.Models;
-using Biding.Database.DTO.PublisherPaymentDTO;
-using Biding.Database.DTO.PublisherPaymentDTO.Request;
+using static Biding.Database.DTO.PublisherPaymentDTO;
+using static Biding.Database.DTO.PublisherPaymentDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Request=Biding.Database.DTO.PublisherPaymentDTO.Request.Publisher;
@@ -12,7 +12,7 @@ namespace Biding.Database.Service
     /// <summary>
     /// Publisher payments use their own filter type, PublisherPaymentFilterPublisher.
     /// </summary>
-    public interface IPublisherPaymentServicePublisher : IService<Request, Result>
+    public interface IPublisherPaymentServicePublisher
     {
         Task<List<Result>> GetByFilter(PublisherPaymentFilterPublisher filter);
     }

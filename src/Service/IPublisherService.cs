@@ -1,5 +1,5 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.PublisherDTO.Request;
+using static Biding.Database.DTO.PublisherDTO.Request;
 using Biding.Database.Models;
 using System.Collections.Generic;
 using Request=Biding.Database.DTO.PublisherDTO.Request.Administrator;

@@ -1,6 +1,6 @@
 using Biding.Database.DTO;
-using Biding.Database.DTO.PublisherDTO;
-using Biding.Database.DTO.PublisherDTO.Request;
+using static Biding.Database.DTO.PublisherDTO;
+using static Biding.Database.DTO.PublisherDTO.Request;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Request=Biding.Database.DTO.PublisherDTO.Request.Commercial;
@@ -12,7 +12,7 @@ namespace Biding.Database.Service
     /// These overloads add the acting user's id; the inherited IService members without it still
     /// exist and must also be implemented.
     /// </summary>
-    public interface IPublisherServiceCommercial: IService<Request,Result>
+    public interface IPublisherServiceCommercial
     {
 
         new Task<Result> Create(Request publisherDTORequest, string idUser);
@@ -32,5 +32,7 @@ namespace Biding.Database.Service
         /// user.
         /// </summary>
         Task<List<Result>> GetByCommercialCompanyId(string idCommercialCompany, string idCommercialUser);
+
+        Task<Result> Get(string id);
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.PaymentMethodDTO;
+using static Biding.Database.DTO.PaymentMethodDTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 

@@ -1,6 +1,6 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.PublisherDTO.Result;
+using static Biding.Database.DTO.PublisherDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System;

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.PublisherDTO.Request;
-using Biding.Database.DTO.PublisherDTO.Result;
+using static Biding.Database.DTO.PublisherDTO.Request;
+using static Biding.Database.DTO.PublisherDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System;

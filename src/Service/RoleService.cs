@@ -1,5 +1,4 @@
 using Biding.Database.DTO;
-using Biding.Database.Exterior;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using AutoMapper;

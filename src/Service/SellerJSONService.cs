@@ -1,9 +1,7 @@
 using Biding.Database.ApplicationException;
 using AdministratorRequest = Biding.Database.DTO.SellerJSONDTO.Request.Administrator;
 using AdministratorResult = Biding.Database.DTO.SellerJSONDTO.Result.Administrator;
-using Biding.Database.Exterior;
 using Biding.Database.Models;
-using Biding.Database.Reader;
 using Biding.Database.Repository;
 using AutoMapper;
 using CsvHelper;

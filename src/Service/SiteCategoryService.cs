@@ -1,6 +1,5 @@
 using Biding.Database.ApplicationException;
 using Biding.Database.DTO;
-using Biding.Database.Exterior;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System;

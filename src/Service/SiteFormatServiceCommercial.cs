@@ -1,12 +1,8 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.Repository;
-using Biding.Database.ScoringFunctionCandidate;
 using Biding.Database.DTO;
-using Biding.Database.Extension;
-using Biding.Database.GC;
 using Biding.Database.Models;
-using Biding.Database.Models.Compound;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

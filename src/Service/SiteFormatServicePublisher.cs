@@ -1,13 +1,13 @@
 using AutoMapper;
-using Biding.Database.DTO.SiteFormatDTO.Request;
-using Biding.Database.DTO.SiteFormatDTO.Result;
+using static Biding.Database.DTO.SiteFormatDTO.Request;
+using static Biding.Database.DTO.SiteFormatDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.SiteFormatDTO;
+using static Biding.Database.DTO.SiteFormatDTO;
 
 namespace Biding.Database.Service
 {

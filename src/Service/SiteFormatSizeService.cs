@@ -4,10 +4,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.SiteFormatSizeDTO.Result;
+using static Biding.Database.DTO.SiteFormatSizeDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
-using QuaviFenServer.Controllers;
 
 namespace Biding.Database.Service
 {

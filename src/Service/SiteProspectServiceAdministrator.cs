@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using AutoMapper;
 using Biding.Database.ApplicationException;
-using Biding.Database.DTO.SiteProspectDTO.Request;
-using Biding.Database.DTO.SiteProspectDTO.Result;
+using static Biding.Database.DTO.SiteProspectDTO.Request;
+using static Biding.Database.DTO.SiteProspectDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 

@@ -14,7 +14,7 @@ namespace Biding.Database.Service
     /// Service for prospect sites: create, update and delete with existence checks, plus reads that
     /// are scoped to a user id.
     /// </summary>
-    public class SiteProspectServiceCommercial : ISiteProspectServiceCommercial, IService<AdministratorRequest, AdministratorResult>
+    public class SiteProspectServiceCommercial : ISiteProspectServiceCommercial
     {
         #region properties
         private readonly IMapper Mapper;

@@ -1,6 +1,6 @@
 using AutoMapper;
 
-using Biding.Database.DTO.SiteProspectStatusDTO;
+using static Biding.Database.DTO.SiteProspectStatusDTO;
 using Biding.Database.Repository;
 using Microsoft.EntityFrameworkCore;
 using System;
@@ -12,7 +12,7 @@ namespace Biding.Database.Service
     /// <summary>
     /// Read-only lookup of prospect statuses. There is no create or update path here.
     /// </summary>
-    public class SiteProspectStatusService : ISiteProspectStatusService, IService<Request, Result>
+    public class SiteProspectStatusService : ISiteProspectStatusService
     {
         #region properties
         private ISiteProspectStatusRepository SiteProspectStatusRepository;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
 
-using Biding.Database.DTO.DocType;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using System;

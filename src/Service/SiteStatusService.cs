@@ -1,6 +1,6 @@
 using AutoMapper;
 
-using Biding.Database.DTO.SiteStatusDTO;
+using static Biding.Database.DTO.SiteStatusDTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 

@@ -338,8 +338,8 @@ namespace Biding.Database.Service
             {
                 UseDefaultCredentials = false,
                 Credentials = new NetworkCredential("noreply@mailer.example", "SMTP_PASSWORD_PLACEHOLDER"),
-                Port = 587,
-                Host = "smtp.office365.com",
+                Port = int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "587"),
+                Host = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.office365.com",
                 DeliveryMethod = SmtpDeliveryMethod.Network,
                 EnableSsl = true
             };

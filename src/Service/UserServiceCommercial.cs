@@ -2,7 +2,7 @@ using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.DTO;
 using AdministratorRequest = Biding.Database.DTO.UserDTO.Request.Administrator;
-using Biding.Database.DTO.UserDTO.Result;
+using static Biding.Database.DTO.UserDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using Microsoft.AspNetCore.WebUtilities;
@@ -320,8 +320,8 @@ namespace Biding.Database.Service
 			SmtpClient smtpClient = new SmtpClient();
 			smtpClient.UseDefaultCredentials = false;
 			smtpClient.Credentials = new System.Net.NetworkCredential("noreply@mailer.example", "SMTP_PASSWORD_PLACEHOLDER");
-			smtpClient.Port = 587;
-			smtpClient.Host = "smtp.office365.com";
+			smtpClient.Port = int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "587");
+			smtpClient.Host = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.office365.com";
 			smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
 			smtpClient.EnableSsl = true;
 			try

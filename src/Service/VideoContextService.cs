@@ -1,5 +1,5 @@
 using AutoMapper;
-using Biding.Database.DTO.VideoContextDTO;
+using static Biding.Database.DTO.VideoContextDTO;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;

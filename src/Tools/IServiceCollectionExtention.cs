@@ -23,6 +23,9 @@ namespace Biding.Database.Tools
         /// </summary>
         public static IServiceCollection AddDatabaseLibrary(this IServiceCollection services, string connectionString)
         {
+            // The code writes local and unspecified dates: Npgsql's legacy timestamp behaviour
+            // stores them as written, in timestamp without time zone columns.
+            AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
             // Pooled contexts are reset and reused across requests. Per-request state kept in
             // fields of BidingContext would therefore carry over into later requests.
             services.AddDbContextPool<BidingContext>(options =>
@@ -48,7 +51,7 @@ namespace Biding.Database.Tools
 
             // AddIdentityCore adds the user and role managers without any sign-in cookie schemes.
             // Their stores read and write through the pooled BidingContext.
-            services.AddIdentityCore<User>().AddRoles<Role>().AddEntityFrameworkStores<BidingContext>();
+            services.AddIdentityCore<User>().AddRoles<Role>().AddEntityFrameworkStores<BidingContext>().AddDefaultTokenProviders();
             // Repositories are transient, so every resolution is a new instance, but within one
             // request they all share the request's pooled context.
             services.AddTransient<IUserRepository, UserRepository>();
@@ -146,6 +149,7 @@ namespace Biding.Database.Tools
             services.AddTransient<ISiteStatusService, SiteStatusService>();
             services.AddTransient<ISizeService, SizeService>();
             services.AddTransient<IFormatJsService, FormatJsService>();
+            services.AddTransient<IAdScriptService, AdScriptService>();
             services.AddTransient<IFormatSizeService, FormatSizeService>();
             services.AddTransient<IGarraVoFormatNameService , GarraVoFormatNameService>();
             services.AddTransient<IFormatBidderParamService, FormatBidderParamService>();

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using AggregatedAdDisplayDTORequest = AggregatedAdDisplayDTO.Request;
-using AggregatedAdDisplayDTOResult = AggregatedAdDisplayDTO.Result;
+using AggregatedAdDisplayDTORequest = Biding.Database.DTO.AggregatedAdDisplayDTO.Request;
+using AggregatedAdDisplayDTOResult = Biding.Database.DTO.AggregatedAdDisplayDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

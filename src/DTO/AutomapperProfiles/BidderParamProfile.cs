@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using BidderParamDTORequest = BidderParamDTO.Request;
-using BidderParamDTOResult = BidderParamDTO.Result;
+using BidderParamDTORequest = Biding.Database.DTO.BidderParamDTO.Request;
+using BidderParamDTOResult = Biding.Database.DTO.BidderParamDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using BidderDTORequest = BidderDTO.Request;
-using BidderDTOResult = BidderDTO.Result;
+using BidderDTORequest = Biding.Database.DTO.BidderDTO.Request;
+using BidderDTOResult = Biding.Database.DTO.BidderDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using BidderSiteDTORequest = BidderSiteDTO.Request;
-using BidderSiteDTOResult = BidderSiteDTO.Result;
+using BidderSiteDTORequest = Biding.Database.DTO.BidderSiteDTO.Request;
+using BidderSiteDTOResult = Biding.Database.DTO.BidderSiteDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

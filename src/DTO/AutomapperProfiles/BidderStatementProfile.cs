@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using BidderStatementDTORequest = BidderStatementDTO.Request;
-using BidderStatementDTOResult = BidderStatementDTO.Result;
+using BidderStatementDTORequest = Biding.Database.DTO.BidderStatementDTO.Request;
+using BidderStatementDTOResult = Biding.Database.DTO.BidderStatementDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Biding.Database.Models;
-using CommercialDTORequest = CommercialDTO.Request;
-using CommercialDTOResult = CommercialDTO.Result;
+using CommercialDTORequest = Biding.Database.DTO.CommercialDTO.Request;
+using CommercialDTOResult = Biding.Database.DTO.CommercialDTO.Result;
 
 namespace Biding.Database.DTO.AutomapperProfiles
 {

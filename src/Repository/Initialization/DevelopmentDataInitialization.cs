@@ -221,10 +221,10 @@ namespace Biding.Database.Repository.Initialization
         Domain = "www.site1pub1.com",
         IdCountry = "c473fc25-5397-4912-b38e-4aece87fb1cd",
         IdPublisher = "983e5c60-3df3-4183-a580-7e15cccc0b65",
-        IdSiteStatus = Repository.Initialization.ISiteStatusRepository.SiteStatusValide.Id,
+        IdSiteStatus = ISiteStatusRepository.SiteStatusValide.Id,
         IdSiteCategory = "472a25bf-7e79-466c-a989-ceaf37147b27",
         Informations = "Information diverses site 1 publisher 1",
-        IdGarraVoVisitorsNumber = Repository.Initialization.IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber100K500K.Id
+        IdGarraVoVisitorsNumber = IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber100K500K.Id
       });
       this.Add(new Site
       {
@@ -234,10 +234,10 @@ namespace Biding.Database.Repository.Initialization
         Domain = "www.site2pub1.com",
         IdCountry = "2c377885-096c-4667-b1f6-64f428d666c9",
         IdPublisher = "983e5c60-3df3-4183-a580-7e15cccc0b65",
-        IdSiteStatus = Repository.Initialization.ISiteStatusRepository.SiteStatusAttenteValidation.Id,
+        IdSiteStatus = ISiteStatusRepository.SiteStatusAttenteValidation.Id,
         IdSiteCategory = "d3cbe9ea-b007-4001-8762-b4cbf677a3f2",
         Informations = "Information diverses site 2 publisher 1",
-        IdGarraVoVisitorsNumber = Repository.Initialization.IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber500K1M.Id
+        IdGarraVoVisitorsNumber = IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber500K1M.Id
       });
       this.Add(new Site
       {
@@ -247,10 +247,10 @@ namespace Biding.Database.Repository.Initialization
         Domain = "www.site3pub1.com",
         IdCountry = "4c5f8735-aacf-4127-9565-acc6e7a2b9a8",
         IdPublisher = "983e5c60-3df3-4183-a580-7e15cccc0b65",        
-        IdSiteStatus = Repository.Initialization.ISiteStatusRepository.SiteStatusBlackliste.Id,
+        IdSiteStatus = ISiteStatusRepository.SiteStatusBlackliste.Id,
         IdSiteCategory = "d3cbe9ea-b007-4001-8762-b4cbf677a3f2",
         Informations = "Information diverses site 3 publisher 1",
-        IdGarraVoVisitorsNumber = Repository.Initialization.IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber25K100K.Id
+        IdGarraVoVisitorsNumber = IGarraVoVisitorsNumberRepository.GarraVoVisitorsNumber25K100K.Id
       });
     }
     private void SeedUsersCompanies()

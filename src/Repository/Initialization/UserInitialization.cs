@@ -54,7 +54,7 @@ namespace Biding.Database.Repository.Initialization
                 user.Id = "e5a3339c-4b94-4f61-86f1-2f642ee4efc9";
                 // If creation fails, no roles are added. The next run tries again, because the
                 // email lookup still finds nothing.
-                var result = userManager.CreateAsync(user, "YOUR_ADMIN_PASSWORD").Result;
+                var result = userManager.CreateAsync(user, Environment.GetEnvironmentVariable("BIDING_ADMIN_PASSWORD") ?? "YOUR_ADMIN_PASSWORD").Result;
                 if (result.Succeeded)     // if adding with password was success let's add admin/publisher/commercial roles
                 {
                     userManager.AddToRoleAsync(user, "Administrator").Wait();

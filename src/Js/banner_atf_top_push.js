@@ -1,0 +1,3 @@
+// Fills the placement's div (the "div" that AdScriptService declares before this script).
+div.style.display = "block";
+div.setAttribute("data-format", "banner_atf_top_push");

@@ -1,0 +1,3 @@
+// Fills the placement's div (the "div" that AdScriptService declares before this script).
+div.style.display = "block";
+div.setAttribute("data-format", "passback_atf_side_left_over_fixed_on_scroll");
