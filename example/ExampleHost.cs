@@ -33,7 +33,7 @@ namespace Biding.Database.Example
             services.AddDataProtection();
             services.AddSingleton(ftpPublicSiteSettings ?? new FTPPublicSiteSettings
             {
-                Url = Environment.GetEnvironmentVariable("BIDING_FTP_URL") ?? "ftp://127.0.0.1:2121/",
+                Url = Environment.GetEnvironmentVariable("BIDING_FTP_URL") ?? "ftp://127.0.0.1:2121",
                 Login = Environment.GetEnvironmentVariable("BIDING_FTP_LOGIN") ?? "sellers",
                 Password = Environment.GetEnvironmentVariable("BIDING_FTP_PASSWORD") ?? "sellers"
             });

@@ -80,9 +80,9 @@ namespace Biding.Database.Service
             };
             BidderRepository = bidderRepository;
 
-            // This call is not awaited, so the constructor returns before the company and
-            // advertiser rows are guaranteed to exist.
-            AdvertiserRepository.CreateIfNotExist(GarraVoCompany, GarraVoAdvertiser);
+            // Waited for, so the company and advertiser rows exist before the shared pooled
+            // context serves the caller's next query.
+            AdvertiserRepository.CreateIfNotExist(GarraVoCompany, GarraVoAdvertiser).Wait();
         }
 
 

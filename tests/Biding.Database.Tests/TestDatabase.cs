@@ -25,6 +25,10 @@ namespace Biding.Database.Tests
 
         private static ServiceProvider Create()
         {
+            // No test reaches a host off this machine: HTTP to any other name goes to a closed local port.
+            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
+            Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:9");
+            Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
             var builder = new NpgsqlConnectionStringBuilder(
                 Environment.GetEnvironmentVariable("BIDING_TEST_CONNECTION_STRING") ?? ExampleHost.DefaultConnectionString);
             builder.Database = "biding_test_" + DateTime.UtcNow.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N").Substring(0, 6);
