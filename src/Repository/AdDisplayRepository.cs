@@ -514,10 +514,10 @@ namespace Biding.Database.Repository
                             IdCommercial = c.Id,
                             IdBidder = b.Id,
                             IdAdvertiser = a.Id,
-                            PublisherMargePercentage = p.MargePercentage,
-                            CommercialMargePercentage = c.MargePercentage,
-                            AdvertiserMargePercentage = a.MargePercentage,
-                            BidderMargePercentage = b.MargePercentage,
+                            PublisherMargePercentage = (decimal?)p.MargePercentage ?? 0m,
+                            CommercialMargePercentage = (decimal?)c.MargePercentage ?? 0m,
+                            AdvertiserMargePercentage = (decimal?)a.MargePercentage ?? 0m,
+                            BidderMargePercentage = (decimal?)b.MargePercentage ?? 0m,
                         };
             var result = await query.FirstOrDefaultAsync();
 

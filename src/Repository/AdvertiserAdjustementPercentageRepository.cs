@@ -189,14 +189,15 @@ namespace Biding.Database.Repository
                 var requestBuilder = Context
                     .AdvertiserAdjustementPercentages
                     .Join(Context.Sites, x => x.IdSite, s => s.Id, (x, s) => new di<AdvertiserAdjustementPercentage, Site>(x, s))
+                    // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
+                    .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()));
 
-                // ForEachAsync runs the query once just to fill the name fields on the tracked
-                // entities. The query at the return runs again, and tracking hands back those same
-                // instances, so the names set here reach the caller.
-                await requestBuilder.ForEachAsync(r =>
+                // The name fields are filled on the loaded entities; the return enumerates again over
+                // those same instances, so the names reach the caller.
+                requestBuilder.ToList().ForEach(r =>
                 {
                     // The advertiser name comes from the company joined on the site's IdCompany,
                     // and the bidder name from the company joined on the advertiser's IdCompany. A
@@ -206,7 +207,7 @@ namespace Biding.Database.Repository
                     r.a.NameBidder = r.subbc?.Name;
                 });
 
-                return await requestBuilder.Select(r => r.a).ToListAsync();
+                return requestBuilder.Select(r => r.a).ToList();
             }
             catch (Exception e)
             {
@@ -228,12 +229,14 @@ namespace Biding.Database.Repository
             {
                 var requestBuilder = Context.AdvertiserAdjustementPercentages
                       .Join(Context.Sites, x => x.IdSite, s => s.Id, (x, s) => new di<AdvertiserAdjustementPercentage, Site>(x, s))
+                      // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
+                      .ToList()
                       .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                       .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                       .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
                       .Where(x => x.a.Id == id);
 
-                await requestBuilder.ForEachAsync(r =>
+                requestBuilder.ToList().ForEach(r =>
                 {
                     r.a.NameAdvertiser = r.subadvc?.Name;
                     r.a.NameSite = r.s.Domain;
@@ -242,7 +245,7 @@ namespace Biding.Database.Repository
 
                 // Returns null when no adjustment has this id, or when its site no longer exists
                 // because of the inner join.
-                return await requestBuilder.Select(r => r.a).FirstOrDefaultAsync();
+                return requestBuilder.Select(r => r.a).FirstOrDefault();
 
             }
             catch (Exception e)
@@ -302,6 +305,8 @@ namespace Biding.Database.Repository
                 var requestBuilder = Context
                     .AdvertiserAdjustementPercentages
                     .Join(Context.Sites, x => x.IdSite, s => s.Id, (x, s) => new di<AdvertiserAdjustementPercentage, Site>(x, s))
+                    // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
+                    .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
@@ -310,14 +315,14 @@ namespace Biding.Database.Repository
                     .Where(x => x.a.IdSite == idSite)
                     .Where(x => x.a.IdBidder == idBidder);
 
-                await requestBuilder.ForEachAsync(r =>
+                requestBuilder.ToList().ForEach(r =>
                 {
                     r.a.NameAdvertiser = r.subadvc?.Name;
                     r.a.NameSite = r.s.Domain;
                     r.a.NameBidder = r.subbc?.Name;
                 });
 
-                return await requestBuilder.Select(r => r.a).ToListAsync();
+                return requestBuilder.Select(r => r.a).ToList();
             }
             catch (Exception e)
             {
@@ -336,6 +341,8 @@ namespace Biding.Database.Repository
                 var requestBuilder = Context
                     .AdvertiserAdjustementPercentages
                     .Join(Context.Sites, x => x.IdSite, s => s.Id, (x, s) => new di<AdvertiserAdjustementPercentage, Site>(x, s))
+                    // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
+                    .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
@@ -343,14 +350,14 @@ namespace Biding.Database.Repository
                     .Where(x => x.a.IdAdvertiser == idAdvertiser)
                     .Where(x => x.a.IdSite == idSite);
 
-                await requestBuilder.ForEachAsync(r =>
+                requestBuilder.ToList().ForEach(r =>
                 {
                     r.a.NameAdvertiser = r.subadvc?.Name;
                     r.a.NameSite = r.s.Domain;
                     r.a.NameBidder = r.subbc?.Name;
                 });
 
-                return await requestBuilder.Select(r => r.a).ToListAsync();
+                return requestBuilder.Select(r => r.a).ToList();
             }
             catch (Exception e)
             {
@@ -371,6 +378,8 @@ namespace Biding.Database.Repository
                 var requestBuilder = Context
                     .AdvertiserAdjustementPercentages
                     .Join(Context.Sites, x => x.IdSite, s => s.Id, (x, s) => new di<AdvertiserAdjustementPercentage, Site>(x, s))
+                    // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
+                    .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
                     .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
@@ -391,12 +400,11 @@ namespace Biding.Database.Repository
                     requestBuilder = requestBuilder.Where(a => filter.IdSite == a.aap.IdSite);
                 if (!string.IsNullOrEmpty(filter.IdPublisher))
                     requestBuilder = requestBuilder.Where(a => filter.IdPublisher == a.s.IdPublisher);
-                // An adjustment with no advertiser has a null subadv, so these advertiser-based
-                // conditions depend on how the provider translates a null member access.
+                // An adjustment with no advertiser has a null subadv, read as a null IdDSP.
                 if (filter.IdDSPAdvertiser != null && filter.IdDSPAdvertiser.Count > 0)
-                    requestBuilder = requestBuilder.Where(a => filter.IdDSPAdvertiser.Contains(a.subadv.IdDSP));
+                    requestBuilder = requestBuilder.Where(a => filter.IdDSPAdvertiser.Contains(a.subadv?.IdDSP));
                 if (filter.IdDSPAdvertiserDisable != null && filter.IdDSPAdvertiserDisable.Count > 0)
-                    requestBuilder = requestBuilder.Where(a => !filter.IdDSPAdvertiserDisable.Contains(a.subadv.IdDSP));
+                    requestBuilder = requestBuilder.Where(a => !filter.IdDSPAdvertiserDisable.Contains(a.subadv?.IdDSP));
                 if (filter.IDAPubDisable != null && filter.IDAPubDisable.Count > 0)
                     requestBuilder = requestBuilder.Where(a => !filter.IDAPubDisable.Contains(a.s.IdPublisher));
                 if (filter.IDSitesDisable != null && filter.IDSitesDisable.Count > 0)
@@ -405,7 +413,7 @@ namespace Biding.Database.Repository
 
                 requestBuilder = requestBuilder.OrderByDescending(a => a.aap.Day.Date);
                 // Only the adjustment is kept; the joined rows served only for filtering.
-                var result = (await requestBuilder.ToListAsync()).Select(r => r.aap).ToList();
+                var result = requestBuilder.ToList().Select(r => r.aap).ToList();
                 // from and to are row indexes, with to exclusive. For example, from = 20 and to =
                 // 40 skips 20 rows and returns the next 20. If either is -1, every matching row is
                 // returned. Paging happens in memory after the whole filtered, date-descending

@@ -72,9 +72,11 @@ namespace Biding.Database.Repository
             // As in GetByDatesAndSiteAndFormat, the range is checked against the site format
             // creation date and the site and format filters run in memory.
             var result = await (from aad in Context.AggregatedAdDisplays
-                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                join sf in Context.SiteFormats.Include(s => s.Site.Company).Include(s => s.Format) on aad.IdSiteFormat equals sf.Id
+                                join b in Context.Bidders on aad.IdBidder equals b.Id into bs
+                                from b in bs.DefaultIfEmpty()
                                 where sf.CreationDate.Date >= filter.BeginDateTime.Date && sf.CreationDate.Date <= filter.EndDateTime.Date
-                                select new { aad, sf }).ToListAsync();
+                                select new { aad, sf, b }).ToListAsync();
 
             // Unlike GetByDatesAndSiteAndFormat, an empty string here still filters; only null
             // skips it.
@@ -84,22 +86,37 @@ namespace Biding.Database.Repository
             if (result != null && filter.IdFormat != null)
                 result = result.Where(r => r.sf.IdFormat == filter.IdFormat).ToList();
 
-            // The bidder comes from the first user of the publisher company; navigation properties
-            // are read without an Include, so they are filled only if already tracked by the
-            // context.
-            return result == null ? null : result.Select(result => (result.aad, result.sf.Site, result.sf.Format, result.sf.Site.Company.Users.FirstOrDefault().Bidder, result.sf, result.sf.Site.Company)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
+            // A user id (the publisher report's) keeps the sites of its company, when the user
+            // belongs to that company.
+            if (result != null && filter.IdUser != null)
+            {
+                bool member = await Context.UserCompanies.AnyAsync(uc => uc.IdUser == filter.IdUser && uc.IdCompany == filter.IdCompany);
+                result = result.Where(r => member && r.sf.Site.IdCompany == filter.IdCompany).ToList();
+            }
+
+            // The bidder is the aggregate's own; site, format and publisher company come with the
+            // site format.
+            return result == null ? null : result.Select(result => (result.aad, result.sf.Site, result.sf.Format, result.b, result.sf, result.sf.Site.Company)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }
 
         public async Task<List<(AggregatedAdDisplay aggregatedAdDisplay, SiteFormat siteFormat, Publisher publisher, Company publisherCompany, Site site, Format format, Bidder bidder, (Company bidderCompany, Commercial commercial, Company commercialCompany) commercial)>> GetForGenerateDiplayStats(DateTime beginDate, DateTime endDate)
         {
             var result = await (from aad in Context.AggregatedAdDisplays
-                                join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
+                                join sf in Context.SiteFormats.Include(s => s.Site.Company).Include(s => s.Format) on aad.IdSiteFormat equals sf.Id
+                                join p in Context.Publishers on sf.Site.IdPublisher equals p.Id into ps
+                                from p in ps.DefaultIfEmpty()
+                                join b in Context.Bidders on aad.IdBidder equals b.Id into bs
+                                from b in bs.DefaultIfEmpty()
+                                join c in Context.Commercials on p.IdCommercial equals c.Id into cs
+                                from c in cs.DefaultIfEmpty()
+                                join cc in Context.Companies on c.IdCompany equals cc.Id into ccs
+                                from cc in ccs.DefaultIfEmpty()
                                 where sf.CreationDate.Date >= beginDate.Date && sf.CreationDate.Date <= endDate.Date
-                                select new { aad, sf }).ToListAsync();
+                                select new { aad, sf, p, b, c, cc }).ToListAsync();
 
             // The publisher company appears twice, in the publisherCompany and bidderCompany
             // slots.
-            var results = result.Select(result => (result.aad, result.sf, result.sf.Site.Company.Publisher, result.sf.Site.Company, result.sf.Site, result.sf.Format, result.sf.Site.Company.Users.FirstOrDefault().Bidder, (result.sf.Site.Company, result.sf.Site.Company.Commercial, result.sf.Site.Company.Commercial.Company))).ToList();
+            var results = result.Select(result => (result.aad, result.sf, result.p, result.sf.Site.Company, result.sf.Site, result.sf.Format, result.b, (result.sf.Site.Company, result.c, result.cc))).ToList();
 
             return results == null ? null : results.OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }

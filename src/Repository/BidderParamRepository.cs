@@ -184,9 +184,9 @@ namespace Biding.Database.Repository
         public async Task<bool> BidderParamExistBySiteAndPrebidNameAndGarraVoFormatName(string domainName, string prebidName, string garraVoFormatName)
         {
             // The format name is resolved through the format name repository's list, and its
-            // stored Name is what the query compares.
+            // stored Name is what the query compares; an unknown name has no setting.
             GarraVoFormatName garraVoFormatNameObj = (await GarraVoFormatNameRepository.GetAll()).Find(fn => fn.Name == garraVoFormatName);
-            return await Context.BidderParams.Where(bp =>
+            return garraVoFormatNameObj != null && await Context.BidderParams.Where(bp =>
                    bp.DomainName == domainName &&
                    bp.PrebidBidderName == prebidName &&
                    bp.GarraVoFormatName == garraVoFormatNameObj.Name &&

@@ -146,29 +146,28 @@ namespace Biding.Database.Repository
         public override async Task<List<BidderSite>> GetAll()
         {
 
-            var e = Context.BidderSites
+            var e = await Context.BidderSites
                 .Join(Context.Sites, bs => bs.IdSite, s => s.Id, (bs, s) => new { bs, s })
-                .Join(Context.Companies, fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c });
+                .Join(Context.Bidders.Join(Context.Companies, b => b.IdCompany, c => c.Id, (b, c) => new { b.Id, c.Name }), fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c }).ToListAsync();
 
-            // The joined rows are tracked by Context, so the names set here stay on the same
-            // entity instances returned by the second query below. The join is an inner join, so
-            // links whose site or bidder (matched against Companies) is absent are left out.
-            await e.ForEachAsync(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });
+            // The join is an inner join, so links whose site or bidder (with its company) is absent
+            // are left out.
+            e.ForEach(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });
 
-            return await e.Select(r => r.bs).ToListAsync();
+            return e.Select(r => r.bs).ToList();
         }
 
         public override async Task<BidderSite> GetById(string id)
         {
-            var e = Context.BidderSites
+            var e = await Context.BidderSites
                 .Join(Context.Sites, bs => bs.IdSite, s => s.Id, (bs, s) => new { bs, s })
-                .Join(Context.Companies, fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c });
+                .Join(Context.Bidders.Join(Context.Companies, b => b.IdCompany, c => c.Id, (b, c) => new { b.Id, c.Name }), fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c }).ToListAsync();
 
-            await e.ForEachAsync(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });
+            e.ForEach(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });
 
             // The full join is enumerated once to fill the names before filtering by id, so the
             // cost grows with the whole table, not with one row.
-            return await e.Select(r => r.bs).FirstOrDefaultAsync(u => u.Id == id);
+            return e.Select(r => r.bs).FirstOrDefault(u => u.Id == id);
         }
 
         public async Task<List<BidderSite>> GetByIdSite(string idSite)
@@ -176,7 +175,7 @@ namespace Biding.Database.Repository
             var e = await Context.BidderSites
                 .Where(bs => bs.IdSite == idSite)
                 .Join(Context.Sites, bs => bs.IdSite, s => s.Id, (bs, s) => new { bs, s })
-                .Join(Context.Companies, fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c })
+                .Join(Context.Bidders.Join(Context.Companies, b => b.IdCompany, c => c.Id, (b, c) => new { b.Id, c.Name }), fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c })
                 .ToListAsync();
 
             e.ForEach(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });
@@ -191,7 +190,7 @@ namespace Biding.Database.Repository
             var e = await Context.BidderSites
                 .Where(bs => bs.IdBidder == idBidder)
                 .Join(Context.Sites, bs => bs.IdSite, s => s.Id, (bs, s) => new { bs, s })
-                .Join(Context.Companies, fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c })
+                .Join(Context.Bidders.Join(Context.Companies, b => b.IdCompany, c => c.Id, (b, c) => new { b.Id, c.Name }), fs => fs.bs.IdBidder, c => c.Id, (fs, c) => new { fs.bs, fs.s, c })
                 .ToListAsync();
 
             e.ForEach(r => { r.bs.SiteName = r.s.Name; r.bs.BidderName = r.c.Name; });

@@ -42,8 +42,8 @@ namespace Biding.Database.Repository
                 x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                  cpm => 100,
-                  cy => 100,
+                  cpm => cpm.c.IdCountry,
+                  cy => cy.Id,
                   (cpm1, c) => new { com = cpm1.cms, c = cpm1.c, pc=cpm1.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), (x, y) => new { 
                                                          c = x.c, 
@@ -62,8 +62,7 @@ namespace Biding.Database.Repository
                                                          }).ToList());
         }
         /// <summary>
-        /// Same joins as GetAll; FirstOrDefault keeps the first row of the country pairing, or null
-        /// when no match.
+        /// Same joins as GetAll; null when no match.
         /// </summary>
         public async override Task<Commercial> GetById(string id)
         {
@@ -79,8 +78,8 @@ namespace Biding.Database.Repository
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                cpm => 100,
-                  cy => 100,
+                cpm => cpm.c.IdCountry,
+                  cy => cy.Id,
                   (cpm1, c) => new { com = cpm1.cms, c = cpm1.c, pc = cpm1.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), (x, y) => new { 
                                                          c = x.c, 
@@ -111,8 +110,8 @@ namespace Biding.Database.Repository
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                cpm => 100,
-                  cy => 100,
+                cpm => cpm.c.IdCountry,
+                  cy => cy.Id,
                   (cpm1, c) => new { com = cpm1.cms, c = cpm1.c, pc = cpm1.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), (x, y) => new { 
                                                          c = x.c, 
@@ -143,8 +142,8 @@ namespace Biding.Database.Repository
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                cpm => 100,
-                  cy => 100,
+                cpm => cpm.c.IdCountry,
+                  cy => cy.Id,
                   (cpm1, c) => new { com = cpm1.cms, c = cpm1.c, pc = cpm1.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), (x, y) => new { 
                                                          c = x.c, 
@@ -309,8 +308,7 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// Lists the commercials created by the given user, with the same joins and the country
-        /// pairing described for GetAll.
+        /// Lists the commercials created by the given user, with the same joins as GetAll.
         /// </summary>
         public async Task<List<Commercial>> GetByUserId(string id)
         {
@@ -326,8 +324,8 @@ namespace Biding.Database.Repository
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                  x => 100,
-                  y => 100,
+                  x => x.c.IdCountry,
+                  y => y.Id,
                   (x, c) => new { com = x.cms, c = x.c, pc=x.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), 
                 (x, y) => new { c = x.c, com = x.com, pc = x.pc, co = y})
@@ -358,8 +356,8 @@ namespace Biding.Database.Repository
                 .SelectMany(x=> x.pc.DefaultIfEmpty(),
                 (x, y) => new { c = x.c, cms = x.cms, pc = y })
                 .GroupJoin(Context.Countries,
-                cpm => 100,
-                  cy => 100,
+                cpm => cpm.c.IdCountry,
+                  cy => cy.Id,
                   (cpm1, c) => new { com = cpm1.cms, c = cpm1.c, pc = cpm1.pc, co = c })
                 .SelectMany(x => x.co.DefaultIfEmpty(), (x, y) => new { 
                                                          c = x.c, 

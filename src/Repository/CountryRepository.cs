@@ -137,9 +137,8 @@ namespace Biding.Database.Repository
         /// <returns></returns>
         public async Task<Country> GetByAlpha2ISOCode(string Alpha2ISOCode)
         {
-            // First throws InvalidOperationException when no country has this code; the comparison
-            // is exact.
-            return Context.Countries.Where(c => c.Alpha2ISOCode == Alpha2ISOCode).First();
+            // Null when no country has this code; the comparison is exact.
+            return Context.Countries.Where(c => c.Alpha2ISOCode == Alpha2ISOCode).FirstOrDefault();
         }
     }
 }

@@ -423,6 +423,14 @@ namespace Biding.Database.Repository
                 {
                     select = select.Where(req => req.d.IdFormat == filter.IdFormat);
                 }
+                if (!string.IsNullOrEmpty(filter.IdSiteFormat))
+                {
+                    select = select.Where(req => req.d.IdSiteFormat == filter.IdSiteFormat);
+                }
+                if (filter.IdBidders is not null && filter.IdBidders.Any())
+                {
+                    select = select.Where(req => filter.IdBidders.Contains(req.d.IdBidder));
+                }
                 if (filter.IdPublishers is not null && filter.IdPublishers.Any())
                 {
                     select = select.Where(req => filter.IdPublishers.Contains(req.p.Id));

@@ -21,8 +21,8 @@ namespace Biding.Database.Repository
         public override async Task<FormatBidderParam> Save(FormatBidderParam entity)
         {
             var formatBidderParam = entity;
-            var result = await Context.FormatBidderParams.AddAsync(entity);
-            if (result.State == EntityState.Added)
+            var result = Exist(entity.Id) ? Context.FormatBidderParams.Update(entity) : await Context.FormatBidderParams.AddAsync(entity);
+            if (result.State is EntityState.Added or EntityState.Modified)
             {
                 // Only exactly one written row counts as success; any other count returns null and
                 // skips all tag handling.

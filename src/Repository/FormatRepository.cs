@@ -31,13 +31,12 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// The name is set on the loaded format without a null check, so an id the base lookup does
-        /// not find cannot be returned as null here.
+        /// An id the base lookup does not find returns null.
         /// </summary>
         public override async Task<Format> GetById(string id)
         {
             Format format = await base.GetById(id);
-            format.VideoContextName = IVideoContextRepository.VideoContextList.Where(v => v.Id == format.IdVideoContext)?.FirstOrDefault()?.Name;
+            format?.VideoContextName = IVideoContextRepository.VideoContextList.Where(v => v.Id == format.IdVideoContext)?.FirstOrDefault()?.Name;
 
             return format;
         }

@@ -25,6 +25,8 @@ namespace Biding.Database.Repository
 
         Task<Publisher> GetByIdAndCommercialUserId(string id, string commercialUserId);
 
+        Task<Publisher> GetByCompanyIdAndCommercialUserId(string idPublisherCompany, string idCommercialUser);
+
         Task<List<Publisher>> GetAllByCommercialUserId(string commercialUserId);
 
         /// <summary>

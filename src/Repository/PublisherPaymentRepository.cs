@@ -28,6 +28,8 @@ namespace Biding.Database.Repository
         {
             if (IsValid(entity))
             {
+                // The reads join on the company of the payment's commercial.
+                entity.IdCompanyCommercial ??= Context.Commercials.Where(c => c.Id == entity.IdCommercial).Select(c => c.IdCompany).FirstOrDefault();
                 EntityEntry resultEntity;
                 if (string.IsNullOrEmpty(entity.Id))
                 {
@@ -62,7 +64,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public virtual async Task<List<PublisherPayment>> GetAll()
         {
-            var queryable = from pp in dbSet
+            var queryable = from pp in dbSet.AsTracking()
                             join s in Context.Sites on pp.IdSite equals s.Id
                             join cp in Context.Companies on s.IdCompany equals cp.Id
                             join cc in Context.Companies on pp.IdCompanyCommercial equals cc.Id
@@ -92,7 +94,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public override async Task<PublisherPayment> GetById(string id)
         {
-            var queryable = from pp in dbSet
+            var queryable = from pp in dbSet.AsTracking()
                             join s in Context.Sites on pp.IdSite equals s.Id
                             join cp in Context.Companies on s.IdCompany equals cp.Id
                             join cc in Context.Companies on pp.IdCompanyCommercial equals cc.Id
@@ -285,6 +287,8 @@ namespace Biding.Database.Repository
                             join s in Context.Sites on pp.IdSite equals s.Id
                             join cp in Context.Companies on s.IdCompany equals cp.Id
                             join cc in Context.Companies on pp.IdCompanyCommercial equals cc.Id
+                            // Only the sites of the companies the user belongs to.
+                            where Context.UserCompanies.Any(uc => uc.IdUser == filter.IdUser && uc.IdCompany == cp.Id)
                             select new { pp, s, cp, cc };
 
             var lines = await queryable
@@ -304,7 +308,7 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// Always restricted to one commercial company; only the optional publisher filter applies
+        /// Always restricted to the user's commercial companies; only the optional publisher filter applies
         /// beyond that.
         /// </summary>
         public async Task<List<PublisherPayment>> GetByFilter(PublisherPaymentFilterCommercial filter)
@@ -321,12 +325,12 @@ namespace Biding.Database.Repository
                 payments = payments.Where(pp => queryTemp.Any(siteId => siteId == pp.IdSite));
             }
 
-            // A null CommercialId matches no row, so the result is empty.
+            // Only the commercial companies the user belongs to.
             var queryable = from pp in payments
                             join s in Context.Sites on pp.IdSite equals s.Id
                             join cp in Context.Companies on s.IdCompany equals cp.Id
                             join cc in Context.Companies on pp.IdCompanyCommercial equals cc.Id
-                            where cc.Id == filter.CommercialId
+                            where Context.UserCompanies.Any(uc => uc.IdUser == filter.IdUser && uc.IdCompany == cc.Id)
                             select new { pp, s, cp, cc };
 
             var lines = await queryable

@@ -181,7 +181,7 @@ namespace Biding.Database.Repository
         /// </summary>
         public override async Task<Publisher> GetById(string id)
         {
-            // Each GroupJoin followed by FirstOrDefault acts as a left join. A missing company,
+            // Each GroupJoin with DefaultIfEmpty acts as a left join. A missing company,
             // parent company or country therefore gives null names instead of dropping the
             // publisher.
             var result = await Context.Publishers
@@ -189,16 +189,16 @@ namespace Biding.Database.Repository
                 .GroupJoin(Context.Companies,
                     p => p.IdCompany,
                     c => c.Id,
-                    (p, companyList) => new {p, c = companyList.FirstOrDefault()})
+                    (p, companyList) => new {p, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, c) => new {x.p, c})
                 .GroupJoin(Context.Companies,
                     pc => pc.c.IdParentCompany,
                     co => co.Id,
-                    (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
+                    (pc, companyList) => new {pc.p, pc.c, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, pc) => new {x.p, x.c, pc})
                 .GroupJoin(Context.Countries,
                     pcc => pcc.c.IdCountry,
                     ctr => ctr.Id,
                     (pcc, countryList) =>
-                        new {p = pcc.p, c = pcc.c, pc = pcc.pc, co = countryList.FirstOrDefault()})
+                        new {pcc.p, pcc.c, pcc.pc, countryList}).SelectMany(x => x.countryList.DefaultIfEmpty(), (x, co) => new {x.p, x.c, x.pc, co})
                 .Select(res => new
                 {
                     Id = res.p.Id, IdCompany = res.p.IdCompany, CreatedAt = res.p.CreationDate,
@@ -251,16 +251,16 @@ namespace Biding.Database.Repository
                 .GroupJoin(Context.Companies,
                     p => p.IdCompany,
                     c => c.Id,
-                    (p, companyList) => new {p, c = companyList.FirstOrDefault()})
+                    (p, companyList) => new {p, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, c) => new {x.p, c})
                 .GroupJoin(Context.Companies,
                     pc => pc.c.IdParentCompany,
                     co => co.Id,
-                    (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
+                    (pc, companyList) => new {pc.p, pc.c, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, pc) => new {x.p, x.c, pc})
                 .GroupJoin(Context.Countries,
                     pcc => pcc.c.IdCountry,
                     ctr => ctr.Id,
                     (pcc, countryList) =>
-                        new {p = pcc.p, c = pcc.c, pc = pcc.pc, co = countryList.FirstOrDefault()})
+                        new {pcc.p, pcc.c, pcc.pc, countryList}).SelectMany(x => x.countryList.DefaultIfEmpty(), (x, co) => new {x.p, x.c, x.pc, co})
                 .Select(res => new Publisher()
                 {
                     Id = res.p.Id, IdCompany = res.p.IdCompany, CreationDate = res.p.CreationDate,
@@ -294,16 +294,16 @@ namespace Biding.Database.Repository
                 .GroupJoin(Context.Companies,
                     p => p.IdCompany,
                     c => c.Id,
-                    (p, companyList) => new {p, c = companyList.FirstOrDefault()})
+                    (p, companyList) => new {p, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, c) => new {x.p, c})
                 .GroupJoin(Context.Companies,
                     pc => pc.c.IdParentCompany,
                     co => co.Id,
-                    (pc, companyList) => new {p = pc.p, c = pc.c, pc = companyList.FirstOrDefault()})
+                    (pc, companyList) => new {pc.p, pc.c, companyList}).SelectMany(x => x.companyList.DefaultIfEmpty(), (x, pc) => new {x.p, x.c, pc})
                 .GroupJoin(Context.Countries,
                     pcc => pcc.c.IdCountry,
                     ctr => ctr.Id,
                     (pcc, countryList) =>
-                        new {p = pcc.p, c = pcc.c, pc = pcc.pc, co = countryList.FirstOrDefault()})
+                        new {pcc.p, pcc.c, pcc.pc, countryList}).SelectMany(x => x.countryList.DefaultIfEmpty(), (x, co) => new {x.p, x.c, x.pc, co})
                 .Where(res => res.c.Name.ToLower().Contains(name))            
                 .Select(res => new Publisher()
                 {

@@ -85,11 +85,29 @@ namespace Biding.Database.Repository
                         SellerId = Guid.NewGuid().ToString(),
                         SellerType = Biding.Database.Enumerations.SellerTypeEnum.PUBLISHER
                     };
-                    // Saved through the base repository, not the local context created above.
-                    await Save(newSellersSellerJSON);
+                    // Saved through the base repository, not the local context created above, so a
+                    // site save does not publish sellers.json.
+                    await base.Save(newSellersSellerJSON);
                 }
 
             }
+        }
+        /// <summary>
+        /// Saves the entry, then publishes sellers.json again.
+        /// </summary>
+        public override async Task<SellersSellerJSON> Save(SellersSellerJSON entity)
+        {
+            var saved = await base.Save(entity);
+            await GenerateNewSellerJSON();
+            return saved;
+        }
+        /// <summary>
+        /// Deletes the entry, then publishes sellers.json again.
+        /// </summary>
+        public override async Task Delete(string id)
+        {
+            await base.Delete(id);
+            await GenerateNewSellerJSON();
         }
         /// <summary>
         /// Builds the sellers.json document from the first seller header record, all seller entries

@@ -106,12 +106,11 @@ namespace Biding.Database.Service
         }
 
         /// <summary>
-        /// The repository check runs synchronously; the method is async only to match the Task
-        /// signature.
+        /// Looks the token string up among the stored tokens.
         /// </summary>
         public async Task<bool> TokenExist(string token)
         {
-            return BlacklistTokenRepository.Exist(token);
+            return await BlacklistTokenRepository.TokenExist(token);
         }
 
         /// <summary>

@@ -123,7 +123,11 @@ namespace Biding.Database.Service
                                                     Param = bidDTO.Params,
                                                     IdGarraVoFormatName = firstResult.Id,
                                                     Active = true,
-                                                    IdGarraVoSite = garraVoPrebidId.SiteId
+                                                    IdGarraVoSite = garraVoPrebidId.SiteId,
+                                                    // Read back by the existence check above.
+                                                    DomainName = garraVoPrebidId.Site,
+                                                    PrebidBidderName = bidDTO.Bidder,
+                                                    GarraVoFormatName = garraVoPrebidId.Format
                                                 };
                                                 // Save must fill in bidderParam.Id, because the
                                                 // format links below use it as their foreign key.

@@ -263,9 +263,7 @@ namespace Biding.Database.Service
                     400);
             }
 
-            // The company id is passed to the same repository lookup that Get uses with a
-            // publisher id.
-            var publisher = await PublisherRepository.GetByIdAndCommercialUserId(companyId, idCommercialUser);
+            var publisher = await PublisherRepository.GetByCompanyIdAndCommercialUserId(companyId, idCommercialUser);
             return Mapper.Map<DTO.PublisherDTO.Result.Commercial>(publisher);
         }
 

@@ -376,9 +376,8 @@ namespace Biding.Database.Service
             {
                 throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
             }
-            // The lookup goes through the publisher repository with the user id first and the site
-            // id second.
-            var site = await PublisherRepository.GetByUserIdAndId(userId, id);
+            // The site, when the user belongs to the company of its publisher.
+            var site = await SiteRepository.GetById(id, userId);
 
             // There is no null check, so the result is whatever the mapper returns for a null
             // source.

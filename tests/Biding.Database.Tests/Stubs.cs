@@ -10,7 +10,7 @@ namespace Biding.Database.Tests
     /// </summary>
     public static class Stubs
     {
-        private static readonly string StubsDir = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs"));
+        private static readonly string StubsDir = Path.GetFullPath(Path.Combine(SourceDir(), "../../stubs"));
         private static readonly List<Process> processes = new List<Process>();
         private static readonly Lazy<string> http = new Lazy<string>(StartHttp);
         private static readonly Lazy<string> smtp = new Lazy<string>(StartSmtp);
@@ -86,6 +86,8 @@ namespace Biding.Database.Tests
             Directory.CreateDirectory(dir);
             return dir;
         }
+
+        private static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string path = "") => Path.GetDirectoryName(path);
 
         private static int FreePort()
         {

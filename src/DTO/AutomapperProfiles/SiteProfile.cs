@@ -75,4 +75,40 @@ namespace Biding.Database.DTO.AutomapperProfiles
         }
     }
 
+    /// <summary>
+    /// Request maps copy matching members onto the site. Result maps to each audience fill the
+    /// linked records through resolvers, one service lookup per resolved member.
+    /// </summary>
+    public class SiteProfile : Profile
+    {
+        public SiteProfile()
+        {
+            CreateMap<SiteDTO.Request.Publisher, Site>();
+            CreateMap<SiteDTO.Request.Commercial, Site>();
+            CreateMap<SiteDTO.Request.Administrator, Site>();
+            // AdScript has no stored source.
+            CreateMap<Site, SiteDTO.Result.Publisher>()
+                .ForMember(dest => dest.Country, opt => opt.MapFrom<SiteCountryResolverPublisher>())
+                .ForMember(dest => dest.SiteCategory, opt => opt.MapFrom<SiteSiteCategoryResolverPublisher>())
+                .ForMember(dest => dest.SiteStatus, opt => opt.MapFrom<SiteSiteStatusResolverPublisher>())
+                .ForMember(dest => dest.Deletable, opt => opt.MapFrom<SiteProfileDeletableResolver>())
+                .ForMember(dest => dest.AdScript, opt => opt.Ignore())
+                ;
+            CreateMap<Site, SiteDTO.Result.Commercial>()
+                .ForMember(dest => dest.Publisher, opt => opt.MapFrom<SitePublisherResolverCommercial>())
+                .ForMember(dest => dest.Country, opt => opt.MapFrom<SiteCountryResolverCommercial>())
+                .ForMember(dest => dest.SiteCategory, opt => opt.MapFrom<SiteSiteCategoryResolverCommercial>())
+                .ForMember(dest => dest.SiteStatus, opt => opt.MapFrom<SiteSiteStatusResolverCommercial>())
+                ;
+            // Deletable has no resolver for this view and stays false.
+            CreateMap<Site, SiteDTO.Result.Administrator>()
+                .ForMember(dest => dest.Publisher, opt => opt.MapFrom<SitePublisherResolverAdministrator>())
+                .ForMember(dest => dest.Country, opt => opt.MapFrom<SiteCountryResolverAdministrator>())
+                .ForMember(dest => dest.SiteCategory, opt => opt.MapFrom<SiteSiteCategoryResolverAdministrator>())
+                .ForMember(dest => dest.SiteStatus, opt => opt.MapFrom<SiteSiteStatusResolverAdministrator>())
+                .ForMember(dest => dest.garraVoVisitorsNumber, opt => opt.MapFrom<SiteGarraVoVisitorsNumberResolverAdministrator>())
+                .ForMember(dest => dest.Deletable, opt => opt.Ignore())
+                ;
+        }
+    }
 }

@@ -27,6 +27,7 @@ namespace Biding.Database.Repository.Initialization
       // company.
       this.SeedSiteCategories();
       this.SeedPaymentMethods();
+      this.SeedCountries().Wait();
       this.SeedCompanies();
       this.SeedPublishers();
       this.SeedSites();

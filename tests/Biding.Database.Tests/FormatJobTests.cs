@@ -1,0 +1,296 @@
+using Biding.Database.ApplicationException;
+using Biding.Database.DTO;
+using Biding.Database.Models;
+using Biding.Database.Repository;
+using Biding.Database.Service;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Biding.Database.Tests
+{
+    public class FormatJobTests
+    {
+        private static string Unique(string name) => name + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        internal static FormatDTO.Request.Administrator NewFormat(string name, string idFormatJs = null) => new FormatDTO.Request.Administrator
+        {
+            Name = name,
+            Informations = "info",
+            MargePercentage = 15,
+            IdFormatType = IFormatTypeRepository.FormatTypeDisplay.Id,
+            IdFormatDiffusion = IFormatDiffusionRepository.FormatDiffusionDesktop.Id,
+            IdVideoContext = IVideoContextRepository.VideoContextOutstream.Id,
+            IdFormatJs = idFormatJs,
+            IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id,
+            Active = true,
+            DemoWidth = 300,
+            DemoHeight = 250
+        };
+
+        internal static async Task<PublisherDTO.Result.Administrator> NewPublisher(IServiceScope scope) =>
+            await scope.Get<IPublisherService>().Create(new PublisherDTO.Request.Administrator
+            {
+                Active = true,
+                MargePercentage = 20,
+                Company = new CompanyDTO.Request.Administrator { Name = Unique("publisher"), City = "Paris" }
+            });
+
+        internal static async Task<string> NewSite(IServiceScope scope, string idPublisher)
+        {
+            var site = new Site { Id = Guid.NewGuid().ToString(), IdPublisher = idPublisher, Name = Unique("site"), Domain = "http://" + Guid.NewGuid().ToString("N") + ".example", Active = true, CreationDate = DateTime.UtcNow, ModificationDate = DateTime.UtcNow };
+            var context = scope.Get<BidingContext>();
+            context.Sites.Add(site);
+            await context.SaveChangesAsync();
+            return site.Id;
+        }
+
+        internal static BidderDTO.Request.Administrator NewBidderRequest() => new BidderDTO.Request.Administrator
+        {
+            PrebidName = Unique("prebid").Replace(" ", ""),
+            Active = true,
+            MargePercentage = 10,
+            Company = new CompanyDTO.Request.Administrator { Name = Unique("bidder"), City = "Paris" }
+        };
+
+        internal static async Task<BidderDTO.Result.Administrator> NewBidder(IServiceScope scope) => await scope.Get<IBidderService>().Create(NewBidderRequest());
+
+        internal static BidderParamDTO.Request.Administrator NewParam(string idBidder, string idSite, string param) => new BidderParamDTO.Request.Administrator
+        {
+            IdBidder = idBidder,
+            IdSite = idSite,
+            Param = param,
+            IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id,
+            IdFormatDiffusion = IFormatDiffusionRepository.FormatDiffusionDesktop.Id,
+            Active = true
+        };
+
+        [Fact]
+        public async Task J11_BidderParamsCrudAndLookups()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IBidderParamService>();
+            var publisher = await NewPublisher(scope);
+            var site = await NewSite(scope, publisher.Id);
+            var bidder = await NewBidder(scope);
+            var format = await scope.Get<IFormatService>().Create(NewFormat(Unique("bp format")));
+            var a = await service.Create(NewParam(bidder.Id, site, "{\"placementId\":1}"));
+            var b = await service.Create(NewParam(bidder.Id, site, "{\"placementId\":2}"));
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, a.GarraVoFormatName.Name);
+            Assert.Equal("Desktop", a.FormatDiffusion.Name);
+            Assert.Equal("{\"placementId\":2}", scope.Get<BidingContext>().BidderParams.Single(p => p.Id == b.Id).Param);
+            Assert.Equal("{\"placementId\":1}", (await service.Get(a.Id)).Param);
+
+            var byPublisher = await service.GetByPublisherId(publisher.Id);
+            Assert.Equal(2, byPublisher.Count);
+            Assert.All(byPublisher, p => Assert.Equal(bidder.Company.Name, p.BidderName));
+            await scope.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = format.Id, IdBidderParam = a.Id });
+            Assert.Equal(a.Id, Assert.Single(await service.GetByFormatId(format.Id)).Id);
+            var notIn = await service.GetBidderParamsNotInFormat(format.Id);
+            Assert.Contains(notIn, p => p.Id == b.Id);
+            Assert.DoesNotContain(notIn, p => p.Id == a.Id);
+            Assert.Contains(await service.GetAllWithInactivesByFilter(new BidderParamFilter()), p => p.Id == b.Id);
+
+            var change = NewParam(bidder.Id, site, "{\"placementId\":3}");
+            change.Id = b.Id;
+            change.Active = false;
+            await service.Update(change);
+            Assert.False(scope.Get<BidingContext>().BidderParams.Single(p => p.Id == b.Id).Active);
+
+            // A new scope, as the next request: the links created above stay tracked by this one.
+            using var next = TestDatabase.Scope();
+            service = next.Get<IBidderParamService>();
+            await service.Delete(a.Id);
+            Assert.Null(await service.Get(a.Id));
+            Assert.False(next.Get<BidingContext>().FormatBidderParams.Any(l => l.IdBidderParam == a.Id));
+
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(a.Id))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.BIDDER_NOT_FOUND.Code, (await Assert.ThrowsAnyAsync<CommonException>(() => service.Create(NewParam(Guid.NewGuid().ToString(), site, "{}")))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J14_BidderSiteLinks()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IBidderSiteServiceAdministrator>();
+            var site = await NewSite(scope, (await NewPublisher(scope)).Id);
+            var siteName = scope.Get<BidingContext>().Sites.Single(s => s.Id == site).Name;
+            var bidder = await NewBidder(scope);
+            var other = await NewBidder(scope);
+            // Creating a bidder links it to every site.
+            var links = await service.GetByIdSite(site);
+            Assert.Equal(new[] { bidder.Company.Name, other.Company.Name }.OrderBy(n => n), links.Select(l => l.BidderName));
+            Assert.All(links, l => Assert.Equal(siteName, l.SiteName));
+            var generated = links.Single(l => l.IdBidder == other.Id);
+            await service.Delete(generated.Id);
+            Assert.False(scope.Get<BidingContext>().BidderSites.Any(l => l.Id == generated.Id));
+
+            var created = await service.Create(new BidderSiteDTO.Request.Administrator { IdSite = site, IdBidder = other.Id, Active = true });
+            var got = await service.Get(created.Id);
+            Assert.Equal(other.Company.Name, got.BidderName);
+            Assert.Equal(siteName, got.SiteName);
+            Assert.Contains(await service.GetAll(), l => l.Id == created.Id);
+            Assert.Contains(await service.GetByIdBidder(other.Id), l => l.Id == created.Id && l.SiteName == siteName);
+            await service.Update(new BidderSiteDTO.Request.Administrator { Id = created.Id, IdSite = site, IdBidder = other.Id, Active = false });
+            Assert.False(scope.Get<BidingContext>().BidderSites.Single(l => l.Id == created.Id).Active);
+
+            Assert.Equal(ErrorCodes.SITE_NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(new BidderSiteDTO.Request.Administrator { IdBidder = other.Id }))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(generated.Id))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J35_FormatBidderParamLinks()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IFormatBidderParamService>();
+            var site = await NewSite(scope, (await NewPublisher(scope)).Id);
+            var bidder = await NewBidder(scope);
+            var f1 = await scope.Get<IFormatService>().Create(NewFormat(Unique("link a")));
+            var f2 = await scope.Get<IFormatService>().Create(NewFormat(Unique("link b")));
+            var param = await scope.Get<IBidderParamService>().Create(NewParam(bidder.Id, site, "{}"));
+            var l1 = await service.Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
+            var l2 = await service.Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f2.Id, IdBidderParam = param.Id });
+            Assert.Equal(f1.Id, (await service.Get(l1.Id)).IdFormat);
+            Assert.Equal(l2.Id, (await service.GetByFormatIdAndBidderParamId(f2.Id, param.Id)).Id);
+            Assert.Equal(2, (await service.GetByBidderParamId(param.Id)).Count);
+            Assert.Equal(2, scope.Get<BidingContext>().FormatBidderParams.Count(l => l.IdBidderParam == param.Id));
+
+            var duplicate = new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id };
+            Assert.Equal("Ce format a déjà ce bidder param.", Assert.Single(await service.GetModelError(duplicate)).Message);
+            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(duplicate))).ErrorCode.Code);
+
+            using var next = TestDatabase.Scope();
+            service = next.Get<IFormatBidderParamService>();
+            var f3 = await next.Get<IFormatService>().Create(NewFormat(Unique("link c")));
+            Assert.Equal(f3.Id, (await service.Update(new FormatBidderParamDTO.Request.Administrator { Id = l2.Id, IdFormat = f3.Id, IdBidderParam = param.Id })).IdFormat);
+            Assert.Equal(f3.Id, next.Get<BidingContext>().FormatBidderParams.Single(l => l.Id == l2.Id).IdFormat);
+            await service.Delete(l1.Id);
+            Assert.Null(await service.Get(l1.Id));
+            Assert.Empty(await service.GetModelError(duplicate));
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(l1.Id))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.GetByFormatIdAndBidderParamId(f1.Id, ""))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J38_FormatScriptsCrud()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IFormatJsService>();
+            var name = Unique("script");
+            var a = await service.Create(new FormatJsDTO.Request.Administrator { Name = name + " a", Informations = "i", DemoLink = "demo" });
+            var b = await service.Create(new FormatJsDTO.Request.Administrator { Name = name + " b" });
+            Assert.Equal(name + " a", (await service.Get(a.Id)).Name);
+            Assert.Contains(await service.GetAll(), s => s.Id == b.Id);
+            Assert.Equal("demo", scope.Get<BidingContext>().FormatJs.Single(s => s.Id == a.Id).DemoLink);
+
+            var updated = await service.Update(new FormatJsDTO.Request.Administrator { Id = a.Id, Name = name + " c", DemoLink = "demo2" });
+            Assert.Equal(name + " c", updated.Name);
+            Assert.Equal("demo2", scope.Get<BidingContext>().FormatJs.Single(s => s.Id == a.Id).DemoLink);
+
+            await service.Delete(b.Id);
+            Assert.Null(await service.Get(b.Id));
+            Assert.False(scope.Get<BidingContext>().FormatJs.Any(s => s.Id == b.Id));
+
+            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(new FormatJsDTO.Request.Administrator { Id = a.Id }))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(""))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J39_FormatsCrudAndFilter()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IFormatService>();
+            var name = Unique("format");
+            var js = IFormatJsRepository.fixedBloc.Id;
+            var a = await service.Create(NewFormat(name + " a", js));
+            var b = await service.Create(NewFormat(name + " b"));
+            Assert.Equal(name + " a", a.Name);
+            Assert.Equal("Display", a.FormatType.Name);
+            Assert.Equal("Desktop", a.FormatDiffusion.Name);
+            Assert.Equal(js, a.FormatJs.Id);
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, a.GarraVoFormatName.Name);
+            var got = await service.Get(a.Id);
+            Assert.Equal("Outstream", got.VideoContextName);
+            Assert.Equal(15, scope.Get<BidingContext>().Formats.Single(f => f.Id == a.Id).MargePercentage);
+            Assert.Contains(await service.GetAll(), f => f.Id == b.Id && f.VideoContextName == "Outstream");
+
+            var filtered = await service.GetByFilter(new FormatFilter { IdFormats = new List<string> { a.Id, b.Id }, IdFormatJSs = new List<string> { js } });
+            Assert.Equal(a.Id, Assert.Single(filtered).Id);
+            Assert.Equal(2, (await service.GetByFilter(new FormatFilter { IdFormats = new List<string> { a.Id, b.Id } })).Count);
+
+            var change = NewFormat(name + " z");
+            change.Id = b.Id;
+            change.MargePercentage = 30;
+            Assert.Equal(name + " z", (await service.Update(change)).Name);
+            Assert.Equal(30, scope.Get<BidingContext>().Formats.Single(f => f.Id == b.Id).MargePercentage);
+
+            await service.Delete(b.Id);
+            Assert.False(scope.Get<BidingContext>().Formats.Any(f => f.Id == b.Id));
+            Assert.Null(await service.Get(b.Id));
+
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Update(change))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
+            var again = NewFormat(name);
+            again.Id = a.Id;
+            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(again))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J40_J41_CommercialAndPublisherReadFormats()
+        {
+            using var scope = TestDatabase.Scope();
+            var name = Unique("readable");
+            var a = await scope.Get<IFormatService>().Create(NewFormat(name + " a"));
+            await scope.Get<IFormatService>().Create(NewFormat(name + " b"));
+
+            var commercial = scope.Get<IFormatServiceCommercial>();
+            Assert.Equal(2, (await commercial.GetByName(name)).Count);
+            var c = await commercial.Get(a.Id);
+            Assert.Equal("Display", c.FormatType.Name);
+            Assert.Equal("Desktop", c.FormatDiffusion.Name);
+            Assert.Equal("Outstream", c.VideoContextName);
+            Assert.Contains(await commercial.GetAll(), f => f.Id == a.Id);
+            Assert.Null(await commercial.Get(Guid.NewGuid().ToString()));
+            await Assert.ThrowsAsync<NotSupportedException>(() => commercial.Create(new FormatDTO.Request.Commercial { Name = name }));
+
+            var publisher = scope.Get<IFormatServicePublisher>();
+            Assert.Equal(2, (await publisher.GetByName(name)).Count);
+            var p = await publisher.Get(a.Id);
+            Assert.Equal("Display", p.FormatType.Name);
+            Assert.Equal("Outstream", p.VideoContextName);
+            Assert.Contains(await publisher.GetAll(), f => f.Id == a.Id);
+            Assert.Null(await publisher.Get(Guid.NewGuid().ToString()));
+            await Assert.ThrowsAsync<NotSupportedException>(() => publisher.Delete(a.Id));
+        }
+
+        [Fact]
+        public async Task J42_FormatSizesCrudAndDuplicateCheck()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IFormatSizeService>();
+            var format = await scope.Get<IFormatService>().Create(NewFormat(Unique("sized")));
+            var sizes = (await scope.Get<ISizeService>().GetAll()).Take(3).ToList();
+            var a = await service.Create(new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[0].Id, IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id });
+            var b = await service.Create(new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[1].Id });
+            Assert.Equal(sizes[0].Width, a.Size.Width);
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, a.GarraVoFormatName.Name);
+            Assert.Equal(2, (await service.GetByFormatId(format.Id)).Count);
+            Assert.Equal(2, scope.Get<BidingContext>().FormatSizes.Count(fs => fs.IdFormat == format.Id));
+
+            var duplicate = new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[0].Id };
+            var error = Assert.Single(await service.GetModelError(duplicate));
+            Assert.Equal($"La taille {sizes[0].Width}x{sizes[0].Height} existe déjà pour ce format", error.Message);
+            duplicate.Id = a.Id;
+            Assert.Empty(await service.GetModelError(duplicate));
+            Assert.Equal(new[] { "IdFormat", "IdSize" }, (await service.GetModelError(new FormatSizeDTO.Request.Administrator())).Select(e => e.Key));
+
+            await service.Update(new FormatSizeDTO.Request.Administrator { Id = b.Id, IdFormat = format.Id, IdSize = sizes[2].Id });
+            Assert.Equal(sizes[2].Id, scope.Get<BidingContext>().FormatSizes.Single(fs => fs.Id == b.Id).IdSize);
+            await service.Delete(b.Id);
+            Assert.Null(await service.Get(b.Id));
+            Assert.Single(await service.GetByFormatId(format.Id));
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.PARAMETER_NULL.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.GetByFormatId(""))).ErrorCode.Code);
+        }
+    }
+}

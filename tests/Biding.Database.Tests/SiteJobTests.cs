@@ -1,0 +1,529 @@
+using Biding.Database.ApplicationException;
+using Biding.Database.DTO;
+using Biding.Database.Models;
+using Biding.Database.Repository;
+using Biding.Database.Service;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Biding.Database.Tests
+{
+    public class SiteJobTests
+    {
+        private static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private static async Task<User> NewUser(IServiceScope scope)
+        {
+            var name = Unique("user");
+            var user = new User { UserName = name, Email = name + "@example.com" };
+            Assert.True((await scope.Get<UserManager<User>>().CreateAsync(user, "Pass-word-2026")).Succeeded);
+            return user;
+        }
+
+        private static SiteProspectDTO.Request.Administrator NewProspect(string name, string idUser, string idStatus) => new SiteProspectDTO.Request.Administrator
+        {
+            Name = name,
+            Domain = name + ".example",
+            IdUser = idUser,
+            IdSiteProspectStatus = idStatus,
+            LastMail = DateTime.UtcNow,
+            ContactFirstName = "Ann"
+        };
+
+        private static async Task<T> Throws<T>(ErrorCode code, Func<Task> call) where T : CommonException
+        {
+            var e = await Assert.ThrowsAnyAsync<T>(call);
+            Assert.Equal(code.Code, e.ErrorCode.Code);
+            return e;
+        }
+
+        internal static SiteDTO.Request.Administrator NewSite(string idCompany, string domain = null, string adsTxt = null) => new SiteDTO.Request.Administrator
+        {
+            IdCompany = idCompany,
+            Name = Unique("site"),
+            Domain = "http://" + (domain ?? Guid.NewGuid().ToString("N") + ".example"),
+            AdsTxtContent = adsTxt,
+            IdSiteStatus = ISiteStatusRepository.SiteStatusAttenteValidation.Id
+        };
+
+        [Fact]
+        public async Task J78_SitesCrudWithSellersLineBidderLinksAndAdsTxt()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteService>();
+            var db = scope.Get<BidingContext>();
+            var publisher = await FormatJobTests.NewPublisher(scope);
+            var (domain, dir) = Stubs.SiteServer();
+            File.WriteAllText(Path.Combine(dir, "ads.txt"), "a.example, 1, DIRECT\nb.example, 2, RESELLER\n");
+            var a = await service.Create(NewSite(publisher.Company.Id, domain, "a.example,1,DIRECT\nB.example, 2, reseller\nc.example, 3, DIRECT"));
+            Assert.Equal(publisher.Id, a.IdPublisher);
+            Assert.Equal(publisher.Id, a.Publisher.Id);
+            Assert.Equal(30, a.TagRefreshDelaySeconds);
+            var stored = db.Sites.Single(s => s.Id == a.Id);
+            Assert.Equal(0, stored.AdsTxt);
+            Assert.Equal("c.example, 3, DIRECT", stored.AdsTxtMissingContent);
+
+            var bidder = await FormatJobTests.NewBidder(scope);
+            var b = await service.Create(NewSite(publisher.Company.Id));
+            var host = new Uri(b.Domain).Host;
+            Assert.Equal(b.Name, db.SellersSellerJSONs.Single(l => l.Domain == host).Name);
+            Assert.True(db.BidderSites.Any(l => l.IdSite == b.Id && l.IdBidder == bidder.Id && l.Active));
+            Assert.Equal(1, db.Sites.Single(s => s.Id == b.Id).AdsTxt);
+
+            Assert.Equal("c.example, 3, DIRECT", (await service.Get(a.Id)).AdsTxtMissingContent);
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetByPublisherId(publisher.Id)).Select(s => s.Id).OrderBy(i => i));
+            Assert.Contains(await service.GetAll(), s => s.Id == b.Id);
+            Assert.True(await service.DomainNameExist(b.Domain));
+            Assert.False(await service.DomainNameExist(b.Domain + "x"));
+            Assert.Equal(b.Id, (await service.GetByDomainName(b.Domain)).Id);
+
+            File.AppendAllText(Path.Combine(dir, "ads.txt"), "c.example, 3, DIRECT\n");
+            var change = NewSite(publisher.Company.Id, domain, "a.example,1,DIRECT\nc.example, 3, DIRECT");
+            change.Id = a.Id;
+            change.Name = a.Name;
+            change.IdSiteStatus = ISiteStatusRepository.SiteStatusValide.Id;
+            await service.Update(change);
+            stored = db.Sites.Single(s => s.Id == a.Id);
+            Assert.Equal(1, stored.AdsTxt);
+            Assert.Equal("", stored.AdsTxtMissingContent);
+            var filter = new SiteFilter { IdPublishers = new List<string> { publisher.Id }, IdSiteStatus = new List<string> { ISiteStatusRepository.SiteStatusValide.Id } };
+            Assert.Equal(a.Id, Assert.Single(await service.GetByFilter(filter)).Id);
+
+            await scope.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = a.Id, IdFormat = (await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("f")))).Id, Active = true });
+            await Throws<ServiceException>(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id));
+            await service.Delete(b.Id);
+            Assert.Null(await service.Get(b.Id));
+            Assert.False(db.BidderSites.Any(l => l.IdSite == b.Id));
+
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            var again = NewSite(publisher.Company.Id);
+            again.Id = a.Id;
+            await Throws<ServiceException>(ErrorCodes.ALREADY_EXIST, () => service.Create(again));
+            var company = await scope.Get<ICompanyService>().Create(new CompanyDTO.Request.Administrator { Name = Unique("no publisher"), City = "Paris" });
+            await Throws<ServiceException>(ErrorCodes.PUBLISHER_NOT_FOUND, () => service.Create(NewSite(company.Id)));
+        }
+
+        [Fact]
+        public async Task J79_AdsTxtRebuiltForEverySiteAndChecked()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteService>();
+            var db = scope.Get<BidingContext>();
+            var publisher = await FormatJobTests.NewPublisher(scope);
+            var bidderLine = Unique("bidder") + ".example, 77, DIRECT";
+            var (domain, dir) = Stubs.SiteServer();
+            var validDto = NewSite(publisher.Company.Id, domain, "own.example, 1, DIRECT");
+            validDto.IdSiteStatus = ISiteStatusRepository.SiteStatusValide.Id;
+            var valid = await service.Create(validDto);
+            var waiting = await service.Create(NewSite(publisher.Company.Id, null, "keep.example, 5, DIRECT"));
+            var empty = await service.Create(NewSite(publisher.Company.Id));
+            var sellerId = db.SellersSellerJSONs.Single(l => l.Domain == new Uri(empty.Domain).Host).SellerId;
+            var bidder = FormatJobTests.NewBidderRequest();
+            bidder.AdsTxtContent = bidderLine;
+            await scope.Get<IBidderService>().Create(bidder);
+
+            await service.UpdateAllAdsTxtContent();
+
+            var lines = db.Sites.Single(s => s.Id == valid.Id).AdsTxtContent.Split('\n');
+            Assert.Equal("own.example, 1, DIRECT", lines[0]);
+            Assert.Contains("managerdomain=adsmanager.example", lines);
+            Assert.Contains(bidderLine, lines);
+            Assert.Equal("keep.example, 5, DIRECT", db.Sites.Single(s => s.Id == waiting.Id).AdsTxtContent);
+            var full = db.Sites.Single(s => s.Id == empty.Id).AdsTxtContent.Split('\n');
+            Assert.Equal(new[] { "managerdomain=adsmanager.example", "adsmanager.example," + sellerId + ",DIRECT" }, full.Take(2));
+            Assert.Contains(bidderLine, full);
+            // The site's server still serves only its own line.
+            Assert.Equal(0, db.Sites.Single(s => s.Id == valid.Id).AdsTxt);
+            Assert.Contains(bidderLine, db.Sites.Single(s => s.Id == valid.Id).AdsTxtMissingContent);
+
+            File.WriteAllText(Path.Combine(dir, "ads.txt"), string.Join("\n", lines));
+            await service.CheckAdsTxt(valid.Id);
+            Assert.Equal(1, db.Sites.Single(s => s.Id == valid.Id).AdsTxt);
+            await Throws<CommonException>(ErrorCodes.SITE_NOT_FOUND, () => service.CheckAdsTxt(Guid.NewGuid().ToString()));
+        }
+
+        internal static async Task Insert(IServiceScope scope, params Entity[] rows)
+        {
+            var db = scope.Get<BidingContext>();
+            foreach (var row in rows)
+            {
+                row.Id = Guid.NewGuid().ToString();
+                row.CreationDate = row.ModificationDate = DateTime.UtcNow;
+                db.Add(row);
+            }
+            await db.SaveChangesAsync();
+            db.ChangeTracker.Clear();
+        }
+
+        [Fact]
+        public async Task J80_CommercialSeesSitesOfItsPublishersAndSetsItsMargin()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteServiceCommercial>();
+            var publisher = await FormatJobTests.NewPublisher(scope);
+            var a = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
+            var b = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
+            var commercial = await NewUser(scope);
+            var stranger = await NewUser(scope);
+            var commercialCompany = Guid.NewGuid().ToString();
+            // The commercial links are written by no job of the library.
+            await Insert(scope, new CommercialUserByCompany { IdCompany = publisher.Company.Id, IdUser = commercial.Id },
+                new CommercialCompanyPublisher { IdPublisher = publisher.Company.Id, IdCommercialCompany = commercialCompany, IdUser = commercial.Id });
+
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, commercial.Id)).Select(s => s.Id).OrderBy(i => i));
+            Assert.Null(await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, stranger.Id));
+            var got = await service.GetByIdAndCommercialUserId(a.Id, commercial.Id);
+            Assert.Equal(a.Domain, got.Domain);
+            Assert.Equal(publisher.Id, got.Publisher.Id);
+            Assert.Null(await service.GetByIdAndCommercialUserId(a.Id, stranger.Id));
+            Assert.Equal(2, (await service.GetByCommercialCompanyIdAndCommercialUserId(commercialCompany, commercial.Id)).Count);
+            Assert.Empty(await service.GetByCommercialCompanyIdAndCommercialUserId(commercialCompany, stranger.Id));
+            Assert.True(await service.DomainContains(new Uri(b.Domain).Host.Substring(0, 20)));
+
+            Assert.Equal(12.5m, (await service.Update(new SiteDTO.Request.Commercial { Id = a.Id, CommercialMarge = 12.5m })).CommercialMarge);
+            var stored = scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id);
+            Assert.Equal(12.5m, stored.CommercialMarge);
+            Assert.Equal(a.Name, stored.Name);
+            await service.CheckAdsTxt(a.Id);
+
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(new SiteDTO.Request.Commercial { Id = Guid.NewGuid().ToString() }));
+            await Throws<ServiceException>(ErrorCodes.USER_ID_EMPTY, () => service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, ""));
+        }
+
+        [Fact]
+        public async Task J81_PublisherManagesOnlyItsOwnSites()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteServicePublisher>();
+            var publisher = await FormatJobTests.NewPublisher(scope);
+            var otherPublisher = await FormatJobTests.NewPublisher(scope);
+            var owner = await NewUser(scope);
+            var stranger = await NewUser(scope);
+            await scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = owner.Id, IdCompany = publisher.Company.Id });
+            await scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = stranger.Id, IdCompany = otherPublisher.Company.Id });
+            SiteDTO.Request.Publisher Request(string domain) => new SiteDTO.Request.Publisher { IdCompany = publisher.Company.Id, Name = Unique("own"), Domain = domain };
+            var domainA = "http://" + Unique("a") + ".example";
+            var a = await service.Create(Request(domainA + "/"), owner.Id);
+            var b = await service.Create(Request("http://" + Unique("b") + ".example"), owner.Id);
+            Assert.Equal(domainA, a.Domain);
+            Assert.Equal(ISiteStatusRepository.SiteStatusAttenteValidation.Id, a.IdSiteStatus);
+            var stored = scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id);
+            Assert.Equal(publisher.Id, stored.IdPublisher);
+            Assert.Equal(domainA, stored.Domain);
+
+            Assert.Equal(2, (await service.GetAllByUserIdAndCompanyId(owner.Id, publisher.Company.Id)).Count);
+            Assert.Null(await service.GetAllByUserIdAndCompanyId(stranger.Id, publisher.Company.Id));
+            Assert.Equal(a.Id, (await service.GetByIdAndUserId(a.Id, owner.Id)).Id);
+            Assert.Null(await service.GetByIdAndUserId(a.Id, stranger.Id));
+            Assert.Equal(b.Name, (await service.Get(b.Id)).Name);
+            Assert.True(await service.Exist(a.Id));
+            Assert.True(await service.DomainExist(domainA));
+            Assert.True(await service.Deletable(b.Id));
+
+            var change = Request(domainA);
+            change.Id = a.Id;
+            change.Cmp = true;
+            await service.Update(change, owner.Id);
+            Assert.True(scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id).Cmp);
+            await Throws<ServiceException>(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Update(change, stranger.Id));
+            var foreign = await scope.Get<ISiteService>().Create(NewSite(otherPublisher.Company.Id));
+            change.Id = foreign.Id;
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(change, owner.Id));
+            await service.CheckAdsTxt(a.Id);
+
+            await scope.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = a.Id, IdFormat = (await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("f")))).Id });
+            Assert.False(await service.Deletable(a.Id));
+            await Throws<ServiceException>(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id, owner.Id));
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id, stranger.Id));
+            await service.Delete(b.Id, owner.Id);
+            Assert.False(await service.Exist(b.Id));
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Get(b.Id));
+            await Throws<ServiceException>(ErrorCodes.DOMAIN_EXIST, () => service.Create(Request(domainA), owner.Id));
+            await Throws<ServiceException>(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Create(Request(domainA + "x"), stranger.Id));
+        }
+
+        /// <summary>A publisher with one site and two formats (the first with a script), as the placement jobs need.</summary>
+        private static async Task<(PublisherDTO.Result.Administrator publisher, SiteDTO.Result.Administrator site, FormatDTO.Result.Administrator f1, FormatDTO.Result.Administrator f2)> Placed(IServiceScope scope)
+        {
+            var publisher = await FormatJobTests.NewPublisher(scope);
+            var site = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
+            var f1 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("placed"), IFormatJsRepository.fixedBloc.Id));
+            var f2 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("placed")));
+            return (publisher, site, f1, f2);
+        }
+
+        private static SiteFormatDTO.Request.Administrator NewPlacement(string idSite, string idFormat) => new SiteFormatDTO.Request.Administrator
+        {
+            Name = Unique("tag"),
+            IdSite = idSite,
+            IdFormat = idFormat,
+            Active = true,
+            BidFloor = 1.5m,
+            MargePercentage = 10
+        };
+
+        [Fact]
+        public async Task J66_AdministratorManagesPlacements()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatService>();
+            var (_, site, f1, f2) = await Placed(scope);
+            var a = await service.Create(NewPlacement(site.Id, f1.Id));
+            var b = await service.Create(NewPlacement(site.Id, f2.Id));
+            Assert.Equal(site.Name, a.Site.Name);
+            Assert.Equal(f1.Name, a.Format.Name);
+            Assert.Equal(1.5m, scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == a.Id).BidFloor);
+            var got = await service.Get(a.Id);
+            Assert.Equal(site.Domain, got.Site.Domain);
+            Assert.Equal(f1.Id, got.Format.Id);
+            Assert.Empty(got.Sizes);
+            Assert.Contains(await service.GetAll(), sf => sf.Id == b.Id && sf.Site.Id == site.Id);
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetBySiteId(site.Id)).Select(sf => sf.Id).OrderBy(i => i));
+            Assert.Equal(b.Id, Assert.Single(await service.GetByFormatId(f2.Id)).Id);
+
+            var change = NewPlacement(site.Id, f2.Id);
+            change.Id = a.Id;
+            change.BidFloor = 2.25m;
+            Assert.Equal(f2.Id, (await service.Update(change)).Format.Id);
+            Assert.Equal(2.25m, scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == a.Id).BidFloor);
+            await service.Delete(b.Id);
+            Assert.Null(await service.Get(b.Id));
+
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            change.Id = b.Id;
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(change));
+            change.Id = a.Id;
+            await Throws<ServiceException>(ErrorCodes.ALREADY_EXIST, () => service.Create(change));
+        }
+
+        [Fact]
+        public async Task J67_J74_AdUnitsFollowSizesAndBidderParams()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatService>();
+            var sizes = scope.Get<ISiteFormatSizeService>();
+            var (_, site, f1, _) = await Placed(scope);
+            var bidder = await FormatJobTests.NewBidder(scope);
+            var placement = await service.Create(NewPlacement(site.Id, f1.Id));
+            var all = (await scope.Get<ISizeService>().GetAll()).Take(2).ToList();
+            var s1 = await sizes.Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[0].Id, IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id });
+            var s2 = await sizes.Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[1].Id });
+            Assert.Equal(all[0].Width, s1.Size.Width);
+            Assert.Equal(2, (await sizes.GetBySiteFormatId(placement.Id)).Count);
+            var param = await scope.Get<IBidderParamService>().Create(FormatJobTests.NewParam(bidder.Id, site.Id, "{\"placementId\":42}"));
+            await scope.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
+
+            var updated = await service.UpdateAdUnitBySiteFormatId(placement.Id);
+            var adUnit = Newtonsoft.Json.Linq.JObject.Parse(scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).AdUnit);
+            Assert.Equal(updated.AdUnit, adUnit.ToString(Newtonsoft.Json.Formatting.None));
+            Assert.Equal(placement.Id, (string)adUnit["code"]);
+            Assert.Equal(new[] { all[0].Width, all[1].Width }, adUnit["mediaTypes"]["banner"]["sizes"].Select(size => (int)size[0]));
+            Assert.Equal(bidder.PrebidName, (string)adUnit["bids"][0]["bidder"]);
+            Assert.Equal(42, (int)adUnit["bids"][0]["params"]["placementId"]);
+            Assert.Equal(updated.AdUnit, await service.GenerateAdUnitStringBySiteFormatId(placement.Id));
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, Assert.Single((await service.Get(placement.Id)).GarraVoFormatNames).Name);
+
+            // The duplicate size check, then a size taken away: the ad unit is rebuilt on each size change.
+            var duplicate = new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[0].Id };
+            Assert.Equal($"La taille {all[0].Width}x{all[0].Height} existe déjà pour ce tag", Assert.Single(await sizes.GetModelError(duplicate)).Message);
+            duplicate.Id = s1.Id;
+            Assert.Empty(await sizes.GetModelError(duplicate));
+            using (var next = TestDatabase.Scope())
+            {
+                await next.Get<ISiteFormatSizeService>().Delete(s2.Id);
+                Assert.Null(await next.Get<ISiteFormatSizeService>().Get(s2.Id));
+            }
+            adUnit = Newtonsoft.Json.Linq.JObject.Parse(scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).AdUnit);
+            Assert.Single(adUnit["mediaTypes"]["banner"]["sizes"]);
+            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => sizes.Delete(s2.Id));
+
+            await service.InitAdUnits();
+            Assert.Equal("<script type=\"text/javascript\" src=\"https://cdn.example/" + placement.Id + "\"></script>", await service.GetHardIntegrationTag(placement.Id, "cdn.example"));
+            await Throws<ServiceException>(ErrorCodes.PARAMETER_NULL, () => service.GetHardIntegrationTag(placement.Id, ""));
+            await service.SynchronizeGarraVoTags(new List<GarraVoTagsDTO> { new GarraVoTagsDTO { Site = site.Domain, Format = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, Tag = "<tag/>" } });
+            Assert.Equal("<tag/>", scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).GarraVoTag);
+        }
+
+        [Fact]
+        public async Task J69_J14_MissingBidderParamAlerts()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatService>();
+            var db = scope.Get<BidingContext>();
+            var (_, site, f1, _) = await Placed(scope);
+            var placement = await service.Create(NewPlacement(site.Id, f1.Id));
+            bool Alerted() => db.Alerts.Any(al => al.Code == IAlertRepository.BIDDERPARAM_MISSING_ON_SITEFORMAT.Code && al.IdEntity == placement.Id);
+            var bidder = await FormatJobTests.NewBidder(scope);
+            // Every bidder is linked to the site; saving a link re-runs the check. With no active link, no alert.
+            var links = scope.Get<IBidderSiteServiceAdministrator>();
+            foreach (var other in db.BidderSites.Where(l => l.IdSite == site.Id).ToList())
+            {
+                await links.Update(new BidderSiteDTO.Request.Administrator { Id = other.Id, IdSite = site.Id, IdBidder = other.IdBidder, Active = false });
+            }
+            await service.GenerateMissingBidderParamsAlertsBySiteFormatId(placement.Id);
+            Assert.False(Alerted());
+            var link = db.BidderSites.Single(l => l.IdSite == site.Id && l.IdBidder == bidder.Id);
+            await links.Update(new BidderSiteDTO.Request.Administrator { Id = link.Id, IdSite = site.Id, IdBidder = bidder.Id, Active = true });
+            Assert.True(Alerted());
+
+            var param = await scope.Get<IBidderParamService>().Create(FormatJobTests.NewParam(bidder.Id, site.Id, "{}"));
+            await scope.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
+            await service.GenerateMissingBidderParamsAlerts();
+            Assert.False(Alerted());
+            await Throws<CommonException>(ErrorCodes.NOT_FOUND, () => service.GenerateMissingBidderParamsAlertsBySiteFormatId(Guid.NewGuid().ToString()));
+        }
+
+        [Fact]
+        public async Task J68_BidFloorsFollowTodaysFillRate()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatService>();
+            var db = scope.Get<BidingContext>();
+            var (publisher, site, f1, f2) = await Placed(scope);
+            var siteDto = NewSite(publisher.Company.Id);
+            siteDto.Id = site.Id;
+            siteDto.Name = site.Name;
+            siteDto.Domain = site.Domain;
+            siteDto.BidFloorAutoActive = true;
+            siteDto.BidFloorAutoReferenceFillrate = 50;
+            siteDto.BidFloorAutoAmountIncrement = 0.5m;
+            await scope.Get<ISiteService>().Update(siteDto);
+            // No job of the library turns a site on.
+            var stored = db.Sites.Single(s => s.Id == site.Id);
+            stored.Active = true;
+            db.Update(stored);
+            await db.SaveChangesAsync();
+            db.ChangeTracker.Clear();
+            var high = await service.Create(NewPlacement(site.Id, f1.Id));
+            var lowRequest = NewPlacement(site.Id, f2.Id);
+            lowRequest.BidFloor = 0.2m;
+            var low = await service.Create(lowRequest);
+            var idle = await service.Create(NewPlacement(site.Id, f2.Id));
+            await Insert(scope,
+                new AggregatedAdDisplay { IdSiteFormat = high.Id, BidRequests = 100, Impressions = 80 },
+                new AggregatedAdDisplay { IdSiteFormat = low.Id, BidRequests = 100, Impressions = 20 });
+
+            await service.AdjustAllBidFloors();
+            Assert.Equal(2.0m, db.SiteFormats.Single(sf => sf.Id == high.Id).BidFloor);
+            Assert.Equal(0m, db.SiteFormats.Single(sf => sf.Id == low.Id).BidFloor);
+            Assert.Equal(1.5m, db.SiteFormats.Single(sf => sf.Id == idle.Id).BidFloor);
+        }
+
+        [Fact]
+        public async Task J3_AdScriptOfAPlacement()
+        {
+            using var scope = TestDatabase.Scope();
+            var (_, site, f1, f2) = await Placed(scope);
+            var withScript = await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
+            var without = await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f2.Id));
+            var script = System.Text.Encoding.ASCII.GetString(await scope.Get<IAdScriptService>().GetAdScriptBySiteFormatId(withScript.Id));
+            var file = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Js", "fixed_bloc.js"));
+            Assert.Equal("document.body.innerHTML += '<div id=\"" + withScript.Id + "\"></div>';let div = document.getElementById(\"" + withScript.Id + "\");" + file, script);
+            var error = await Assert.ThrowsAsync<Exception>(() => scope.Get<IAdScriptService>().GetAdScriptBySiteFormatId(without.Id));
+            Assert.Equal("Le format n'a pas de fichier JS associé", error.Message);
+        }
+
+        [Fact]
+        public async Task J36_BidderParamFannedOutOverTheSiteFormats()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<IFormatBidderParamService>();
+            var db = scope.Get<BidingContext>();
+            var (_, site, f1, f2) = await Placed(scope);
+            var bidder = await FormatJobTests.NewBidder(scope);
+            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
+            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
+            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f2.Id));
+            await service.CreateByBidderParam(FormatJobTests.NewParam(bidder.Id, site.Id, "{\"zone\":1}"));
+            var made = db.BidderParams.Where(bp => bp.IdBidder == bidder.Id && bp.IdSite == site.Id).ToList();
+            Assert.Equal(2, made.Count);
+            Assert.All(made, bp => Assert.Equal("{\"zone\":1}", bp.Param));
+            Assert.Equal(new[] { f1.Id, f2.Id }.OrderBy(i => i), db.FormatBidderParams.Where(l => made.Select(bp => bp.Id).Contains(l.IdBidderParam)).Select(l => l.IdFormat).OrderBy(i => i));
+
+            var f3 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("third")));
+            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f3.Id));
+            var change = FormatJobTests.NewParam(bidder.Id, site.Id, "{\"zone\":2}");
+            change.Id = made[0].Id;
+            await service.UpdateByBidderParam(change);
+            Assert.Equal("{\"zone\":2}", db.BidderParams.Single(bp => bp.Id == made[0].Id).Param);
+            var third = db.FormatBidderParams.Where(l => l.IdFormat == f3.Id).Select(l => l.IdBidderParam).ToList();
+            Assert.Equal(bidder.Id, db.BidderParams.Single(bp => bp.Id == Assert.Single(third)).IdBidder);
+            Assert.Equal(3, db.BidderParams.Count(bp => bp.IdBidder == bidder.Id && bp.IdSite == site.Id));
+
+            await Throws<ServiceException>(ErrorCodes.PARAMETER_NULL, () => service.CreateByBidderParam(FormatJobTests.NewParam(bidder.Id, null, "{}")));
+        }
+
+        [Fact]
+        public async Task J75_AdministratorManagesProspects()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteProspectServiceAdministrator>();
+            var user = await NewUser(scope);
+            var name = Unique("prospect");
+            var a = await service.Create(NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
+            var b = await service.Create(NewProspect(name + "b", user.Id, ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id));
+            var c = await service.Create(NewProspect(name + "c", user.Id, ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id));
+            Assert.Equal(name + "a.example", (await service.Get(a.Id)).Domain);
+            Assert.Equal("Ann", scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).ContactFirstName);
+            Assert.Contains(await service.GetAll(), p => p.Id == c.Id);
+
+            var mine = new SiteProspectFilterAdministrator { IdUsers = new List<string> { user.Id } };
+            Assert.Equal(3, await service.CountByFilter(mine));
+            Assert.Equal(new[] { c.Id, b.Id, a.Id }, (await service.GetByFilter(mine)).Select(p => p.Id));
+            mine.start = 1;
+            mine.end = 2;
+            Assert.Equal(b.Id, Assert.Single(await service.GetByFilter(mine)).Id);
+            var byStatus = new SiteProspectFilterAdministrator { IdUsers = new List<string> { user.Id }, IdSiteProspectStatus = new List<string> { ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id }, siteProspectName = (name + "B").ToUpper() };
+            Assert.Equal(b.Id, Assert.Single(await service.GetByFilter(byStatus)).Id);
+            Assert.Equal(1, await service.CountByFilter(byStatus));
+
+            Assert.True(await service.ExistByDomainName(name + "a.example"));
+            Assert.True(await service.ExistByDomainNameOrName("", name + "b"));
+            Assert.False(await service.ExistByDomainNameOrName(Unique("none"), ""));
+
+            var change = NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id);
+            change.Id = a.Id;
+            Assert.Equal(ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id, (await service.Update(change)).IdSiteProspectStatus);
+            Assert.Equal(ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id, scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).IdSiteProspectStatus);
+            await service.Delete(c.Id);
+            Assert.Null(await service.Get(c.Id));
+            Assert.False(scope.Get<BidingContext>().SiteProspects.Any(p => p.Id == c.Id));
+
+            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(NewProspect(name + "a", user.Id, null)))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(c.Id))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J76_CommercialManagesProspectsOfItsUser()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteProspectServiceCommercial>();
+            var user = await NewUser(scope);
+            var other = await NewUser(scope);
+            var name = Unique("lead");
+            var a = await service.Create(NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
+            var b = await service.Create(NewProspect(name + "b", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
+            var o = await service.Create(NewProspect(name + "o", other.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
+            Assert.Equal(name + "a", (await service.Get(a.Id, user.Id)).Name);
+            Assert.Null(await service.Get(o.Id, user.Id));
+            Assert.Equal(new[] { a.Id, b.Id }, (await service.GetAll(user.Id)).Select(p => p.Id).OrderBy(i => i == a.Id ? 0 : 1));
+            var filter = new SiteProspectFilterAdministrator { siteProspectName = name };
+            Assert.Equal(2, await service.CountByFilter(filter, user.Id));
+            Assert.Equal(new[] { b.Id, a.Id }, (await service.GetByFilter(filter, user.Id)).Select(p => p.Id));
+            Assert.True(await service.ExistByDomainName(name + "o.example"));
+            Assert.True(await service.ExistByDomainNameOrName(name + "b.example", ""));
+
+            var change = NewProspect(name + "a2", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id);
+            change.Id = a.Id;
+            await service.Update(change);
+            Assert.Equal(name + "a2", scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).Name);
+            await service.Delete(b.Id);
+            Assert.Null(await service.Get(b.Id, user.Id));
+
+            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(NewProspect(name + "o", user.Id, null)))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.USER_ID_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(a.Id, ""))).ErrorCode.Code);
+            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Update(new SiteProspectDTO.Request.Administrator { Id = b.Id }))).ErrorCode.Code);
+        }
+    }
+}

@@ -1,0 +1,546 @@
+using System.Globalization;
+using System.Text;
+using Biding.Database.ApplicationException;
+using Biding.Database.DTO;
+using Biding.Database.Models;
+using Biding.Database.Service;
+using Xunit;
+using static Biding.Database.Tests.StatsData;
+using AdDisplayRequest = Biding.Database.DTO.AdDisplayDTO.Request.Administrator;
+using AdDisplayResult = Biding.Database.DTO.AdDisplayDTO.Result.Administrator;
+using AggregatedResult = Biding.Database.DTO.AggregatedAdDisplayDTO.Result.Administrator;
+using AdjustmentResult = Biding.Database.DTO.AdvertiserAdjustementPercentageDTO.Result.Administrator;
+using ResponseTimeResult = Biding.Database.DTO.AggregatedResponseTimeDTO.Result.Administrator;
+using AggregatedRequest = Biding.Database.DTO.AggregatedAdDisplayDTO.Request.Administrator;
+using AdjustmentRequest = Biding.Database.DTO.AdvertiserAdjustementPercentageDTO.Request.Administrator;
+
+namespace Biding.Database.Tests
+{
+    /// <summary>The rows one test needs: a publisher and a commercial company, a site, a format, a site format, a bidder.</summary>
+    internal sealed class StatsWorld
+    {
+        public string Tag;
+        public Company PubCompany, ComCompany, BidderCompany;
+        public Publisher Publisher;
+        public Commercial Commercial;
+        public Site Site;
+        public Format Format;
+        public SiteFormat SiteFormat;
+        public Bidder Bidder;
+        public string PubUser = Guid.NewGuid().ToString(), ComUser = Guid.NewGuid().ToString();
+    }
+
+    internal static class StatsData
+    {
+        public const string GarraVoAdvertiser = "fa83c294-382e-44ef-9107-eb6be6530bab";
+        public const string YahooBidder = "e138f983-71cb-467b-be36-cefc750f0fee";
+        public const string RubiconBidder = "49e08d46-ec18-4915-863c-ab9db7de5f25";
+        private static readonly Lazy<Dictionary<string, Bidder>> partners = new Lazy<Dictionary<string, Bidder>>(CreatePartners);
+
+        static StatsData()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
+        public static string Id() => Guid.NewGuid().ToString();
+
+        /// <summary>A day of its own for one test, long past.</summary>
+        public static DateTime Day() => new DateTime(2005, 1, 1).AddDays(Random.Shared.Next(0, 5000));
+
+        public static StatsWorld NewWorld(string siteFormatName = "Main", string formatName = "Banner", DateTime? siteFormatCreated = null,
+            string garraVoFormat = null, string prebidName = null, decimal bidderMarge = 20, string idAdvertiser = null, decimal publisherMarge = 30)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            _ = partners.Value;
+            var w = new StatsWorld { Tag = Guid.NewGuid().ToString("N").Substring(0, 10) };
+            w.PubCompany = new Company { Id = Id(), Name = "Pub " + w.Tag };
+            w.ComCompany = new Company { Id = Id(), Name = "Com " + w.Tag };
+            w.BidderCompany = new Company { Id = Id(), Name = "Bidder " + w.Tag };
+            w.Commercial = new Commercial { Id = Id(), IdCompany = w.ComCompany.Id, Active = true, MargePercentage = 10 };
+            w.Publisher = new Publisher { Id = Id(), IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, MargePercentage = publisherMarge, Active = true };
+            w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10, Active = true };
+            w.Format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
+            w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = siteFormatName, Active = true, CreationDate = siteFormatCreated ?? DateTime.UtcNow };
+            w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = bidderMarge, active = true, IdAdvertiser = idAdvertiser };
+            Seed(w.PubCompany, w.ComCompany, w.BidderCompany, w.Commercial, w.Publisher, w.Site, w.Format, w.SiteFormat, w.Bidder,
+                new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id },
+                new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
+            return w;
+        }
+
+        /// <summary>Another site format (and format) on the world's site.</summary>
+        public static SiteFormat AddSiteFormat(StatsWorld w, string name, string formatName = "Banner", string garraVoFormat = null, DateTime? created = null)
+        {
+            var format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
+            var siteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = format.Id, Name = name, Active = true, CreationDate = created ?? DateTime.UtcNow };
+            Seed(format, siteFormat);
+            return siteFormat;
+        }
+
+        /// <summary>One bidder per partner prebid name the imports look up, made once per run.</summary>
+        public static Bidder Partner(string prebidName) => partners.Value[prebidName];
+
+        private static Dictionary<string, Bidder> CreatePartners()
+        {
+            // The partner advertiser and its company come from the partner sync's constructor.
+            using (var scope = TestDatabase.Scope())
+            {
+                scope.Get<IGarraVoSynchronizationService>();
+            }
+            var result = new Dictionary<string, Bidder>();
+            foreach (var (name, id) in new[] { ("adsplus", Id()), ("hilltopads", Id()), ("monetag", Id()), ("yahoo", YahooBidder), ("rubicon", RubiconBidder) })
+            {
+                var existing = Query(c => c.Bidders.FirstOrDefault(b => b.Id == id));
+                if (existing == null)
+                {
+                    var company = new Company { Id = Id(), Name = "Partner " + name };
+                    existing = new Bidder { Id = id, IdCompany = company.Id, PrebidName = name, active = true };
+                    Seed(company, existing);
+                }
+                result[name] = existing;
+            }
+            return result;
+        }
+
+        /// <summary>The latest EUR rate the imports convert with.</summary>
+        public static decimal Eur(decimal rate = 0.9m)
+        {
+            Seed(new Currency { Id = Id(), ISOCode = "EUR", Rate = rate, Base = "USD", Day = DateTime.UtcNow });
+            return rate;
+        }
+
+        public static void Seed(params object[] rows)
+        {
+            using var scope = TestDatabase.Scope();
+            var context = scope.Get<BidingContext>();
+            context.AddRange(rows);
+            context.SaveChanges();
+        }
+
+        public static T Query<T>(Func<BidingContext, T> query)
+        {
+            using var scope = TestDatabase.Scope();
+            return query(scope.Get<BidingContext>());
+        }
+
+        /// <summary>One service call in its own scope, as a web host makes one per request.</summary>
+        public static async Task<R> Call<S, R>(Func<S, Task<R>> call)
+        {
+            using var scope = TestDatabase.Scope();
+            return await call(scope.Get<S>());
+        }
+
+        public static async Task Run<S>(Func<S, Task> call)
+        {
+            using var scope = TestDatabase.Scope();
+            await call(scope.Get<S>());
+        }
+
+        public static async Task Fails<S>(ErrorCode code, Func<S, Task> call)
+        {
+            var e = await Assert.ThrowsAnyAsync<CommonException>(() => Run(call));
+            Assert.Equal(code.Code, e.ErrorCode.Code);
+        }
+
+        /// <summary>A stats.&lt;day&gt;.json answer of the partner API.</summary>
+        public static void PartnerStats(DateTime day, params object[] rows)
+        {
+            File.WriteAllText(Path.Combine(Stubs.HttpDataDir, $"stats.{day:yyyy-MM-dd}.json"), Newtonsoft.Json.JsonConvert.SerializeObject(rows));
+        }
+
+        public static AggregatedAdDisplay Aggregate(StatsWorld w, DateTime day, int bidRequests, int impressions, decimal caEuros, SiteFormat siteFormat = null, Bidder bidder = null) => new AggregatedAdDisplay
+        {
+            Id = Id(), IdSiteFormat = (siteFormat ?? w.SiteFormat).Id, IdSite = w.Site.Id, IdPublisher = w.Publisher.Id, IdBidder = (bidder ?? w.Bidder).Id,
+            CreationDate = day, ModificationDate = day, BidRequests = bidRequests, Impressions = impressions,
+            CAEuros = caEuros, CADollars = caEuros * 2, CANetEuros = caEuros, CANetDollars = caEuros * 2,
+            TotalCPMNetEuros = caEuros * 1000, TotalCPMNetDollars = caEuros * 2000,
+            PublisherRevenuNetEuros = caEuros / 2, PublisherRevenuNetDollars = caEuros, CommissionEvlaVo = 50
+        };
+    }
+
+    public class StatsJobTests
+    {
+        private static AdDisplayRequest Line(StatsWorld w, string bidderCode, decimal cpm, int impressions = 0, int requests = 0) => new AdDisplayRequest
+        {
+            IdSiteFormat = w.SiteFormat.Id, BidderCode = bidderCode, Cpm = cpm, Currency = "USD", Width = 300, Height = 250,
+            Mediatype = "banner", StatusMessage = "ok", NumberOfImpressions = impressions, NumberOfRequests = requests, BidFloor = 0.1m
+        };
+
+        [Fact]
+        public async Task J1_RecordDisplayLinesAndMergeV2()
+        {
+            var w = NewWorld();
+            var a = await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(Line(w, "a" + w.Tag, 1.5m, 1)));
+            var b = await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(Line(w, "b" + w.Tag, 2m, 1)));
+            Assert.Equal("Site " + w.Tag, (await Call<IAdDisplayService, AdDisplayResult>(s => s.Get(a.Id))).siteName);
+
+            var change = Line(w, "a" + w.Tag, 9m, 1);
+            change.Id = a.Id;
+            await Call<IAdDisplayService, AdDisplayResult>(s => s.Update(change));
+            Assert.Equal(9m, Query(c => c.AdDisplays.Single(d => d.Id == a.Id)).Cpm);
+
+            // V2: a line matching on the nine fields within the hour is merged, not added.
+            var code = "v" + w.Tag;
+            var first = await Call<IAdDisplayService, AdDisplayResult>(s => s.CreateV2(Line(w, code, 1.5m, 1)));
+            var merged = await Call<IAdDisplayService, AdDisplayResult>(s => s.CreateV2(Line(w, code, 2m, 2)));
+            await Call<IAdDisplayService, AdDisplayResult>(s => s.CreateV2(Line(w, code, 0m, 0, 3)));
+            Assert.Equal(first.Id, merged.Id);
+            var stored = Query(c => c.AdDisplays.Where(d => d.BidderCode == code).ToList());
+            Assert.Single(stored);
+            Assert.Equal((3, 3.5m, 4), (stored[0].NumberOfImpressions, stored[0].Cpm, stored[0].NumberOfRequests));
+
+            await Run<IAdDisplayService>(s => s.Delete(b.Id));
+            Assert.Equal(2, Query(c => c.AdDisplays.Count(d => d.IdSiteFormat == w.SiteFormat.Id)));
+            Assert.Null(await Call<IAdDisplayService, AdDisplayResult>(s => s.Get(Id())));
+            var unknown = Line(w, code, 1m);
+            unknown.Id = Id();
+            await Fails<IAdDisplayService>(ErrorCodes.NOT_FOUND, s => s.UpdateV2(unknown));
+            await Fails<IAdDisplayService>(ErrorCodes.NOT_FOUND, s => s.Delete(Id()));
+            await Fails<IAdDisplayService>(ErrorCodes.ID_IS_EMPTY, s => s.Delete(""));
+        }
+
+        [Fact]
+        public async Task J2_BrowseAndPurgeArchivedDisplays()
+        {
+            var w = NewWorld();
+            AdDisplay Row(bool archived) => new AdDisplay { Id = Id(), IdSiteFormat = w.SiteFormat.Id, BidderCode = "p" + w.Tag, Archived = archived, Cpm = 1, CreationDate = DateTime.UtcNow };
+            var rows = new[] { Row(true), Row(true), Row(false) };
+            Seed(rows);
+
+            int count = await Call<IAdDisplayService, int>(s => s.GetRecordNumberByFilter(new AdDisplayFilter { Position = 1, Slice = 10 }));
+            var page = await Call<IAdDisplayService, List<AdDisplayResult>>(s => s.GetByFilter(new AdDisplayFilter { Position = 1, Slice = count }));
+            Assert.Equal(3, page.Count(d => d.IdSiteFormat == w.SiteFormat.Id && d.formatName == "Banner"));
+            var archived = await Call<IAdDisplayService, List<AdDisplayResult>>(s => s.GetAllArchived());
+            Assert.Equal(2, archived.Count(d => d.IdSiteFormat == w.SiteFormat.Id));
+            var groups = await Call<IAdDisplayService, List<List<AdDisplayResult>>>(s => s.AggregateAdDisplaysNotArchived());
+            Assert.Single(groups.SelectMany(g => g), d => d.IdSiteFormat == w.SiteFormat.Id);
+
+            var purged = await Call<IAdDisplayService, List<AdDisplay>>(s => s.DeleteArchivedAdDisplays());
+            Assert.Equal(2, purged.Count(d => d.IdSiteFormat == w.SiteFormat.Id));
+            Assert.Equal(rows[2].Id, Query(c => c.AdDisplays.Single(d => d.IdSiteFormat == w.SiteFormat.Id)).Id);
+            await Fails<IAdDisplayService>(ErrorCodes.PARAMETER_NULL, s => s.GetByFilter(null));
+        }
+
+        [Fact]
+        public async Task J7_ManageAggregatedDisplayRows()
+        {
+            var day = Day();
+            var w = NewWorld(siteFormatCreated: day);
+            AggregatedRequest Row(int impressions) => new AggregatedRequest { IdSiteFormat = w.SiteFormat.Id, IdBidder = w.Bidder.Id, BidderCode = "c" + w.Tag, Impressions = impressions, BidRequests = 10, CreationDate = day };
+            var a = await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(Row(3)));
+            var b = await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(Row(4)));
+            Assert.Equal("Bidder " + w.Tag, a.BidderName);
+
+            var change = Row(7);
+            change.Id = a.Id;
+            await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Update(change));
+            Assert.Equal(7, Query(c => c.AggregatedAdDisplays.Single(x => x.Id == a.Id)).Impressions);
+
+            var filtered = await Call<IAggregatedAdDisplayService, List<AggregatedResult>>(s => s.GetByFilter(new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day }));
+            Assert.Equal(new[] { 4, 7 }, filtered.Where(x => x.IdSiteFormat == w.SiteFormat.Id).Select(x => x.Impressions).OrderBy(i => i));
+
+            await Run<IAggregatedAdDisplayService>(s => s.Delete(b.Id));
+            Assert.False(Query(c => c.AggregatedAdDisplays.Any(x => x.Id == b.Id)));
+            var duplicate = Row(1);
+            duplicate.Id = a.Id;
+            await Fails<IAggregatedAdDisplayService>(ErrorCodes.ALREADY_EXIST, s => s.Create(duplicate));
+            await Fails<IAggregatedAdDisplayService>(ErrorCodes.NOT_FOUND, s => s.Delete(Id()));
+        }
+
+        [Fact]
+        public async Task J8_AggregateRawDisplays()
+        {
+            var w = NewWorld(bidderMarge: 20);
+            var gross = NewWorld(bidderMarge: 0);
+            var now = DateTime.UtcNow;
+            AdDisplay Row(StatsWorld x, decimal cpm, bool failed = false) => new AdDisplay
+            {
+                Id = Id(), IdSiteFormat = x.SiteFormat.Id, IdBidder = x.Bidder.Id, BidderCode = "g" + x.Tag, Cpm = cpm, Failed = failed,
+                Currency = "USD", Width = 300, Height = 250, Mediatype = "banner", CreationDate = now
+            };
+            Seed(Row(w, 4m), Row(w, 6m), Row(gross, 2m));
+            Seed(Row(w, 0m, true));
+            var rate = Query(c => c.Parameters.First()).DollarToEuroExchangeRate;
+
+            Assert.True(await Call<IAggregatedAdDisplayService, bool>(s => s.AggregateAdDisplays()));
+
+            var aggregate = Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == w.SiteFormat.Id));
+            Assert.Equal((3, 2, 5m, 10m, 8m), (aggregate.BidRequests, aggregate.Impressions, aggregate.ECpm, aggregate.TotalCPM, aggregate.TotalCPMNet));
+            Assert.Equal((0.01m, 0.01m * rate), (aggregate.CADollars, aggregate.CAEuros));
+            // The publisher margin (30) is the platform's commission, the publisher keeps the rest.
+            Assert.Equal(0.007m, aggregate.PublisherRevenuNetDollars);
+            Assert.Equal(new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0), aggregate.CreationDate);
+            Assert.True(Query(c => c.AdDisplays.Where(d => d.IdSiteFormat == w.SiteFormat.Id).All(d => d.Archived && d.IdAggregatedAdDisplay == aggregate.Id)));
+            // A gross bidder without margin raises one alert and gets no net figures.
+            Assert.Single(Query(c => c.Alerts.Where(a => a.IdEntity == gross.Bidder.Id).ToList()));
+            Assert.Equal(0m, Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == gross.SiteFormat.Id)).TotalCPMNet);
+        }
+
+        [Fact]
+        public async Task J9_ResponseTimeAverages()
+        {
+            var w = NewWorld();
+            var day = Day();
+            AggregatedResponseTime Row(string code, decimal delay, int dayOffset) => new AggregatedResponseTime { Id = Id(), IdSite = w.Site.Id, BidderCode = code, Delay = delay, CreationDate = day.AddDays(dayOffset) };
+            Seed(Row("x", 100, 0), Row("x", 200, 1), Row("y", 50, 0));
+
+            var byBidder = await Call<IAggregatedResponseTimeServiceAdministrator, List<ResponseTimeResult>>(
+                s => s.GetByFilter(new ResponseTimeFilter { IdSite = w.Site.Id, GroupByBidderCode = true, GroupBySite = true }));
+            Assert.Equal(new[] { ("x", 150m), ("y", 50m) }, byBidder.Select(r => (r.BidderCode, r.Delay)).OrderBy(r => r.BidderCode));
+            Assert.All(byBidder, r => Assert.Equal("Site " + w.Tag, r.SiteName));
+            var oneDay = await Call<IAggregatedResponseTimeServiceAdministrator, List<ResponseTimeResult>>(
+                s => s.GetByFilter(new ResponseTimeFilter { IdSite = w.Site.Id, GroupByDay = true, BeginDateTime = day, EndDateTime = day }));
+            Assert.Equal(75m, Assert.Single(oneDay).Delay);
+            await Fails<IAggregatedResponseTimeServiceAdministrator>(ErrorCodes.PARAMETER_NULL, s => s.GetByFilter(null));
+        }
+
+        [Fact]
+        public async Task J10_ManageAlerts()
+        {
+            var code = Id();
+            var entity = Id();
+            var a = await Call<IAlertService, AlertDTO>(s => s.Create(new AlertDTO { Code = code, IdEntity = entity, NameEntity = "Site", Message = "m1" }));
+            var b = await Call<IAlertService, AlertDTO>(s => s.Create(new AlertDTO { Code = code, IdEntity = Id(), NameEntity = "Site", Message = "m2" }));
+            Assert.Equal(2, (await Call<IAlertService, List<AlertDTO>>(s => s.GetByCodes(new List<string> { code }))).Count);
+            Assert.Equal(a.Id, Assert.Single(await Call<IAlertService, List<AlertDTO>>(s => s.GetByEntityIds(new List<string> { entity }))).Id);
+
+            a.Message = "changed";
+            await Call<IAlertService, AlertDTO>(s => s.Update(a));
+            Assert.Equal("changed", Query(c => c.Alerts.Single(x => x.Id == a.Id)).Message);
+            await Run<IAlertService>(s => s.Delete(b.Id));
+            Assert.Equal(1, Query(c => c.Alerts.Count(x => x.Code == code)));
+            await Run<IAlertService>(s => s.DeleteByCode(code));
+            Assert.Equal(0, Query(c => c.Alerts.Count(x => x.Code == code)));
+
+            await Fails<IAlertService>(ErrorCodes.NOT_FOUND, s => s.Update(new AlertDTO { Id = Id(), Code = code }));
+            await Fails<IAlertService>(ErrorCodes.ID_IS_EMPTY, s => s.Delete(""));
+        }
+
+        [Fact]
+        public async Task J4_ManageAdjustmentPercentages()
+        {
+            var w = NewWorld();
+            var other = NewWorld();
+            var day = Day();
+            var advertiser = Id();
+            var a = await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(
+                s => s.Create(new AdjustmentRequest { IdAdvertiser = advertiser, IdSite = w.Site.Id, Day = day, Percentage = 0.1m }));
+            Assert.Equal(w.Site.Domain, (await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Get(a.Id))).NameSite);
+
+            // Saved for both of the named site and day range, one row a day.
+            var many = await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(
+                s => s.SaveForAllSites(new AdjustmentRequest { IdAdvertiser = advertiser, IdSite = other.Site.Id, BeginDate = day, EndDate = day.AddDays(1), Percentage = -0.2m }));
+            Assert.Equal(2, many.Count);
+            Assert.True(await Call<IAdvertiserAdjustementPercentageService, bool>(s => s.ExistByDayAndIdAdvertiserAndIdSiteAndIdBidder(day.AddDays(1), advertiser, other.Site.Id, null)));
+
+            var onDay = await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(
+                s => s.GetByFilter(new AdvertiserAdjustementPercentageFilter { SelectedDay = day, IdAdvertiser = advertiser, from = -1, to = -1 }));
+            Assert.Equal(new[] { 0.1m, -0.2m }.OrderBy(x => x), onDay.Select(x => x.Percentage).OrderBy(x => x));
+            Assert.Contains(await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(s => s.GetAll()), x => x.Id == a.Id);
+
+            var change = new AdjustmentRequest { Id = a.Id, IdAdvertiser = advertiser, IdSite = w.Site.Id, Day = day.AddDays(5), Percentage = 0.3m };
+            await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Update(change));
+            Assert.Equal(0.3m, Query(c => c.AdvertiserAdjustementPercentages.Single(x => x.Id == a.Id)).Percentage);
+
+            await Run<IAdvertiserAdjustementPercentageService>(s => s.DeleteByFilter(new AdvertiserAdjustementPercentageFilter { SelectedDay = day, IdSite = other.Site.Id, from = -1, to = -1 }));
+            Assert.Equal(1, Query(c => c.AdvertiserAdjustementPercentages.Count(x => x.IdSite == other.Site.Id)));
+            await Run<IAdvertiserAdjustementPercentageService>(s => s.Delete(a.Id));
+            Assert.False(Query(c => c.AdvertiserAdjustementPercentages.Any(x => x.Id == a.Id)));
+
+            await Fails<IAdvertiserAdjustementPercentageService>(ErrorCodes.PARAMETER_NULL, s => s.Create(new AdjustmentRequest { IdSite = w.Site.Id, Day = day }));
+            await Fails<IAdvertiserAdjustementPercentageService>(ErrorCodes.NOT_FOUND, s => s.Update(new AdjustmentRequest { Id = Id(), IdAdvertiser = advertiser, Day = day }));
+        }
+
+        [Fact]
+        public async Task J5_RecomputeAdjustmentsAgainstPartnerStats()
+        {
+            var day = Day();
+            var w = NewWorld(idAdvertiser: GarraVoAdvertiser);
+            Seed(Aggregate(w, day, 1000, 1000, 100m), Aggregate(w, day.AddDays(1), 1000, 1000, 50m));
+            PartnerStats(day, new { date = day.ToString("yyyy-MM-dd"), url = w.Site.Domain, partner = "Criteo", format = "PAVE HAUT", views = 900, total = 110.0m },
+                new { date = day.ToString("yyyy-MM-dd"), url = "www.other.example", partner = "Criteo", format = "PAVE HAUT", views = 5, total = 1.0m });
+            PartnerStats(day.AddDays(1), new { date = day.ToString("yyyy-MM-dd"), url = w.Site.Domain, partner = "Criteo", format = "PAVE HAUT", views = 1100, total = 45.0m });
+            // A stale row for the day is replaced.
+            Seed(new AdvertiserAdjustementPercentage { Id = Id(), IdAdvertiser = GarraVoAdvertiser, IdSite = w.Site.Id, Day = day, Percentage = 5m });
+
+            await Run<IAdvertiserAdjustementPercentageService>(s => s.UpdateGarraVoAdjustementPercentagesByBeginAndEndDate(day, day.AddDays(1)));
+
+            var stored = Query(c => c.AdvertiserAdjustementPercentages.Where(a => a.IdSite == w.Site.Id).OrderBy(a => a.Day).ToList());
+            Assert.Equal(new[] { (day, 0.1m, -0.1m, 110m), (day.AddDays(1), -0.1m, 0.1m, 45m) },
+                stored.Select(a => (a.Day, a.Percentage, a.ImpressionsPercentage, a.CANetAdvertiser)));
+            Assert.Contains(Stubs.HttpRequests(), r => r.Contains("/REST/stats") && r.Contains("date=" + day.ToString("yyyy-MM-dd")));
+        }
+
+        [Fact]
+        public async Task J30_AdministratorReports()
+        {
+            var day = Day();
+            var w = NewWorld(siteFormatCreated: day, idAdvertiser: GarraVoAdvertiser);
+            var second = AddSiteFormat(w, "Second", "Skin", created: day);
+            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day.AddDays(1), 100, 60, 3m), Aggregate(w, day, 50, 50, 1m, second),
+                new AdvertiserAdjustementPercentage { Id = Id(), IdAdvertiser = w.Bidder.IdAdvertiser, IdSite = w.Site.Id, Day = day.AddDays(1), Percentage = 0.5m, ImpressionsPercentage = 0.5m });
+            var filter = new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day.AddDays(1), IdSite = w.Site.Id, GroupBySiteFormat = true };
+
+            // V1: from the aggregates, the second day's rows raised by their advertiser's adjustment.
+            var v1 = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilter(filter));
+            var main = v1.Single(r => r.IdSiteFormat == w.SiteFormat.Id);
+            Assert.Equal((250L, 130L, 6.5m, 52m), (main.BidRequests, main.Impressions, main.CAEuros, main.FillRate));
+            Assert.Equal((50L, 1m), (v1.Single(r => r.IdSiteFormat == second.Id).Impressions, v1.Single(r => r.IdSiteFormat == second.Id).CAEuros));
+            var old = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilterOld(filter));
+            Assert.Equal(3, old.Count);
+
+            // V2: from the stored daily stats.
+            var stat = await ManualStat(w, w.SiteFormat, day, 1000, 500, 20m);
+            await ManualStat(w, second, day.AddDays(1), 400, 100, 8m);
+            var v2 = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilterV2(new AggregatedAdDisplayFilter { IdSite = w.Site.Id, GroupBySite = true }));
+            Assert.Equal((1400L, 600L, 28m, 43m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].CAEuros, v2[0].FillRate));
+            var byDay = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByDay(new AggregatedAdDisplayFilter { IdSite = w.Site.Id, GroupBySite = true }));
+            Assert.Equal(new[] { day.AddDays(1), day }, byDay.Select(r => r.Date));
+            var details = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetDetailsByFilter(new AggregatedAdDisplayFilter { IdSite = w.Site.Id }));
+            Assert.Equal(new[] { 400L, 1000L }, details.Select(r => r.BidRequests));
+            Assert.Equal(stat.Id, details[1].Id);
+            await Fails<IDisplayStatServiceAdministrator>(ErrorCodes.PARAMETER_NULL, s => s.GetByFilterV2(null));
+        }
+
+        private static Task<DisplayStatDTOAdministrator> ManualStat(StatsWorld w, SiteFormat siteFormat, DateTime day, long requests, long impressions, decimal euros, Bidder bidder = null) =>
+            Call<IDisplayStatServiceAdministrator, DisplayStatDTOAdministrator>(s => s.ManualSave(new DisplayStatDTOAdministrator
+            {
+                IdSiteFormat = siteFormat.Id, IdBidder = (bidder ?? w.Bidder).Id, Date = day, BidRequests = requests, Impressions = impressions, CAEuros = euros, CADollars = euros * 2
+            }));
+
+        [Fact]
+        public async Task J31_GenerateSaveAndDeleteDailyStats()
+        {
+            var day = Day();
+            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
+            var other = AddSiteFormat(w, "Other", "GAM", created: day);
+            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 10, 5, 1m), Aggregate(w, day, 10, 5, 1m, other));
+
+            await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
+            await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
+
+            // Only FULLPAGE site formats of the GAM format give stats, once per aggregate however often it runs.
+            var generated = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.BidRequests).ToList());
+            Assert.Equal(new[] { 10L, 100L }, generated.Select(d => d.BidRequests));
+            Assert.All(generated, d => Assert.Equal((false, w.Bidder.Id, w.PubCompany.Id, 30m), (d.ManualInput, d.IdBidder, d.IdCompanyPublisher, d.CommissionEvlaVo)));
+
+            // A manual stat: figures derived from the counts and revenue, the publisher margin and the site's commercial margin.
+            var manual = await ManualStat(w, other, day, 200, 100, 10m);
+            Assert.Equal((50m, 100m, 200m, 3m, 7m, 0.7m), (manual.FillRate, manual.ECPMEuros, manual.ECPMDollars, manual.EvlaVoRevenuNetEuros, manual.PublisherRevenuNetEuros, manual.CommercialRevenuNetEuros));
+            var stored = Query(c => c.DisplayStats.Single(d => d.Id == manual.Id));
+            Assert.Equal((true, w.ComCompany.Id, "Bidder " + w.Tag), (stored.ManualInput, stored.IdCompanyCommercial, stored.BidderName));
+            await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
+            Assert.True(Query(c => c.DisplayStats.Any(d => d.Id == manual.Id)));
+
+            await Run<IDisplayStatServiceAdministrator>(s => s.Delete(manual.Id));
+            Assert.False(Query(c => c.DisplayStats.Any(d => d.Id == manual.Id)));
+            await Assert.ThrowsAsync<CommonException>(() => ManualStat(w, other, day, 0, 100, 10m));
+            await Fails<IDisplayStatServiceAdministrator>(ErrorCodes.PARAMETER_NULL, s => s.GenerateByPeriod(DateTime.MinValue, day));
+        }
+
+        private static StreamReader Csv(string text) => new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(text)));
+
+        [Fact]
+        public async Task J32_ImportPartnerCsvFiles()
+        {
+            var w = NewWorld(siteFormatName: "Header Partner 2");
+            var p1 = AddSiteFormat(w, "Partner 1 slot");
+            var p3 = AddSiteFormat(w, "Partner 3 slot");
+            var rate = Eur(0.9m);
+            var day = Day();
+            string d0 = day.ToString("yyyy-MM-dd"), d1 = day.AddDays(1).ToString("yyyy-MM-dd");
+
+            Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv($"date,count,revenue\n{d0},1000,12.345\n{d1},2000,20\n"), w.Site.Id)));
+            Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportHilltopadsFile(Csv($"id,date,count,x,revenue\n1,{d0},\"12,345\",y,30\n"), w.Site.Id)));
+            Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportMonetagFile(Csv($"date;count;revenue\n{d0};1,500;4.5\n"), w.Site.Id)));
+
+            var stats = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).ToList());
+            var adsplus = stats.Where(d => d.IdBidder == Partner("adsplus").Id).OrderBy(d => d.Date).ToList();
+            Assert.Equal(new[] { (day, 1000L, 12.345m, 11.11m), (day.AddDays(1), 2000L, 20m, 18m) }, adsplus.Select(d => (d.Date, d.Impressions, d.CADollars, d.CAEuros)));
+            Assert.Equal((p1.Id, 12345L, 27m), stats.Where(d => d.IdBidder == Partner("hilltopads").Id).Select(d => (d.IdSiteFormat, d.BidRequests, d.CAEuros)).Single());
+            Assert.Equal((p3.Id, 1500L), stats.Where(d => d.IdBidder == Partner("monetag").Id).Select(d => (d.IdSiteFormat, d.TagRequests)).Single());
+
+            // A second import replaces the day's row of that site format and bidder, and only that one.
+            await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv($"date,count,revenue\n{d0},3000,30\n"), w.Site.Id));
+            var after = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id && d.Date == day).ToList());
+            Assert.Equal(3000L, after.Single(d => d.IdBidder == Partner("adsplus").Id).Impressions);
+            Assert.Equal(3, after.Count);
+
+            Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(null)));
+            var none = NewWorld();
+            var e = await Assert.ThrowsAsync<Exception>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv("a,b,c\n"), none.Site.Id)));
+            Assert.Contains("Partner 2", e.Message);
+        }
+
+        [Fact]
+        public async Task J32_ImportPartnerApiStats()
+        {
+            var day = Day();
+            var w = NewWorld(garraVoFormat: "2", prebidName: "missena");
+            var skin = AddSiteFormat(w, "Skin", "Skin", garraVoFormat: "1");
+            var vidoomy = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = "vidoomy", active = true };
+            Seed(vidoomy);
+            var rate = Eur(0.8m);
+            string d0 = day.ToString("yyyy-MM-dd");
+            PartnerStats(day,
+                new { date = d0, url = w.Site.Domain, partner = " Missena ", format = "PAVE HAUT", views = 600, total = 6.0m },
+                new { date = d0, url = w.Site.Domain, partner = " Missena ", format = "PAVE HAUT", views = 400, total = 4.0m },
+                new { date = d0, url = w.Site.Domain, partner = "Vidoomy", format = "MEGABANNER", views = 50, total = 2.5m },
+                new { date = d0, url = w.Site.Domain, partner = "Vidoomy", format = "PAVE HAUT", views = 0, total = 1m },
+                new { date = d0, url = "www.unknown.example", partner = "Vidoomy", format = "PAVE HAUT", views = 10, total = 1m });
+            PartnerStats(day.AddDays(1), new { date = d0, url = w.Site.Domain, partner = "Missena", format = "PAVE HAUT", views = 10, total = 1m });
+
+            var filter = new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day.AddDays(1) };
+            Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(filter)));
+
+            var stats = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.Date).ThenBy(d => d.Impressions).ToList());
+            Assert.Equal(new[] { (day, skin.Id, vidoomy.Id, 50L, 2m), (day, w.SiteFormat.Id, w.Bidder.Id, 1000L, 8m), (day.AddDays(1), w.SiteFormat.Id, w.Bidder.Id, 10L, 0.8m) },
+                stats.Select(d => (d.Date, d.IdSiteFormat, d.IdBidder, d.Impressions, d.CAEuros)));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(new AggregatedAdDisplayFilter { EndDateTime = day })));
+        }
+
+        [Fact]
+        public async Task J33_CommercialSeesOnlyItsOwnStats()
+        {
+            var day = Day();
+            var w = NewWorld();
+            var other = NewWorld();
+            await ManualStat(w, w.SiteFormat, day, 100, 50, 10m);
+            await ManualStat(w, w.SiteFormat, day.AddDays(1), 100, 30, 5m);
+            await ManualStat(other, other.SiteFormat, day, 100, 100, 99m);
+            await ManualStat(w, w.SiteFormat, DateTime.UtcNow.Date, 100, 100, 1m);
+
+            var mine = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
+                new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = w.ComUser, GroupByDay = true }));
+            Assert.Equal(new[] { (day.AddDays(1), 30L, 3.5m), (day, 50L, 7m) }, mine.Select(r => (r.Date, r.Impressions, r.RevenuEuros)));
+            Assert.Equal(0.7m, mine[1].CommercialRevenuNetEuros);
+            var notHis = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
+                new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = other.ComUser }));
+            Assert.Empty(notHis);
+            await Fails<IDisplayStatServiceCommercial>(ErrorCodes.USER_ID_EMPTY, s => s.GetByFilterV2(new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id }));
+            await Fails<IDisplayStatServiceCommercial>(ErrorCodes.COMPANY_NOT_FOUND, s => s.GetByFilter(new AggregatedAdDisplayFilterCommercial { IdUser = w.ComUser }));
+        }
+
+        [Fact]
+        public async Task J34_PublisherSeesOnlyItsOwnStats()
+        {
+            var day = Day();
+            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
+            var other = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
+            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 100, 10, 1m), Aggregate(other, day, 100, 100, 9m));
+            await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
+
+            var filter = new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, GroupBySite = true };
+            var v2 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilterV2(filter));
+            Assert.Equal((200L, 50L, 1.5m, 25m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].RevenuEuros, v2[0].FillRate));
+            var bySiteFormat = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetBySiteFormat(new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser }));
+            Assert.Equal(new[] { ("FULLPAGE", 50L), ("Others", 0L) }, bySiteFormat.Select(r => (r.SiteFormatName, r.Impressions)));
+            var v1 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilter(
+                new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, BeginDateTime = day, EndDateTime = day, GroupBySite = true }));
+            Assert.Equal((50L, 1.5m), (Assert.Single(v1).Impressions, v1[0].RevenuEuros));
+            Assert.Empty(await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilterV2(
+                new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = other.PubUser })));
+            await Fails<IDisplayStatServicePublisher>(ErrorCodes.COMPANY_NOT_FOUND, s => s.GetByFilterV2(new AggregatedAdDisplayFilter { IdUser = w.PubUser }));
+        }
+    }
+}
