@@ -172,6 +172,9 @@ namespace Biding.Database.Repository
                 var bidderParam = await Context.BidderParams.FirstOrDefaultAsync(bp => bp.Id == formatBidderParam.IdBidderParam);
                 if(bidderParam == null)
                     return;
+                // As in Save, markers exist only for dynamic ad sizes or currency.
+                if (!bidderParam.DynamicAdSize && !bidderParam.DynamicCurrency)
+                    return;
 
                 var siteFormats = await SiteFormatRepository.Query(
                     fbp => fbp.Where(sf => sf.IdSite == bidderParam.IdSite)

@@ -343,6 +343,12 @@ namespace Biding.Database.Tests
             await Throws<ServiceException>(ErrorCodes.PARAMETER_NULL, () => service.GetHardIntegrationTag(placement.Id, ""));
             await service.SynchronizeGarraVoTags(new List<GarraVoTagsDTO> { new GarraVoTagsDTO { Site = site.Domain, Format = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, Tag = "<tag/>" } });
             Assert.Equal("<tag/>", scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).GarraVoTag);
+
+            // A param whose site has placements is deleted with its format links (J11).
+            using var last = TestDatabase.Scope();
+            await last.Get<IBidderParamService>().Delete(param.Id);
+            Assert.False(last.Get<BidingContext>().FormatBidderParams.Any(l => l.IdBidderParam == param.Id));
+            Assert.Null(await last.Get<IBidderParamService>().Get(param.Id));
         }
 
         [Fact]
