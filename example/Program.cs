@@ -25,7 +25,7 @@ var site = await sites.Create(new SiteDTO.Request.Administrator
 {
     IdCompany = publisher.Company.Id,
     Name = "Example site " + stamp,
-    Domain = "localhost",
+    Domain = "http://localhost",
     AdsTxtContent = "example.com, " + stamp + ", DIRECT"
 });
 Console.WriteLine($"Site {site.Id}: {site.Name} at {site.Domain}");

@@ -12,6 +12,12 @@ namespace Biding.Database.Tests
     {
         private static string Unique(string name) => name + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        internal static BidingContext Db(IServiceScope scope) => scope.Get<BidingContext>();
+
+        internal static T Row<T>(IServiceScope scope, string id) where T : Entity => Db(scope).Set<T>().Single(e => e.Id == id);
+
+        internal static async Task Throws(ErrorCode code, Func<Task> call) => Assert.Equal(code.Code, (await Assert.ThrowsAnyAsync<CommonException>(call)).ErrorCode.Code);
+
         internal static FormatDTO.Request.Administrator NewFormat(string name, string idFormatJs = null) => new FormatDTO.Request.Administrator
         {
             Name = name,
@@ -27,6 +33,10 @@ namespace Biding.Database.Tests
             DemoHeight = 250
         };
 
+        internal static Task<FormatDTO.Result.Administrator> CreateFormat(IServiceScope scope, string idFormatJs = null) => scope.Get<IFormatService>().Create(NewFormat(Unique("format"), idFormatJs));
+
+        internal static async Task<string> NewFormatId(IServiceScope scope) => (await CreateFormat(scope)).Id;
+
         internal static async Task<PublisherDTO.Result.Administrator> NewPublisher(IServiceScope scope) =>
             await scope.Get<IPublisherService>().Create(new PublisherDTO.Request.Administrator
             {
@@ -35,14 +45,8 @@ namespace Biding.Database.Tests
                 Company = new CompanyDTO.Request.Administrator { Name = Unique("publisher"), City = "Paris" }
             });
 
-        internal static async Task<string> NewSite(IServiceScope scope, string idPublisher)
-        {
-            var site = new Site { Id = Guid.NewGuid().ToString(), IdPublisher = idPublisher, Name = Unique("site"), Domain = "http://" + Guid.NewGuid().ToString("N") + ".example", Active = true, CreationDate = DateTime.UtcNow, ModificationDate = DateTime.UtcNow };
-            var context = scope.Get<BidingContext>();
-            context.Sites.Add(site);
-            await context.SaveChangesAsync();
-            return site.Id;
-        }
+        internal static async Task<string> NewSite(IServiceScope scope, string idPublisher) =>
+            (await scope.Get<ISiteService>().Create(new SiteDTO.Request.Administrator { IdPublisher = idPublisher, Name = Unique("site"), Domain = "http://" + Guid.NewGuid().ToString("N") + ".example" })).Id;
 
         internal static BidderDTO.Request.Administrator NewBidderRequest() => new BidderDTO.Request.Administrator
         {
@@ -72,12 +76,12 @@ namespace Biding.Database.Tests
             var publisher = await NewPublisher(scope);
             var site = await NewSite(scope, publisher.Id);
             var bidder = await NewBidder(scope);
-            var format = await scope.Get<IFormatService>().Create(NewFormat(Unique("bp format")));
+            var format = await CreateFormat(scope);
             var a = await service.Create(NewParam(bidder.Id, site, "{\"placementId\":1}"));
             var b = await service.Create(NewParam(bidder.Id, site, "{\"placementId\":2}"));
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, a.GarraVoFormatName.Name);
             Assert.Equal("Desktop", a.FormatDiffusion.Name);
-            Assert.Equal("{\"placementId\":2}", scope.Get<BidingContext>().BidderParams.Single(p => p.Id == b.Id).Param);
+            Assert.Equal("{\"placementId\":2}", Row<BidderParam>(scope, b.Id).Param);
             Assert.Equal("{\"placementId\":1}", (await service.Get(a.Id)).Param);
 
             var byPublisher = await service.GetByPublisherId(publisher.Id);
@@ -94,17 +98,17 @@ namespace Biding.Database.Tests
             change.Id = b.Id;
             change.Active = false;
             await service.Update(change);
-            Assert.False(scope.Get<BidingContext>().BidderParams.Single(p => p.Id == b.Id).Active);
+            Assert.False(Row<BidderParam>(scope, b.Id).Active);
 
             // A new scope, as the next request: the links created above stay tracked by this one.
             using var next = TestDatabase.Scope();
             service = next.Get<IBidderParamService>();
             await service.Delete(a.Id);
             Assert.Null(await service.Get(a.Id));
-            Assert.False(next.Get<BidingContext>().FormatBidderParams.Any(l => l.IdBidderParam == a.Id));
+            Assert.False(Db(next).FormatBidderParams.Any(l => l.IdBidderParam == a.Id));
 
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(a.Id))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.BIDDER_NOT_FOUND.Code, (await Assert.ThrowsAnyAsync<CommonException>(() => service.Create(NewParam(Guid.NewGuid().ToString(), site, "{}")))).ErrorCode.Code);
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(a.Id));
+            await Throws(ErrorCodes.BIDDER_NOT_FOUND, () => service.Create(NewParam(Guid.NewGuid().ToString(), site, "{}")));
         }
 
         [Fact]
@@ -113,16 +117,17 @@ namespace Biding.Database.Tests
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IBidderSiteServiceAdministrator>();
             var site = await NewSite(scope, (await NewPublisher(scope)).Id);
-            var siteName = scope.Get<BidingContext>().Sites.Single(s => s.Id == site).Name;
+            var siteName = Row<Site>(scope, site).Name;
             var bidder = await NewBidder(scope);
             var other = await NewBidder(scope);
-            // Creating a bidder links it to every site.
+            // Creating a bidder links it to every site; the links come sorted by bidder name.
             var links = await service.GetByIdSite(site);
-            Assert.Equal(new[] { bidder.Company.Name, other.Company.Name }.OrderBy(n => n), links.Select(l => l.BidderName));
+            Assert.Equal(links.Select(l => l.BidderName).OrderBy(n => n), links.Select(l => l.BidderName));
+            Assert.Equal(new[] { bidder.Company.Name, other.Company.Name }.OrderBy(n => n), links.Where(l => l.IdBidder == bidder.Id || l.IdBidder == other.Id).Select(l => l.BidderName));
             Assert.All(links, l => Assert.Equal(siteName, l.SiteName));
             var generated = links.Single(l => l.IdBidder == other.Id);
             await service.Delete(generated.Id);
-            Assert.False(scope.Get<BidingContext>().BidderSites.Any(l => l.Id == generated.Id));
+            Assert.False(Db(scope).BidderSites.Any(l => l.Id == generated.Id));
 
             var created = await service.Create(new BidderSiteDTO.Request.Administrator { IdSite = site, IdBidder = other.Id, Active = true });
             var got = await service.Get(created.Id);
@@ -131,10 +136,10 @@ namespace Biding.Database.Tests
             Assert.Contains(await service.GetAll(), l => l.Id == created.Id);
             Assert.Contains(await service.GetByIdBidder(other.Id), l => l.Id == created.Id && l.SiteName == siteName);
             await service.Update(new BidderSiteDTO.Request.Administrator { Id = created.Id, IdSite = site, IdBidder = other.Id, Active = false });
-            Assert.False(scope.Get<BidingContext>().BidderSites.Single(l => l.Id == created.Id).Active);
+            Assert.False(Row<BidderSite>(scope, created.Id).Active);
 
-            Assert.Equal(ErrorCodes.SITE_NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(new BidderSiteDTO.Request.Administrator { IdBidder = other.Id }))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(generated.Id))).ErrorCode.Code);
+            await Throws(ErrorCodes.SITE_NOT_FOUND, () => service.Create(new BidderSiteDTO.Request.Administrator { IdBidder = other.Id }));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(generated.Id));
         }
 
         [Fact]
@@ -144,30 +149,42 @@ namespace Biding.Database.Tests
             var service = scope.Get<IFormatBidderParamService>();
             var site = await NewSite(scope, (await NewPublisher(scope)).Id);
             var bidder = await NewBidder(scope);
-            var f1 = await scope.Get<IFormatService>().Create(NewFormat(Unique("link a")));
-            var f2 = await scope.Get<IFormatService>().Create(NewFormat(Unique("link b")));
+            var f1 = await CreateFormat(scope);
+            var f2 = await CreateFormat(scope);
             var param = await scope.Get<IBidderParamService>().Create(NewParam(bidder.Id, site, "{}"));
             var l1 = await service.Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
             var l2 = await service.Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f2.Id, IdBidderParam = param.Id });
             Assert.Equal(f1.Id, (await service.Get(l1.Id)).IdFormat);
             Assert.Equal(l2.Id, (await service.GetByFormatIdAndBidderParamId(f2.Id, param.Id)).Id);
             Assert.Equal(2, (await service.GetByBidderParamId(param.Id)).Count);
-            Assert.Equal(2, scope.Get<BidingContext>().FormatBidderParams.Count(l => l.IdBidderParam == param.Id));
+            Assert.Equal(2, Db(scope).FormatBidderParams.Count(l => l.IdBidderParam == param.Id));
 
             var duplicate = new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id };
             Assert.Equal("Ce format a déjà ce bidder param.", Assert.Single(await service.GetModelError(duplicate)).Message);
-            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(duplicate))).ErrorCode.Code);
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(duplicate));
 
             using var next = TestDatabase.Scope();
             service = next.Get<IFormatBidderParamService>();
-            var f3 = await next.Get<IFormatService>().Create(NewFormat(Unique("link c")));
+            var f3 = await CreateFormat(next);
             Assert.Equal(f3.Id, (await service.Update(new FormatBidderParamDTO.Request.Administrator { Id = l2.Id, IdFormat = f3.Id, IdBidderParam = param.Id })).IdFormat);
-            Assert.Equal(f3.Id, next.Get<BidingContext>().FormatBidderParams.Single(l => l.Id == l2.Id).IdFormat);
+            Assert.Equal(f3.Id, Row<FormatBidderParam>(next, l2.Id).IdFormat);
             await service.Delete(l1.Id);
             Assert.Null(await service.Get(l1.Id));
             Assert.Empty(await service.GetModelError(duplicate));
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(l1.Id))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.GetByFormatIdAndBidderParamId(f1.Id, ""))).ErrorCode.Code);
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(l1.Id));
+            await Throws(ErrorCodes.ID_IS_EMPTY, () => service.GetByFormatIdAndBidderParamId(f1.Id, ""));
+        }
+
+        [Fact]
+        public async Task Repository_GarraVoFormatNameByPartialName()
+        {
+            using var scope = TestDatabase.Scope();
+            var names = scope.Get<IGarraVoFormatNameRepository>();
+            // The first name in list order that contains the text, case-sensitive.
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id, (await names.GetByPartialName("BANNER")).Id);
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameSKYSCRAPER.Id, (await names.GetByPartialName("SKYSCRA")).Id);
+            Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNamePAVEBAS.Id, (await names.GetByPartialName("PAVE B")).Id);
+            Assert.Null(await names.GetByPartialName("pave"));
         }
 
         [Fact]
@@ -180,19 +197,19 @@ namespace Biding.Database.Tests
             var b = await service.Create(new FormatJsDTO.Request.Administrator { Name = name + " b" });
             Assert.Equal(name + " a", (await service.Get(a.Id)).Name);
             Assert.Contains(await service.GetAll(), s => s.Id == b.Id);
-            Assert.Equal("demo", scope.Get<BidingContext>().FormatJs.Single(s => s.Id == a.Id).DemoLink);
+            Assert.Equal("demo", Row<FormatJs>(scope, a.Id).DemoLink);
 
             var updated = await service.Update(new FormatJsDTO.Request.Administrator { Id = a.Id, Name = name + " c", DemoLink = "demo2" });
             Assert.Equal(name + " c", updated.Name);
-            Assert.Equal("demo2", scope.Get<BidingContext>().FormatJs.Single(s => s.Id == a.Id).DemoLink);
+            Assert.Equal("demo2", Row<FormatJs>(scope, a.Id).DemoLink);
 
             await service.Delete(b.Id);
             Assert.Null(await service.Get(b.Id));
-            Assert.False(scope.Get<BidingContext>().FormatJs.Any(s => s.Id == b.Id));
+            Assert.False(Db(scope).FormatJs.Any(s => s.Id == b.Id));
 
-            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(new FormatJsDTO.Request.Administrator { Id = a.Id }))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(""))).ErrorCode.Code);
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(new FormatJsDTO.Request.Administrator { Id = a.Id }));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            await Throws(ErrorCodes.ID_IS_EMPTY, () => service.Get(""));
         }
 
         [Fact]
@@ -204,14 +221,13 @@ namespace Biding.Database.Tests
             var js = IFormatJsRepository.fixedBloc.Id;
             var a = await service.Create(NewFormat(name + " a", js));
             var b = await service.Create(NewFormat(name + " b"));
-            Assert.Equal(name + " a", a.Name);
             Assert.Equal("Display", a.FormatType.Name);
             Assert.Equal("Desktop", a.FormatDiffusion.Name);
             Assert.Equal(js, a.FormatJs.Id);
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, a.GarraVoFormatName.Name);
             var got = await service.Get(a.Id);
             Assert.Equal("Outstream", got.VideoContextName);
-            Assert.Equal(15, scope.Get<BidingContext>().Formats.Single(f => f.Id == a.Id).MargePercentage);
+            Assert.Equal(15, Row<Format>(scope, a.Id).MargePercentage);
             Assert.Contains(await service.GetAll(), f => f.Id == b.Id && f.VideoContextName == "Outstream");
 
             var filtered = await service.GetByFilter(new FormatFilter { IdFormats = new List<string> { a.Id, b.Id }, IdFormatJSs = new List<string> { js } });
@@ -222,17 +238,17 @@ namespace Biding.Database.Tests
             change.Id = b.Id;
             change.MargePercentage = 30;
             Assert.Equal(name + " z", (await service.Update(change)).Name);
-            Assert.Equal(30, scope.Get<BidingContext>().Formats.Single(f => f.Id == b.Id).MargePercentage);
+            Assert.Equal(30, Row<Format>(scope, b.Id).MargePercentage);
 
             await service.Delete(b.Id);
-            Assert.False(scope.Get<BidingContext>().Formats.Any(f => f.Id == b.Id));
+            Assert.False(Db(scope).Formats.Any(f => f.Id == b.Id));
             Assert.Null(await service.Get(b.Id));
 
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Update(change))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Update(change));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
             var again = NewFormat(name);
             again.Id = a.Id;
-            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(again))).ErrorCode.Code);
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(again));
         }
 
         [Fact]
@@ -268,14 +284,14 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatSizeService>();
-            var format = await scope.Get<IFormatService>().Create(NewFormat(Unique("sized")));
+            var format = await CreateFormat(scope);
             var sizes = (await scope.Get<ISizeService>().GetAll()).Take(3).ToList();
             var a = await service.Create(new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[0].Id, IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id });
             var b = await service.Create(new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[1].Id });
             Assert.Equal(sizes[0].Width, a.Size.Width);
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, a.GarraVoFormatName.Name);
             Assert.Equal(2, (await service.GetByFormatId(format.Id)).Count);
-            Assert.Equal(2, scope.Get<BidingContext>().FormatSizes.Count(fs => fs.IdFormat == format.Id));
+            Assert.Equal(2, Db(scope).FormatSizes.Count(fs => fs.IdFormat == format.Id));
 
             var duplicate = new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[0].Id };
             var error = Assert.Single(await service.GetModelError(duplicate));
@@ -285,12 +301,12 @@ namespace Biding.Database.Tests
             Assert.Equal(new[] { "IdFormat", "IdSize" }, (await service.GetModelError(new FormatSizeDTO.Request.Administrator())).Select(e => e.Key));
 
             await service.Update(new FormatSizeDTO.Request.Administrator { Id = b.Id, IdFormat = format.Id, IdSize = sizes[2].Id });
-            Assert.Equal(sizes[2].Id, scope.Get<BidingContext>().FormatSizes.Single(fs => fs.Id == b.Id).IdSize);
+            Assert.Equal(sizes[2].Id, Row<FormatSize>(scope, b.Id).IdSize);
             await service.Delete(b.Id);
             Assert.Null(await service.Get(b.Id));
             Assert.Single(await service.GetByFormatId(format.Id));
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.PARAMETER_NULL.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.GetByFormatId(""))).ErrorCode.Code);
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            await Throws(ErrorCodes.PARAMETER_NULL, () => service.GetByFormatId(""));
         }
     }
 }

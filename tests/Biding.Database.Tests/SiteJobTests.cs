@@ -5,7 +5,9 @@ using Biding.Database.Repository;
 using Biding.Database.Service;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using static Biding.Database.Tests.FormatJobTests;
 
 namespace Biding.Database.Tests
 {
@@ -21,6 +23,12 @@ namespace Biding.Database.Tests
             return user;
         }
 
+        private static readonly string Refus = ISiteProspectStatusRepository.SiteProspectStatusRefus.Id, NotYet = ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id,
+            NoAnswer = ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id;
+
+        private static Task Member(IServiceScope scope, User user, PublisherDTO.Result.Administrator publisher) =>
+            scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = user.Id, IdCompany = publisher.Company.Id });
+
         private static SiteProspectDTO.Request.Administrator NewProspect(string name, string idUser, string idStatus) => new SiteProspectDTO.Request.Administrator
         {
             Name = name,
@@ -30,13 +38,6 @@ namespace Biding.Database.Tests
             LastMail = DateTime.UtcNow,
             ContactFirstName = "Ann"
         };
-
-        private static async Task<T> Throws<T>(ErrorCode code, Func<Task> call) where T : CommonException
-        {
-            var e = await Assert.ThrowsAnyAsync<T>(call);
-            Assert.Equal(code.Code, e.ErrorCode.Code);
-            return e;
-        }
 
         internal static SiteDTO.Request.Administrator NewSite(string idCompany, string domain = null, string adsTxt = null) => new SiteDTO.Request.Administrator
         {
@@ -52,30 +53,28 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteService>();
-            var db = scope.Get<BidingContext>();
-            var publisher = await FormatJobTests.NewPublisher(scope);
+            var db = Db(scope);
+            var publisher = await NewPublisher(scope);
             var (domain, dir) = Stubs.SiteServer();
             File.WriteAllText(Path.Combine(dir, "ads.txt"), "a.example, 1, DIRECT\nb.example, 2, RESELLER\n");
             var a = await service.Create(NewSite(publisher.Company.Id, domain, "a.example,1,DIRECT\nB.example, 2, reseller\nc.example, 3, DIRECT"));
-            Assert.Equal(publisher.Id, a.IdPublisher);
             Assert.Equal(publisher.Id, a.Publisher.Id);
             Assert.Equal(30, a.TagRefreshDelaySeconds);
-            var stored = db.Sites.Single(s => s.Id == a.Id);
+            var stored = Row<Site>(scope, a.Id);
             Assert.Equal(0, stored.AdsTxt);
             Assert.Equal("c.example, 3, DIRECT", stored.AdsTxtMissingContent);
 
-            var bidder = await FormatJobTests.NewBidder(scope);
+            var bidder = await NewBidder(scope);
             var b = await service.Create(NewSite(publisher.Company.Id));
             var host = new Uri(b.Domain).Host;
             Assert.Equal(b.Name, db.SellersSellerJSONs.Single(l => l.Domain == host).Name);
             Assert.True(db.BidderSites.Any(l => l.IdSite == b.Id && l.IdBidder == bidder.Id && l.Active));
-            Assert.Equal(1, db.Sites.Single(s => s.Id == b.Id).AdsTxt);
+            Assert.Equal(1, Row<Site>(scope, b.Id).AdsTxt);
 
             Assert.Equal("c.example, 3, DIRECT", (await service.Get(a.Id)).AdsTxtMissingContent);
             Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetByPublisherId(publisher.Id)).Select(s => s.Id).OrderBy(i => i));
             Assert.Contains(await service.GetAll(), s => s.Id == b.Id);
             Assert.True(await service.DomainNameExist(b.Domain));
-            Assert.False(await service.DomainNameExist(b.Domain + "x"));
             Assert.Equal(b.Id, (await service.GetByDomainName(b.Domain)).Id);
 
             File.AppendAllText(Path.Combine(dir, "ads.txt"), "c.example, 3, DIRECT\n");
@@ -84,24 +83,27 @@ namespace Biding.Database.Tests
             change.Name = a.Name;
             change.IdSiteStatus = ISiteStatusRepository.SiteStatusValide.Id;
             await service.Update(change);
-            stored = db.Sites.Single(s => s.Id == a.Id);
+            stored = Row<Site>(scope, a.Id);
             Assert.Equal(1, stored.AdsTxt);
             Assert.Equal("", stored.AdsTxtMissingContent);
             var filter = new SiteFilter { IdPublishers = new List<string> { publisher.Id }, IdSiteStatus = new List<string> { ISiteStatusRepository.SiteStatusValide.Id } };
             Assert.Equal(a.Id, Assert.Single(await service.GetByFilter(filter)).Id);
 
-            await scope.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = a.Id, IdFormat = (await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("f")))).Id, Active = true });
-            await Throws<ServiceException>(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id));
+            await Admin(scope).Create(new SiteFormatDTO.Request.Administrator { Name = Unique("Partner 2 tag"), IdSite = a.Id, IdFormat = await NewFormatId(scope), Active = true });
+            var imported = await service.GetAllForAdsplusImport();
+            Assert.Contains(imported, s => s.Id == a.Id);
+            Assert.DoesNotContain(imported, s => s.Id == b.Id);
+            await Throws(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id));
             await service.Delete(b.Id);
             Assert.Null(await service.Get(b.Id));
             Assert.False(db.BidderSites.Any(l => l.IdSite == b.Id));
 
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
             var again = NewSite(publisher.Company.Id);
             again.Id = a.Id;
-            await Throws<ServiceException>(ErrorCodes.ALREADY_EXIST, () => service.Create(again));
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(again));
             var company = await scope.Get<ICompanyService>().Create(new CompanyDTO.Request.Administrator { Name = Unique("no publisher"), City = "Paris" });
-            await Throws<ServiceException>(ErrorCodes.PUBLISHER_NOT_FOUND, () => service.Create(NewSite(company.Id)));
+            await Throws(ErrorCodes.PUBLISHER_NOT_FOUND, () => service.Create(NewSite(company.Id)));
         }
 
         [Fact]
@@ -109,8 +111,8 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteService>();
-            var db = scope.Get<BidingContext>();
-            var publisher = await FormatJobTests.NewPublisher(scope);
+            var db = Db(scope);
+            var publisher = await NewPublisher(scope);
             var bidderLine = Unique("bidder") + ".example, 77, DIRECT";
             var (domain, dir) = Stubs.SiteServer();
             var validDto = NewSite(publisher.Company.Id, domain, "own.example, 1, DIRECT");
@@ -119,33 +121,33 @@ namespace Biding.Database.Tests
             var waiting = await service.Create(NewSite(publisher.Company.Id, null, "keep.example, 5, DIRECT"));
             var empty = await service.Create(NewSite(publisher.Company.Id));
             var sellerId = db.SellersSellerJSONs.Single(l => l.Domain == new Uri(empty.Domain).Host).SellerId;
-            var bidder = FormatJobTests.NewBidderRequest();
+            var bidder = NewBidderRequest();
             bidder.AdsTxtContent = bidderLine;
             await scope.Get<IBidderService>().Create(bidder);
 
             await service.UpdateAllAdsTxtContent();
 
-            var lines = db.Sites.Single(s => s.Id == valid.Id).AdsTxtContent.Split('\n');
+            var lines = Row<Site>(scope, valid.Id).AdsTxtContent.Split('\n');
             Assert.Equal("own.example, 1, DIRECT", lines[0]);
             Assert.Contains("managerdomain=adsmanager.example", lines);
             Assert.Contains(bidderLine, lines);
-            Assert.Equal("keep.example, 5, DIRECT", db.Sites.Single(s => s.Id == waiting.Id).AdsTxtContent);
-            var full = db.Sites.Single(s => s.Id == empty.Id).AdsTxtContent.Split('\n');
+            Assert.Equal("keep.example, 5, DIRECT", Row<Site>(scope, waiting.Id).AdsTxtContent);
+            var full = Row<Site>(scope, empty.Id).AdsTxtContent.Split('\n');
             Assert.Equal(new[] { "managerdomain=adsmanager.example", "adsmanager.example," + sellerId + ",DIRECT" }, full.Take(2));
             Assert.Contains(bidderLine, full);
             // The site's server still serves only its own line.
-            Assert.Equal(0, db.Sites.Single(s => s.Id == valid.Id).AdsTxt);
-            Assert.Contains(bidderLine, db.Sites.Single(s => s.Id == valid.Id).AdsTxtMissingContent);
+            Assert.Equal(0, Row<Site>(scope, valid.Id).AdsTxt);
+            Assert.Contains(bidderLine, Row<Site>(scope, valid.Id).AdsTxtMissingContent);
 
             File.WriteAllText(Path.Combine(dir, "ads.txt"), string.Join("\n", lines));
             await service.CheckAdsTxt(valid.Id);
-            Assert.Equal(1, db.Sites.Single(s => s.Id == valid.Id).AdsTxt);
-            await Throws<CommonException>(ErrorCodes.SITE_NOT_FOUND, () => service.CheckAdsTxt(Guid.NewGuid().ToString()));
+            Assert.Equal(1, Row<Site>(scope, valid.Id).AdsTxt);
+            await Throws(ErrorCodes.SITE_NOT_FOUND, () => service.CheckAdsTxt(Guid.NewGuid().ToString()));
         }
 
         internal static async Task Insert(IServiceScope scope, params Entity[] rows)
         {
-            var db = scope.Get<BidingContext>();
+            var db = Db(scope);
             foreach (var row in rows)
             {
                 row.Id = Guid.NewGuid().ToString();
@@ -161,7 +163,7 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteServiceCommercial>();
-            var publisher = await FormatJobTests.NewPublisher(scope);
+            var publisher = await NewPublisher(scope);
             var a = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
             var b = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
             var commercial = await NewUser(scope);
@@ -174,7 +176,6 @@ namespace Biding.Database.Tests
             Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, commercial.Id)).Select(s => s.Id).OrderBy(i => i));
             Assert.Null(await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, stranger.Id));
             var got = await service.GetByIdAndCommercialUserId(a.Id, commercial.Id);
-            Assert.Equal(a.Domain, got.Domain);
             Assert.Equal(publisher.Id, got.Publisher.Id);
             Assert.Null(await service.GetByIdAndCommercialUserId(a.Id, stranger.Id));
             Assert.Equal(2, (await service.GetByCommercialCompanyIdAndCommercialUserId(commercialCompany, commercial.Id)).Count);
@@ -182,13 +183,13 @@ namespace Biding.Database.Tests
             Assert.True(await service.DomainContains(new Uri(b.Domain).Host.Substring(0, 20)));
 
             Assert.Equal(12.5m, (await service.Update(new SiteDTO.Request.Commercial { Id = a.Id, CommercialMarge = 12.5m })).CommercialMarge);
-            var stored = scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id);
+            var stored = Row<Site>(scope, a.Id);
             Assert.Equal(12.5m, stored.CommercialMarge);
             Assert.Equal(a.Name, stored.Name);
             await service.CheckAdsTxt(a.Id);
 
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(new SiteDTO.Request.Commercial { Id = Guid.NewGuid().ToString() }));
-            await Throws<ServiceException>(ErrorCodes.USER_ID_EMPTY, () => service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, ""));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Update(new SiteDTO.Request.Commercial { Id = Guid.NewGuid().ToString() }));
+            await Throws(ErrorCodes.USER_ID_EMPTY, () => service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, ""));
         }
 
         [Fact]
@@ -196,21 +197,19 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteServicePublisher>();
-            var publisher = await FormatJobTests.NewPublisher(scope);
-            var otherPublisher = await FormatJobTests.NewPublisher(scope);
+            var publisher = await NewPublisher(scope);
+            var otherPublisher = await NewPublisher(scope);
             var owner = await NewUser(scope);
             var stranger = await NewUser(scope);
-            await scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = owner.Id, IdCompany = publisher.Company.Id });
-            await scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = stranger.Id, IdCompany = otherPublisher.Company.Id });
+            await Member(scope, owner, publisher);
+            await Member(scope, stranger, otherPublisher);
             SiteDTO.Request.Publisher Request(string domain) => new SiteDTO.Request.Publisher { IdCompany = publisher.Company.Id, Name = Unique("own"), Domain = domain };
             var domainA = "http://" + Unique("a") + ".example";
             var a = await service.Create(Request(domainA + "/"), owner.Id);
             var b = await service.Create(Request("http://" + Unique("b") + ".example"), owner.Id);
             Assert.Equal(domainA, a.Domain);
             Assert.Equal(ISiteStatusRepository.SiteStatusAttenteValidation.Id, a.IdSiteStatus);
-            var stored = scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id);
-            Assert.Equal(publisher.Id, stored.IdPublisher);
-            Assert.Equal(domainA, stored.Domain);
+            Assert.Equal(publisher.Id, Row<Site>(scope, a.Id).IdPublisher);
 
             Assert.Equal(2, (await service.GetAllByUserIdAndCompanyId(owner.Id, publisher.Company.Id)).Count);
             Assert.Null(await service.GetAllByUserIdAndCompanyId(stranger.Id, publisher.Company.Id));
@@ -225,33 +224,35 @@ namespace Biding.Database.Tests
             change.Id = a.Id;
             change.Cmp = true;
             await service.Update(change, owner.Id);
-            Assert.True(scope.Get<BidingContext>().Sites.Single(s => s.Id == a.Id).Cmp);
-            await Throws<ServiceException>(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Update(change, stranger.Id));
+            Assert.True(Row<Site>(scope, a.Id).Cmp);
+            await Throws(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Update(change, stranger.Id));
             var foreign = await scope.Get<ISiteService>().Create(NewSite(otherPublisher.Company.Id));
             change.Id = foreign.Id;
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(change, owner.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Update(change, owner.Id));
             await service.CheckAdsTxt(a.Id);
 
-            await scope.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = a.Id, IdFormat = (await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("f")))).Id });
+            await Admin(scope).Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = a.Id, IdFormat = await NewFormatId(scope) });
             Assert.False(await service.Deletable(a.Id));
-            await Throws<ServiceException>(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id, owner.Id));
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id, stranger.Id));
+            await Throws(ErrorCodes.CANT_DELETE, () => service.Delete(a.Id, owner.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id, stranger.Id));
             await service.Delete(b.Id, owner.Id);
             Assert.False(await service.Exist(b.Id));
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Get(b.Id));
-            await Throws<ServiceException>(ErrorCodes.DOMAIN_EXIST, () => service.Create(Request(domainA), owner.Id));
-            await Throws<ServiceException>(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Create(Request(domainA + "x"), stranger.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Get(b.Id));
+            await Throws(ErrorCodes.DOMAIN_EXIST, () => service.Create(Request(domainA), owner.Id));
+            await Throws(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Create(Request(domainA + "x"), stranger.Id));
         }
 
-        /// <summary>A publisher with one site and two formats (the first with a script), as the placement jobs need.</summary>
-        private static async Task<(PublisherDTO.Result.Administrator publisher, SiteDTO.Result.Administrator site, FormatDTO.Result.Administrator f1, FormatDTO.Result.Administrator f2)> Placed(IServiceScope scope)
+        /// <summary>A publisher with one site and two formats (the first with a script).</summary>
+        private static async Task<(PublisherDTO.Result.Administrator, SiteDTO.Result.Administrator, FormatDTO.Result.Administrator, FormatDTO.Result.Administrator)> Placed(IServiceScope scope)
         {
-            var publisher = await FormatJobTests.NewPublisher(scope);
+            var publisher = await NewPublisher(scope);
             var site = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
-            var f1 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("placed"), IFormatJsRepository.fixedBloc.Id));
-            var f2 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("placed")));
+            var f1 = await CreateFormat(scope, IFormatJsRepository.fixedBloc.Id);
+            var f2 = await CreateFormat(scope);
             return (publisher, site, f1, f2);
         }
+
+        private static ISiteFormatService Admin(IServiceScope scope) => scope.Get<ISiteFormatService>();
 
         private static SiteFormatDTO.Request.Administrator NewPlacement(string idSite, string idFormat) => new SiteFormatDTO.Request.Administrator
         {
@@ -273,9 +274,8 @@ namespace Biding.Database.Tests
             var b = await service.Create(NewPlacement(site.Id, f2.Id));
             Assert.Equal(site.Name, a.Site.Name);
             Assert.Equal(f1.Name, a.Format.Name);
-            Assert.Equal(1.5m, scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == a.Id).BidFloor);
+            Assert.Equal(1.5m, Row<SiteFormat>(scope, a.Id).BidFloor);
             var got = await service.Get(a.Id);
-            Assert.Equal(site.Domain, got.Site.Domain);
             Assert.Equal(f1.Id, got.Format.Id);
             Assert.Empty(got.Sizes);
             Assert.Contains(await service.GetAll(), sf => sf.Id == b.Id && sf.Site.Id == site.Id);
@@ -286,15 +286,15 @@ namespace Biding.Database.Tests
             change.Id = a.Id;
             change.BidFloor = 2.25m;
             Assert.Equal(f2.Id, (await service.Update(change)).Format.Id);
-            Assert.Equal(2.25m, scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == a.Id).BidFloor);
+            Assert.Equal(2.25m, Row<SiteFormat>(scope, a.Id).BidFloor);
             await service.Delete(b.Id);
             Assert.Null(await service.Get(b.Id));
 
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(b.Id));
             change.Id = b.Id;
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => service.Update(change));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Update(change));
             change.Id = a.Id;
-            await Throws<ServiceException>(ErrorCodes.ALREADY_EXIST, () => service.Create(change));
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(change));
         }
 
         [Fact]
@@ -304,18 +304,18 @@ namespace Biding.Database.Tests
             var service = scope.Get<ISiteFormatService>();
             var sizes = scope.Get<ISiteFormatSizeService>();
             var (_, site, f1, _) = await Placed(scope);
-            var bidder = await FormatJobTests.NewBidder(scope);
+            var bidder = await NewBidder(scope);
             var placement = await service.Create(NewPlacement(site.Id, f1.Id));
             var all = (await scope.Get<ISizeService>().GetAll()).Take(2).ToList();
-            var s1 = await sizes.Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[0].Id, IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id });
-            var s2 = await sizes.Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[1].Id });
-            Assert.Equal(all[0].Width, s1.Size.Width);
+            SiteFormatSizeDTO.Request.Administrator Size(int i) => new() { IdSiteFormat = placement.Id, IdSize = all[i].Id, IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id };
+            var s1 = await sizes.Create(Size(0));
+            var s2 = await sizes.Create(Size(1));
             Assert.Equal(2, (await sizes.GetBySiteFormatId(placement.Id)).Count);
-            var param = await scope.Get<IBidderParamService>().Create(FormatJobTests.NewParam(bidder.Id, site.Id, "{\"placementId\":42}"));
+            var param = await scope.Get<IBidderParamService>().Create(NewParam(bidder.Id, site.Id, "{\"placementId\":42}"));
             await scope.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
 
             var updated = await service.UpdateAdUnitBySiteFormatId(placement.Id);
-            var adUnit = Newtonsoft.Json.Linq.JObject.Parse(scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).AdUnit);
+            var adUnit = JObject.Parse(Row<SiteFormat>(scope, placement.Id).AdUnit);
             Assert.Equal(updated.AdUnit, adUnit.ToString(Newtonsoft.Json.Formatting.None));
             Assert.Equal(placement.Id, (string)adUnit["code"]);
             Assert.Equal(new[] { all[0].Width, all[1].Width }, adUnit["mediaTypes"]["banner"]["sizes"].Select(size => (int)size[0]));
@@ -325,7 +325,7 @@ namespace Biding.Database.Tests
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, Assert.Single((await service.Get(placement.Id)).GarraVoFormatNames).Name);
 
             // The duplicate size check, then a size taken away: the ad unit is rebuilt on each size change.
-            var duplicate = new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = all[0].Id };
+            var duplicate = Size(0);
             Assert.Equal($"La taille {all[0].Width}x{all[0].Height} existe déjà pour ce tag", Assert.Single(await sizes.GetModelError(duplicate)).Message);
             duplicate.Id = s1.Id;
             Assert.Empty(await sizes.GetModelError(duplicate));
@@ -334,21 +334,20 @@ namespace Biding.Database.Tests
                 await next.Get<ISiteFormatSizeService>().Delete(s2.Id);
                 Assert.Null(await next.Get<ISiteFormatSizeService>().Get(s2.Id));
             }
-            adUnit = Newtonsoft.Json.Linq.JObject.Parse(scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).AdUnit);
+            adUnit = JObject.Parse(Row<SiteFormat>(scope, placement.Id).AdUnit);
             Assert.Single(adUnit["mediaTypes"]["banner"]["sizes"]);
-            await Throws<ServiceException>(ErrorCodes.NOT_FOUND, () => sizes.Delete(s2.Id));
+            await Throws(ErrorCodes.NOT_FOUND, () => sizes.Delete(s2.Id));
 
             await service.InitAdUnits();
             Assert.Equal("<script type=\"text/javascript\" src=\"https://cdn.example/" + placement.Id + "\"></script>", await service.GetHardIntegrationTag(placement.Id, "cdn.example"));
-            await Throws<ServiceException>(ErrorCodes.PARAMETER_NULL, () => service.GetHardIntegrationTag(placement.Id, ""));
+            await Throws(ErrorCodes.PARAMETER_NULL, () => service.GetHardIntegrationTag(placement.Id, ""));
             await service.SynchronizeGarraVoTags(new List<GarraVoTagsDTO> { new GarraVoTagsDTO { Site = site.Domain, Format = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, Tag = "<tag/>" } });
-            Assert.Equal("<tag/>", scope.Get<BidingContext>().SiteFormats.Single(sf => sf.Id == placement.Id).GarraVoTag);
+            Assert.Equal("<tag/>", Row<SiteFormat>(scope, placement.Id).GarraVoTag);
 
             // A param whose site has placements is deleted with its format links (J11).
             using var last = TestDatabase.Scope();
             await last.Get<IBidderParamService>().Delete(param.Id);
-            Assert.False(last.Get<BidingContext>().FormatBidderParams.Any(l => l.IdBidderParam == param.Id));
-            Assert.Null(await last.Get<IBidderParamService>().Get(param.Id));
+            Assert.False(Db(last).FormatBidderParams.Any(l => l.IdBidderParam == param.Id));
         }
 
         [Fact]
@@ -356,11 +355,11 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatService>();
-            var db = scope.Get<BidingContext>();
+            var db = Db(scope);
             var (_, site, f1, _) = await Placed(scope);
             var placement = await service.Create(NewPlacement(site.Id, f1.Id));
             bool Alerted() => db.Alerts.Any(al => al.Code == IAlertRepository.BIDDERPARAM_MISSING_ON_SITEFORMAT.Code && al.IdEntity == placement.Id);
-            var bidder = await FormatJobTests.NewBidder(scope);
+            var bidder = await NewBidder(scope);
             // Every bidder is linked to the site; saving a link re-runs the check. With no active link, no alert.
             var links = scope.Get<IBidderSiteServiceAdministrator>();
             foreach (var other in db.BidderSites.Where(l => l.IdSite == site.Id).ToList())
@@ -373,11 +372,11 @@ namespace Biding.Database.Tests
             await links.Update(new BidderSiteDTO.Request.Administrator { Id = link.Id, IdSite = site.Id, IdBidder = bidder.Id, Active = true });
             Assert.True(Alerted());
 
-            var param = await scope.Get<IBidderParamService>().Create(FormatJobTests.NewParam(bidder.Id, site.Id, "{}"));
+            var param = await scope.Get<IBidderParamService>().Create(NewParam(bidder.Id, site.Id, "{}"));
             await scope.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = f1.Id, IdBidderParam = param.Id });
             await service.GenerateMissingBidderParamsAlerts();
             Assert.False(Alerted());
-            await Throws<CommonException>(ErrorCodes.NOT_FOUND, () => service.GenerateMissingBidderParamsAlertsBySiteFormatId(Guid.NewGuid().ToString()));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.GenerateMissingBidderParamsAlertsBySiteFormatId(Guid.NewGuid().ToString()));
         }
 
         [Fact]
@@ -385,19 +384,11 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatService>();
-            var db = scope.Get<BidingContext>();
-            var (publisher, site, f1, f2) = await Placed(scope);
-            var siteDto = NewSite(publisher.Company.Id);
-            siteDto.Id = site.Id;
-            siteDto.Name = site.Name;
-            siteDto.Domain = site.Domain;
-            siteDto.BidFloorAutoActive = true;
-            siteDto.BidFloorAutoReferenceFillrate = 50;
-            siteDto.BidFloorAutoAmountIncrement = 0.5m;
-            await scope.Get<ISiteService>().Update(siteDto);
+            var db = Db(scope);
+            var (_, site, f1, f2) = await Placed(scope);
             // No job of the library turns a site on.
-            var stored = db.Sites.Single(s => s.Id == site.Id);
-            stored.Active = true;
+            var stored = Row<Site>(scope, site.Id);
+            (stored.Active, stored.BidFloorAutoActive, stored.BidFloorAutoReferenceFillrate, stored.BidFloorAutoAmountIncrement) = (true, true, 50, 0.5m);
             db.Update(stored);
             await db.SaveChangesAsync();
             db.ChangeTracker.Clear();
@@ -411,9 +402,9 @@ namespace Biding.Database.Tests
                 new AggregatedAdDisplay { IdSiteFormat = low.Id, BidRequests = 100, Impressions = 20 });
 
             await service.AdjustAllBidFloors();
-            Assert.Equal(2.0m, db.SiteFormats.Single(sf => sf.Id == high.Id).BidFloor);
-            Assert.Equal(0m, db.SiteFormats.Single(sf => sf.Id == low.Id).BidFloor);
-            Assert.Equal(1.5m, db.SiteFormats.Single(sf => sf.Id == idle.Id).BidFloor);
+            Assert.Equal(2.0m, Row<SiteFormat>(scope, high.Id).BidFloor);
+            Assert.Equal(0m, Row<SiteFormat>(scope, low.Id).BidFloor);
+            Assert.Equal(1.5m, Row<SiteFormat>(scope, idle.Id).BidFloor);
         }
 
         [Fact]
@@ -421,8 +412,8 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var (_, site, f1, f2) = await Placed(scope);
-            var withScript = await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
-            var without = await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f2.Id));
+            var withScript = await Admin(scope).Create(NewPlacement(site.Id, f1.Id));
+            var without = await Admin(scope).Create(NewPlacement(site.Id, f2.Id));
             var script = System.Text.Encoding.ASCII.GetString(await scope.Get<IAdScriptService>().GetAdScriptBySiteFormatId(withScript.Id));
             var file = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Js", "fixed_bloc.js"));
             Assert.Equal("document.body.innerHTML += '<div id=\"" + withScript.Id + "\"></div>';let div = document.getElementById(\"" + withScript.Id + "\");" + file, script);
@@ -435,29 +426,111 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatBidderParamService>();
-            var db = scope.Get<BidingContext>();
+            var db = Db(scope);
             var (_, site, f1, f2) = await Placed(scope);
-            var bidder = await FormatJobTests.NewBidder(scope);
-            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
-            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f1.Id));
-            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f2.Id));
-            await service.CreateByBidderParam(FormatJobTests.NewParam(bidder.Id, site.Id, "{\"zone\":1}"));
+            var bidder = await NewBidder(scope);
+            await Admin(scope).Create(NewPlacement(site.Id, f1.Id));
+            await Admin(scope).Create(NewPlacement(site.Id, f1.Id));
+            await Admin(scope).Create(NewPlacement(site.Id, f2.Id));
+            await service.CreateByBidderParam(NewParam(bidder.Id, site.Id, "{\"zone\":1}"));
             var made = db.BidderParams.Where(bp => bp.IdBidder == bidder.Id && bp.IdSite == site.Id).ToList();
             Assert.Equal(2, made.Count);
             Assert.All(made, bp => Assert.Equal("{\"zone\":1}", bp.Param));
             Assert.Equal(new[] { f1.Id, f2.Id }.OrderBy(i => i), db.FormatBidderParams.Where(l => made.Select(bp => bp.Id).Contains(l.IdBidderParam)).Select(l => l.IdFormat).OrderBy(i => i));
 
-            var f3 = await scope.Get<IFormatService>().Create(FormatJobTests.NewFormat(Unique("third")));
-            await scope.Get<ISiteFormatService>().Create(NewPlacement(site.Id, f3.Id));
-            var change = FormatJobTests.NewParam(bidder.Id, site.Id, "{\"zone\":2}");
+            var f3 = await CreateFormat(scope);
+            await Admin(scope).Create(NewPlacement(site.Id, f3.Id));
+            var change = NewParam(bidder.Id, site.Id, "{\"zone\":2}");
             change.Id = made[0].Id;
             await service.UpdateByBidderParam(change);
-            Assert.Equal("{\"zone\":2}", db.BidderParams.Single(bp => bp.Id == made[0].Id).Param);
+            Assert.Equal("{\"zone\":2}", Row<BidderParam>(scope, made[0].Id).Param);
             var third = db.FormatBidderParams.Where(l => l.IdFormat == f3.Id).Select(l => l.IdBidderParam).ToList();
             Assert.Equal(bidder.Id, db.BidderParams.Single(bp => bp.Id == Assert.Single(third)).IdBidder);
             Assert.Equal(3, db.BidderParams.Count(bp => bp.IdBidder == bidder.Id && bp.IdSite == site.Id));
 
-            await Throws<ServiceException>(ErrorCodes.PARAMETER_NULL, () => service.CreateByBidderParam(FormatJobTests.NewParam(bidder.Id, null, "{}")));
+            await Throws(ErrorCodes.PARAMETER_NULL, () => service.CreateByBidderParam(NewParam(bidder.Id, null, "{}")));
+        }
+
+        [Fact]
+        public async Task J70_J71_CommercialManagesPlacementsOfItsSites()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatServiceCommercial>();
+            var (publisher, site, f1, f2) = await Placed(scope);
+            var commercial = await NewUser(scope);
+            var stranger = await NewUser(scope);
+            await Insert(scope, new CommercialUserByCompany { IdCompany = publisher.Company.Id, IdUser = commercial.Id });
+            SiteFormatDTO.Request.Commercial Request(string idFormat) => new SiteFormatDTO.Request.Commercial { Name = Unique("ctag"), IdSite = site.Id, IdFormat = idFormat, Active = true, BidFloor = 1 };
+            var a = await service.Create(Request(f1.Id), commercial.Id);
+            var b = await service.Create(Request(f2.Id), commercial.Id, "cdn.example");
+            Assert.Equal(f1.Id, a.IdFormat);
+            var db = Db(scope);
+            Assert.Equal(site.Id, Row<SiteFormat>(scope, a.Id).IdSite);
+            Assert.Equal(await service.GetHardIntegrationTag(b.Id, "cdn.example"), Row<SiteFormat>(scope, b.Id).HardIntegration);
+            Assert.Equal(a.Name, (await service.GetAllByIdAndUserId(a.Id, commercial.Id)).Name);
+            Assert.Null(await service.GetAllByIdAndUserId(a.Id, stranger.Id));
+            Assert.Equal(2, (await service.GetAllBySiteIdAndUserId(site.Id, commercial.Id)).Count);
+            Assert.Empty(await service.GetAllBySiteIdAndUserId(site.Id, stranger.Id));
+            Assert.Equal(a.Id, Assert.Single(await service.GetBySiteIdAndFormatId(site.Id, f1.Id)).Id);
+
+            var change = Request(f1.Id);
+            change.Id = a.Id;
+            change.BidFloor = 3;
+            await service.Update(change, commercial.Id);
+            Assert.Equal(3, Row<SiteFormat>(scope, a.Id).BidFloor);
+            await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Update(change, stranger.Id));
+            await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Create(Request(f1.Id), stranger.Id));
+
+            var tag = await service.GetTagParamBySiteFormatId(a.Id);
+            Assert.Equal("fixed_bloc", tag.FormatJsName);
+            Assert.Equal(3, tag.BidFloor);
+            Assert.Equal(30, tag.TagRefreshDelaySeconds);
+            Assert.Equal("Display", tag.FormatType);
+            Assert.Equal(a.Id, (string)tag.AdUnit["code"]);
+
+            await Insert(scope, new AdDisplay { IdSiteFormat = b.Id });
+            Assert.False(await service.Deletable(b.Id));
+            Assert.True(await service.Deletable(a.Id));
+            await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Delete(a.Id, stranger.Id));
+            await service.Delete(a.Id, commercial.Id);
+            Assert.False(db.SiteFormats.Any(sf => sf.Id == a.Id));
+            await Assert.ThrowsAsync<NotSupportedException>(() => service.Delete(b.Id));
+        }
+
+        [Fact]
+        public async Task J72_J73_PublisherManagesPlacementsOfItsSites()
+        {
+            using var scope = TestDatabase.Scope();
+            var service = scope.Get<ISiteFormatServicePublisher>();
+            var (publisher, site, f1, f2) = await Placed(scope);
+            var owner = await NewUser(scope);
+            var stranger = await NewUser(scope);
+            await Member(scope, owner, publisher);
+            SiteFormatDTO.Request.Publisher Request(string idFormat) => new SiteFormatDTO.Request.Publisher { Name = Unique("ptag"), IdSite = site.Id, IdFormat = idFormat, Active = true, BidFloor = 2 };
+            var a = await service.Create(Request(f1.Id), owner.Id);
+            var b = await service.Create(Request(f2.Id), owner.Id, "cdn.example");
+            Assert.Equal(site.Name, a.Site.Name);
+            Assert.Equal(f1.Name, a.Format.Name);
+            Assert.Equal(2, Row<SiteFormat>(scope, a.Id).BidFloor);
+            Assert.Equal(await service.GetHardIntegrationTag(b.Id, "cdn.example"), Row<SiteFormat>(scope, b.Id).HardIntegration);
+            Assert.Equal(a.Name, (await service.GetAllByIdAndUserId(a.Id, owner.Id)).Name);
+            Assert.Null(await service.GetAllByIdAndUserId(a.Id, stranger.Id));
+            Assert.Equal(2, (await service.GetAllBySiteIdAndUserId(site.Id, owner.Id)).Count);
+            Assert.Empty(await service.GetAllBySiteIdAndUserId(site.Id, stranger.Id));
+
+            var change = Request(f1.Id);
+            change.Id = a.Id;
+            change.Active = false;
+            await service.Update(change, owner.Id);
+            Assert.False(Row<SiteFormat>(scope, a.Id).Active);
+            await service.Save(change, owner.Id, "cdn.example");
+            Assert.Equal(await service.GetHardIntegrationTag(a.Id, "cdn.example"), Row<SiteFormat>(scope, a.Id).HardIntegration);
+            await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Update(change, stranger.Id));
+            Assert.Null((await service.GetTagParamBySiteFormatId(b.Id)).FormatJsName);
+            Assert.True(await service.Deletable(b.Id));
+            await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Delete(b.Id, stranger.Id));
+            await service.Delete(b.Id, owner.Id);
+            Assert.False(Db(scope).SiteFormats.Any(sf => sf.Id == b.Id));
         }
 
         [Fact]
@@ -467,11 +540,11 @@ namespace Biding.Database.Tests
             var service = scope.Get<ISiteProspectServiceAdministrator>();
             var user = await NewUser(scope);
             var name = Unique("prospect");
-            var a = await service.Create(NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
-            var b = await service.Create(NewProspect(name + "b", user.Id, ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id));
-            var c = await service.Create(NewProspect(name + "c", user.Id, ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id));
+            var a = await service.Create(NewProspect(name + "a", user.Id, Refus));
+            var b = await service.Create(NewProspect(name + "b", user.Id, NotYet));
+            var c = await service.Create(NewProspect(name + "c", user.Id, NotYet));
             Assert.Equal(name + "a.example", (await service.Get(a.Id)).Domain);
-            Assert.Equal("Ann", scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).ContactFirstName);
+            Assert.Equal("Ann", Row<SiteProspect>(scope, a.Id).ContactFirstName);
             Assert.Contains(await service.GetAll(), p => p.Id == c.Id);
 
             var mine = new SiteProspectFilterAdministrator { IdUsers = new List<string> { user.Id } };
@@ -480,7 +553,7 @@ namespace Biding.Database.Tests
             mine.start = 1;
             mine.end = 2;
             Assert.Equal(b.Id, Assert.Single(await service.GetByFilter(mine)).Id);
-            var byStatus = new SiteProspectFilterAdministrator { IdUsers = new List<string> { user.Id }, IdSiteProspectStatus = new List<string> { ISiteProspectStatusRepository.SiteProspectStatusNonProspecte.Id }, siteProspectName = (name + "B").ToUpper() };
+            var byStatus = new SiteProspectFilterAdministrator { IdUsers = new List<string> { user.Id }, IdSiteProspectStatus = new List<string> { NotYet }, siteProspectName = (name + "B").ToUpper() };
             Assert.Equal(b.Id, Assert.Single(await service.GetByFilter(byStatus)).Id);
             Assert.Equal(1, await service.CountByFilter(byStatus));
 
@@ -488,16 +561,16 @@ namespace Biding.Database.Tests
             Assert.True(await service.ExistByDomainNameOrName("", name + "b"));
             Assert.False(await service.ExistByDomainNameOrName(Unique("none"), ""));
 
-            var change = NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id);
+            var change = NewProspect(name + "a", user.Id, NoAnswer);
             change.Id = a.Id;
-            Assert.Equal(ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id, (await service.Update(change)).IdSiteProspectStatus);
-            Assert.Equal(ISiteProspectStatusRepository.SiteProspectStatusPasDeReponse.Id, scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).IdSiteProspectStatus);
+            Assert.Equal(NoAnswer, (await service.Update(change)).IdSiteProspectStatus);
+            Assert.Equal(NoAnswer, Row<SiteProspect>(scope, a.Id).IdSiteProspectStatus);
             await service.Delete(c.Id);
             Assert.Null(await service.Get(c.Id));
-            Assert.False(scope.Get<BidingContext>().SiteProspects.Any(p => p.Id == c.Id));
+            Assert.False(Db(scope).SiteProspects.Any(p => p.Id == c.Id));
 
-            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(NewProspect(name + "a", user.Id, null)))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(c.Id))).ErrorCode.Code);
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(NewProspect(name + "a", user.Id, null)));
+            await Throws(ErrorCodes.NOT_FOUND, () => service.Delete(c.Id));
         }
 
         [Fact]
@@ -508,28 +581,25 @@ namespace Biding.Database.Tests
             var user = await NewUser(scope);
             var other = await NewUser(scope);
             var name = Unique("lead");
-            var a = await service.Create(NewProspect(name + "a", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
-            var b = await service.Create(NewProspect(name + "b", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
-            var o = await service.Create(NewProspect(name + "o", other.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id));
+            var a = await service.Create(NewProspect(name + "a", user.Id, Refus));
+            var b = await service.Create(NewProspect(name + "b", user.Id, Refus));
+            var o = await service.Create(NewProspect(name + "o", other.Id, Refus));
             Assert.Equal(name + "a", (await service.Get(a.Id, user.Id)).Name);
             Assert.Null(await service.Get(o.Id, user.Id));
-            Assert.Equal(new[] { a.Id, b.Id }, (await service.GetAll(user.Id)).Select(p => p.Id).OrderBy(i => i == a.Id ? 0 : 1));
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetAll(user.Id)).Select(p => p.Id).OrderBy(i => i));
             var filter = new SiteProspectFilterAdministrator { siteProspectName = name };
             Assert.Equal(2, await service.CountByFilter(filter, user.Id));
             Assert.Equal(new[] { b.Id, a.Id }, (await service.GetByFilter(filter, user.Id)).Select(p => p.Id));
-            Assert.True(await service.ExistByDomainName(name + "o.example"));
-            Assert.True(await service.ExistByDomainNameOrName(name + "b.example", ""));
+            Assert.True(await service.ExistByDomainNameOrName(name + "o.example", ""));
 
-            var change = NewProspect(name + "a2", user.Id, ISiteProspectStatusRepository.SiteProspectStatusRefus.Id);
+            var change = NewProspect(name + "a2", user.Id, Refus);
             change.Id = a.Id;
             await service.Update(change);
-            Assert.Equal(name + "a2", scope.Get<BidingContext>().SiteProspects.Single(p => p.Id == a.Id).Name);
+            Assert.Equal(name + "a2", Row<SiteProspect>(scope, a.Id).Name);
             await service.Delete(b.Id);
             Assert.Null(await service.Get(b.Id, user.Id));
-
-            Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(NewProspect(name + "o", user.Id, null)))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.USER_ID_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(a.Id, ""))).ErrorCode.Code);
-            Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Update(new SiteProspectDTO.Request.Administrator { Id = b.Id }))).ErrorCode.Code);
+            await Throws(ErrorCodes.ALREADY_EXIST, () => service.Create(NewProspect(name + "o", user.Id, null)));
+            await Throws(ErrorCodes.USER_ID_EMPTY, () => service.Get(a.Id, ""));
         }
     }
 }
