@@ -157,7 +157,7 @@ namespace Biding.Database.Tests
 
             before = Stubs.HttpRequests().Length;
             Assert.Equal("La catégorie n'existe pas", (await Assert.ThrowsAsync<Exception>(() => service.Create(new GarraVoSiteDTO { categoryId = "nocat", country = "XQ", visitorsId = "3" }))).Message);
-            Assert.Equal("Le code ISO Alpha 2 du pays n'existe pas", (await Assert.ThrowsAsync<Exception>(() => service.Create(new GarraVoSiteDTO { categoryId = categoryId, country = "QQ", visitorsId = "3" }))).Message);
+            Assert.Equal("Le code ISO Alpha 2 du pays n'existe pas", (await Assert.ThrowsAsync<Exception>(() => service.Create(new GarraVoSiteDTO { categoryId = categoryId, country = "XQZ", visitorsId = "3" }))).Message);
             Assert.Equal("Le visitor number Id n'existe pas", (await Assert.ThrowsAsync<Exception>(() => service.Create(new GarraVoSiteDTO { categoryId = categoryId, country = "XQ", visitorsId = "9" }))).Message);
             Assert.Empty(RequestsSince(before));
 

@@ -289,8 +289,9 @@ namespace Biding.Database.Tests
         public void J93_BidderSiteSeedLinksEverySiteToEveryBidderOnce()
         {
             var site = CompanyJobTests.NewSite();
-            var bidder = new Bidder { IdCompany = Guid.NewGuid().ToString(), PrebidName = Unique("seed"), active = true };
-            CompanyJobTests.Insert(site, bidder);
+            var company = new Company { Id = Guid.NewGuid().ToString(), Name = Unique("seed") };
+            var bidder = new Bidder { IdCompany = company.Id, PrebidName = Unique("seed"), active = true };
+            CompanyJobTests.Insert(site, company, bidder);
             using var scope = TestDatabase.Scope();
             var db = scope.Get<BidingContext>();
             var seeder = scope.Get<IBidderSiteInitialization>();
