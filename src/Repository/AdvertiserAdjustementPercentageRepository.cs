@@ -36,13 +36,13 @@ namespace Biding.Database.Repository
                     throw new ArgumentException("An adjustment can't have bidder and advertiser id, please choose one of them");
                 Microsoft.EntityFrameworkCore.ChangeTracking.EntityEntry result;
                 // An entity with an id is updated if that id exists and inserted under that id if
-                // not. Either way, an existing row with the same day, advertiser, site and bidder
+                // not. Either way, another row with the same day, advertiser, site and bidder
                 // makes it fail with ALREADY_EXIST.
                 if (!string.IsNullOrEmpty(entity.Id))
                 {
                     if (Exist(entity.Id))
                     {
-                        if (await ExistByDayAndIdAdvertiserAndIdSiteAndIdBidder(entity.Day, entity.IdAdvertiser, entity.IdSite, entity.IdBidder))
+                        if (await Context.AdvertiserAdjustementPercentages.AnyAsync(a => a.Id != entity.Id && a.Day.Date == entity.Day.Date && a.IdAdvertiser == entity.IdAdvertiser && a.IdSite == entity.IdSite && a.IdBidder == entity.IdBidder))
                             throw new CommonException(ErrorCodes.ALREADY_EXIST);
                         result = Context.Update(entity);
                     }

@@ -107,16 +107,16 @@ namespace Biding.Database.Repository
                                 from p in ps.DefaultIfEmpty()
                                 join b in Context.Bidders on aad.IdBidder equals b.Id into bs
                                 from b in bs.DefaultIfEmpty()
+                                join bc in Context.Companies on b.IdCompany equals bc.Id into bcs
+                                from bc in bcs.DefaultIfEmpty()
                                 join c in Context.Commercials on p.IdCommercial equals c.Id into cs
                                 from c in cs.DefaultIfEmpty()
                                 join cc in Context.Companies on c.IdCompany equals cc.Id into ccs
                                 from cc in ccs.DefaultIfEmpty()
                                 where sf.CreationDate.Date >= beginDate.Date && sf.CreationDate.Date <= endDate.Date
-                                select new { aad, sf, p, b, c, cc }).ToListAsync();
+                                select new { aad, sf, p, b, bc, c, cc }).ToListAsync();
 
-            // The publisher company appears twice, in the publisherCompany and bidderCompany
-            // slots.
-            var results = result.Select(result => (result.aad, result.sf, result.p, result.sf.Site.Company, result.sf.Site, result.sf.Format, result.b, (result.sf.Site.Company, result.c, result.cc))).ToList();
+            var results = result.Select(result => (result.aad, result.sf, result.p, result.sf.Site.Company, result.sf.Site, result.sf.Format, result.b, (result.bc, result.c, result.cc))).ToList();
 
             return results == null ? null : results.OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }

@@ -356,13 +356,13 @@ namespace Biding.Database.Repository
                             IdFormat = format.Id,
                             IdBidder = bidder.Id,
                             IdSiteFormat = siteFormat.Id,
-                            BidderName = bidder.CompanyName,
+                            BidderName = commercial.company?.Name,
                             CommissionAdvertiser = publisherMargePercentage,
                             CommissionEvlaVo = publisherMargePercentage,
                             IdCompanyPublisher = publisherCompany?.Id,
-                            IdCompanyCommercial = commercial.company?.Id,
+                            IdCompanyCommercial = commercial.companyCommercial?.Id,
                             PublisherCompanyName = publisherCompany?.Name,
-                            CommercialCompanyName = commercial.company?.Name,
+                            CommercialCompanyName = commercial.companyCommercial?.Name,
                             CreationDate = aggregatedAdDisplay.CreationDate,
                             ModificationDate = aggregatedAdDisplay.CreationDate
                         };
@@ -391,23 +391,23 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// Filters stats for the user's companies. Each stat is joined to user-company links on the
-        /// agent company and to publishers on the publisher company, so rows with no agent or
-        /// publisher company never appear, and a stat can appear more than once when several links
-        /// or publishers match.
+        /// Filters stats for the user's companies: a company in the filter keeps the stats of that
+        /// publisher company, a user those of publisher companies linked to it. Each stat is joined to
+        /// publishers on the publisher company, so rows with no publisher company never appear, and
+        /// a stat can appear more than once when several publishers match.
         /// </summary>
         public async Task<List<DisplayStat>> GetByFilter(AggregatedAdDisplayFilter filter)
         {
             try
             {
-                var select = Context.DisplayStats.Join(Context.UserCompanies, d => d.IdCompanyCommercial, uc => uc.IdCompany, (d, uc) => new { d, uc }).Join(Context.Publishers, h => h.d.IdCompanyPublisher, p => p.IdCompany, (h, p) => new { h.d, h.uc, p });
+                var select = Context.DisplayStats.Join(Context.Publishers, d => d.IdCompanyPublisher, p => p.IdCompany, (d, p) => new { d, p });
                 if (!string.IsNullOrEmpty(filter.IdCompany))
                 {
-                    select = select.Where(req => req.uc.IdCompany == filter.IdCompany);
+                    select = select.Where(req => req.d.IdCompanyPublisher == filter.IdCompany);
                 }
                 if (!string.IsNullOrEmpty(filter.IdUser))
                 {
-                    select = select.Where(req => req.uc.IdUser == filter.IdUser);
+                    select = select.Where(req => Context.UserCompanies.Any(uc => uc.IdUser == filter.IdUser && uc.IdCompany == req.d.IdCompanyPublisher));
                 }
                 // A single site id takes precedence; the site list is only used when no single id
                 // is given.
@@ -468,21 +468,22 @@ namespace Biding.Database.Repository
 
         }
         /// <summary>
-        /// Same filtering as GetByFilter for the agent filter type, except that results are sorted
-        /// by full date and time rather than by day.
+        /// Same filtering as GetByFilter for the agent filter type, on the commercial company instead
+        /// of the publisher company, except that results are sorted by full date and time rather
+        /// than by day.
         /// </summary>
         public async Task<List<DisplayStat>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter)
         {
             try
             {
-                var select = Context.DisplayStats.Join(Context.UserCompanies, d => d.IdCompanyCommercial, uc => uc.IdCompany, (d, uc) => new { d, uc }).Join(Context.Publishers, h => h.d.IdCompanyPublisher, p => p.IdCompany, (h, p) => new { h.d, h.uc, p });
+                var select = Context.DisplayStats.Join(Context.Publishers, d => d.IdCompanyPublisher, p => p.IdCompany, (d, p) => new { d, p });
                 if (!string.IsNullOrEmpty(filter.IdCompany))
                 {
-                    select = select.Where(req => req.uc.IdCompany == filter.IdCompany);
+                    select = select.Where(req => req.d.IdCompanyCommercial == filter.IdCompany);
                 }
                 if (!string.IsNullOrEmpty(filter.IdUser))
                 {
-                    select = select.Where(req => req.uc.IdUser == filter.IdUser);
+                    select = select.Where(req => Context.UserCompanies.Any(uc => uc.IdUser == filter.IdUser && uc.IdCompany == req.d.IdCompanyCommercial));
                 }
                 if (!string.IsNullOrEmpty(filter.IdSite))
                 {

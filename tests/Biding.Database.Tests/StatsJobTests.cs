@@ -48,7 +48,7 @@ namespace Biding.Database.Tests
         public static DateTime Day() => new DateTime(2005, 1, 1).AddDays(Random.Shared.Next(0, 5000));
 
         public static StatsWorld NewWorld(string siteFormatName = "Main", string formatName = "Banner", DateTime? siteFormatCreated = null,
-            string garraVoFormat = null, string prebidName = null, decimal bidderMarge = 20, string idAdvertiser = null, decimal publisherMarge = 30)
+            string garraVoFormat = null, string prebidName = null, decimal bidderMarge = 20, string idAdvertiser = null, decimal publisherMarge = 30, bool comUser = true)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             _ = partners.Value;
@@ -63,8 +63,9 @@ namespace Biding.Database.Tests
             w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = siteFormatName, Active = true, CreationDate = siteFormatCreated ?? DateTime.UtcNow };
             w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = bidderMarge, active = true, IdAdvertiser = idAdvertiser };
             Seed(w.PubCompany, w.ComCompany, w.BidderCompany, w.Commercial, w.Publisher, w.Site, w.Format, w.SiteFormat, w.Bidder,
-                new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id },
-                new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
+                new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id });
+            if (comUser)
+                Seed(new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
             return w;
         }
 
@@ -338,9 +339,11 @@ namespace Biding.Database.Tests
             Assert.Equal(new[] { 0.1m, -0.2m }.OrderBy(x => x), onDay.Select(x => x.Percentage).OrderBy(x => x));
             Assert.Contains(await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(s => s.GetAll()), x => x.Id == a.Id);
 
-            var change = new AdjustmentRequest { Id = a.Id, IdAdvertiser = advertiser, IdSite = w.Site.Id, Day = day.AddDays(5), Percentage = 0.3m };
+            // An update keeps its own day, advertiser and site, but can't take another row's.
+            var change = new AdjustmentRequest { Id = a.Id, IdAdvertiser = advertiser, IdSite = w.Site.Id, Day = day, Percentage = 0.3m };
             await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Update(change));
             Assert.Equal(0.3m, Query(c => c.AdvertiserAdjustementPercentages.Single(x => x.Id == a.Id)).Percentage);
+            await Fails<IAdvertiserAdjustementPercentageService>(ErrorCodes.ALREADY_EXIST, s => s.Update(new AdjustmentRequest { Id = a.Id, IdAdvertiser = advertiser, IdSite = other.Site.Id, Day = day }));
 
             await Run<IAdvertiserAdjustementPercentageService>(s => s.DeleteByFilter(new AdvertiserAdjustementPercentageFilter { SelectedDay = day, IdSite = other.Site.Id, from = -1, to = -1 }));
             Assert.Equal(1, Query(c => c.AdvertiserAdjustementPercentages.Count(x => x.IdSite == other.Site.Id)));
@@ -394,6 +397,10 @@ namespace Biding.Database.Tests
             await ManualStat(w, second, day.AddDays(1), 400, 100, 8m);
             var v2 = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilterV2(new AggregatedAdDisplayFilter { IdSite = w.Site.Id, GroupBySite = true }));
             Assert.Equal((1400L, 600L, 28m, 43m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].CAEuros, v2[0].FillRate));
+            // A second user of the commercial company changes no total.
+            await Call<IUserCompanyService, UserCompanyDTO.Result>(s => s.Create(new UserCompanyDTO.Request { IdUser = Id(), IdCompany = w.ComCompany.Id }));
+            v2 = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilterV2(new AggregatedAdDisplayFilter { IdSite = w.Site.Id, GroupBySite = true }));
+            Assert.Equal((1400L, 28m), (Assert.Single(v2).BidRequests, v2[0].CAEuros));
             var byDay = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByDay(new AggregatedAdDisplayFilter { IdSite = w.Site.Id, GroupBySite = true }));
             Assert.Equal(new[] { day.AddDays(1), day }, byDay.Select(r => r.Date));
             var details = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetDetailsByFilter(new AggregatedAdDisplayFilter { IdSite = w.Site.Id }));
@@ -422,7 +429,8 @@ namespace Biding.Database.Tests
             // Only FULLPAGE site formats of the GAM format give stats, once per aggregate however often it runs.
             var generated = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.BidRequests).ToList());
             Assert.Equal(new[] { 10L, 100L }, generated.Select(d => d.BidRequests));
-            Assert.All(generated, d => Assert.Equal((false, w.Bidder.Id, w.PubCompany.Id, 30m), (d.ManualInput, d.IdBidder, d.IdCompanyPublisher, d.CommissionEvlaVo)));
+            Assert.All(generated, d => Assert.Equal((false, w.Bidder.Id, "Bidder " + w.Tag, w.PubCompany.Id, w.ComCompany.Id, w.ComCompany.Name, 30m),
+                (d.ManualInput, d.IdBidder, d.BidderName, d.IdCompanyPublisher, d.IdCompanyCommercial, d.CommercialCompanyName, d.CommissionEvlaVo)));
 
             // A manual stat: figures derived from the counts and revenue, the publisher margin and the site's commercial margin.
             var manual = await ManualStat(w, other, day, 200, 100, 10m);
@@ -443,7 +451,8 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J32_ImportPartnerCsvFiles()
         {
-            var w = NewWorld(siteFormatName: "Header Partner 2");
+            // The commercial company has no user: the row to replace is found all the same.
+            var w = NewWorld(siteFormatName: "Header Partner 2", comUser: false);
             var p1 = AddSiteFormat(w, "Partner 1 slot");
             var p3 = AddSiteFormat(w, "Partner 3 slot");
             var rate = Eur(0.9m);
@@ -503,8 +512,11 @@ namespace Biding.Database.Tests
         public async Task J33_CommercialSeesOnlyItsOwnStats()
         {
             var day = Day();
-            var w = NewWorld();
+            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
             var other = NewWorld();
+            // A generated and a manual stat on one day: both are the commercial's.
+            Seed(Aggregate(w, day, 100, 40, 2m));
+            await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
             await ManualStat(w, w.SiteFormat, day, 100, 50, 10m);
             await ManualStat(w, w.SiteFormat, day.AddDays(1), 100, 30, 5m);
             await ManualStat(other, other.SiteFormat, day, 100, 100, 99m);
@@ -512,7 +524,7 @@ namespace Biding.Database.Tests
 
             var mine = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = w.ComUser, GroupByDay = true }));
-            Assert.Equal(new[] { (day.AddDays(1), 30L, 3.5m), (day, 50L, 7m) }, mine.Select(r => (r.Date, r.Impressions, r.RevenuEuros)));
+            Assert.Equal(new[] { (day.AddDays(1), 30L, 3.5m), (day, 90L, 8m) }, mine.Select(r => (r.Date, r.Impressions, r.RevenuEuros)));
             Assert.Equal(0.7m, mine[1].CommercialRevenuNetEuros);
             var notHis = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = other.ComUser }));
@@ -529,12 +541,14 @@ namespace Biding.Database.Tests
             var other = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
             Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 100, 10, 1m), Aggregate(other, day, 100, 100, 9m));
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
+            // A manual stat beside the generated ones: the publisher sees both.
+            await ManualStat(w, w.SiteFormat, day, 100, 50, 10m);
 
             var filter = new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, GroupBySite = true };
             var v2 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilterV2(filter));
-            Assert.Equal((200L, 50L, 1.5m, 25m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].RevenuEuros, v2[0].FillRate));
+            Assert.Equal((300L, 100L, 8.5m, 33m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].RevenuEuros, v2[0].FillRate));
             var bySiteFormat = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetBySiteFormat(new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser }));
-            Assert.Equal(new[] { ("FULLPAGE", 50L), ("Others", 0L) }, bySiteFormat.Select(r => (r.SiteFormatName, r.Impressions)));
+            Assert.Equal(new[] { ("FULLPAGE", 100L), ("Others", 0L) }, bySiteFormat.Select(r => (r.SiteFormatName, r.Impressions)));
             var v1 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilter(
                 new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, BeginDateTime = day, EndDateTime = day, GroupBySite = true }));
             Assert.Equal((50L, 1.5m), (Assert.Single(v1).Impressions, v1[0].RevenuEuros));
