@@ -840,9 +840,6 @@ namespace Biding.Database.Migrations
                         .IsRequired()
                         .HasColumnType("text");
 
-                    b.Property<string>("IdPublisher")
-                        .HasColumnType("text");
-
                     b.Property<decimal>("MargePercentage")
                         .HasColumnType("numeric");
 

@@ -414,7 +414,6 @@ namespace Biding.Database.Migrations
                     Id = table.Column<string>(type: "text", nullable: false),
                     IdCompany = table.Column<string>(type: "text", nullable: false),
                     Active = table.Column<bool>(type: "boolean", nullable: false),
-                    IdPublisher = table.Column<string>(type: "text", nullable: true),
                     MargePercentage = table.Column<decimal>(type: "numeric", nullable: false),
                     RecordType = table.Column<int>(type: "integer", nullable: false),
                     CreationDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),

@@ -15,9 +15,6 @@ namespace Biding.Database.Models
 
         public bool Active { get; set; }
 
-        [ForeignKey("Publisher")]
-        public string IdPublisher { get; set; }
-
         public decimal MargePercentage { get; set; }
 
         public RecordType RecordType { get; set; }

@@ -126,11 +126,11 @@ namespace Biding.Database.Repository
                                                          }).FirstOrDefault());
         }
         /// <summary>
-        /// Same shape as GetByCompanyId, filtered on the publisher id instead.
+        /// Same shape as GetByCompanyId, filtered on the publisher's IdCommercial instead.
         /// </summary>
         public async Task<Commercial> GetByIdPublisher(string idPublisher)
         {
-            return await Context.Commercials.Where(cpm => cpm.RecordType == RecordType.Commercial && cpm.IdPublisher == idPublisher)
+            return await Context.Commercials.Where(cpm => cpm.RecordType == RecordType.Commercial && Context.Publishers.Any(p => p.Id == idPublisher && p.IdCommercial == cpm.Id))
                 .Join(Context.Companies, 
                 cpm => cpm.IdCompany, 
                 cp => cp.Id,

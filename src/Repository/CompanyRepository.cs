@@ -163,8 +163,7 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// Filters only by user link, with no publisher or active-state condition, so the result
-        /// equals GetByUserId.
+        /// Keeps the user's companies that hold an active publisher.
         /// </summary>
         public async System.Threading.Tasks.Task<List<Biding.Database.Models.Company>>
          GetActivesPublisherCompaniesByPublisherUserId(string idUser)
@@ -174,11 +173,12 @@ namespace Biding.Database.Repository
                                                     uc => uc.IdCompany,
                                                     (c, uc) => new { c, uc })
                                                 .Where(h => h.uc.IdUser == idUser)
+                                                .Where(h => Context.Publishers.Any(p => p.IdCompany == h.c.Id && p.Active))
                                                 .Select(h => h.c).ToListAsync();
         }
 
         /// <summary>
-        /// Same query as GetByIdAndUserId; no publisher or active-state check is applied.
+        /// Same query as GetByIdAndUserId, kept only when the company holds an active publisher.
         /// </summary>
         public async System.Threading.Tasks.Task<Biding.Database.Models.Company>
         GetActivePublisherCompanyByIdAndPublisherUserId(string idCompany, string idUser)
@@ -189,6 +189,7 @@ namespace Biding.Database.Repository
                                                    (c, uc) => new { c, uc })
                                                .Where(h => h.c.Id == idCompany)
                                                .Where(h => h.uc.IdUser == idUser)
+                                               .Where(h => Context.Publishers.Any(p => p.IdCompany == h.c.Id && p.Active))
                                                .Select(h => h.c).FirstOrDefaultAsync();
         }
     }

@@ -34,6 +34,11 @@ namespace Biding.Database.Repository
         /// </summary>
         Task<List<Publisher>> GetByCommercialCompanyId(string idCommercialCompany, string idCommercialUser);
 
+        /// <summary>
+        /// Assigns the publisher's company to the commercial user and to the commercial's company.
+        /// </summary>
+        Task AddCommercialUser(string idPublisherCompany, string idCommercialCompany, string idCommercialUser);
+
         Task<List<Publisher>> GetByName(string name);
     }
 }

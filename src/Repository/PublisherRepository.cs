@@ -212,7 +212,10 @@ namespace Biding.Database.Repository
                     IncrementalExportUseFTP = res.p.IncrementalExportUseFTP, IncrementalExportHandler = res.p.IncrementalExportHandler,
                     IncrementalExportMappings = res.p.IncrementalExportMappings, IncrementalExportUseFTPS = res.p.IncrementalExportUseFTPS,
                     IncrementalExportHaveHeader = res.p.IncrementalExportHaveHeader, IncrementalExportCredentials = res.p.IncrementalExportCredentials,
-                    Stage = res.p.Stage, ExportImportType = res.p.ExportImportType
+                    Stage = res.p.Stage, ExportImportType = res.p.ExportImportType,
+                    PostbackEventTypes = res.p.PostbackEventTypes, PostbackEventTypeClick = res.p.PostbackEventTypeClick,
+                    PostbackEventTypePixel = res.p.PostbackEventTypePixel, PostbackEventTypeIframe = res.p.PostbackEventTypeIframe,
+                    MargePercentage = res.p.MargePercentage, MalusPercentage = res.p.MalusPercentage, IdCommercial = res.p.IdCommercial
                 })
                 .FirstOrDefaultAsync();
 
@@ -222,8 +225,7 @@ namespace Biding.Database.Repository
             }
             
             // Parent company and country names are turned into empty strings when null, but
-            // CompanyName can stay null. The Postback fields are not projected here, so they keep
-            // the Publisher defaults.
+            // CompanyName can stay null.
             return new Publisher()
             {
                 Id = result.Id, IdCompany = result.IdCompany, CreationDate = result.CreatedAt,
@@ -237,13 +239,15 @@ namespace Biding.Database.Repository
                 IncrementalExportUseFTP = result.IncrementalExportUseFTP, IncrementalExportHandler = result.IncrementalExportHandler,
                 IncrementalExportMappings = result.IncrementalExportMappings, IncrementalExportUseFTPS = result.IncrementalExportUseFTPS,
                 IncrementalExportHaveHeader = result.IncrementalExportHaveHeader, IncrementalExportCredentials = result.IncrementalExportCredentials,
-                Stage = result.Stage, ExportImportType = result.ExportImportType
+                Stage = result.Stage, ExportImportType = result.ExportImportType,
+                PostbackEventTypes = result.PostbackEventTypes, PostbackEventTypeClick = result.PostbackEventTypeClick,
+                PostbackEventTypePixel = result.PostbackEventTypePixel, PostbackEventTypeIframe = result.PostbackEventTypeIframe,
+                MargePercentage = result.MargePercentage, MalusPercentage = result.MalusPercentage, IdCommercial = result.IdCommercial
             };
         }
 
         /// <summary>
-        /// Lists every publisher with the same left joins as GetById, and this projection also
-        /// carries the Postback fields.
+        /// Lists every publisher with the same left joins and fields as GetById.
         /// </summary>
         public override async Task<List<Publisher>> GetAll()
         {
@@ -277,6 +281,7 @@ namespace Biding.Database.Repository
                     Stage = res.p.Stage, ExportImportType = res.p.ExportImportType,
                     PostbackEventTypes = res.p.PostbackEventTypes, PostbackEventTypeClick = res.p.PostbackEventTypeClick,
                     PostbackEventTypePixel = res.p.PostbackEventTypePixel, PostbackEventTypeIframe = res.p.PostbackEventTypeIframe,
+                    MargePercentage = res.p.MargePercentage, MalusPercentage = res.p.MalusPercentage, IdCommercial = res.p.IdCommercial
                 })
                 .ToListAsync();
         }
@@ -321,6 +326,7 @@ namespace Biding.Database.Repository
                     Stage = res.p.Stage, ExportImportType = res.p.ExportImportType,
                     PostbackEventTypes = res.p.PostbackEventTypes, PostbackEventTypeClick = res.p.PostbackEventTypeClick,
                     PostbackEventTypePixel = res.p.PostbackEventTypePixel, PostbackEventTypeIframe = res.p.PostbackEventTypeIframe,
+                    MargePercentage = res.p.MargePercentage, MalusPercentage = res.p.MalusPercentage, IdCommercial = res.p.IdCommercial
                 })
                 .ToListAsync();
                 
@@ -454,6 +460,16 @@ namespace Biding.Database.Repository
                     (p, cu) => new { p = p, cu = cu })
                 .Where(res => res.cu.IdCommercialCompany == idCommercialCompany && res.cu.IdUser == idCommercialUser).Select(res => res.p)
                 .Distinct().ToListAsync();
+        }
+
+        /// <summary>
+        /// Writes the CommercialUsersByCompany and CommercialCompanyPublisher rows the lookups above read.
+        /// </summary>
+        public async Task AddCommercialUser(string idPublisherCompany, string idCommercialCompany, string idCommercialUser)
+        {
+            Context.AddRange(new CommercialUserByCompany { Id = Guid.NewGuid().ToString(), IdCompany = idPublisherCompany, IdUser = idCommercialUser },
+                new CommercialCompanyPublisher { Id = Guid.NewGuid().ToString(), IdPublisher = idPublisherCompany, IdCommercialCompany = idCommercialCompany, IdUser = idCommercialUser });
+            await Context.SaveChangesAsync();
         }
         
         

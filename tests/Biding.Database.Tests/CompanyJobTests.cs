@@ -27,13 +27,13 @@ namespace Biding.Database.Tests
         private static async Task<string> Code(Func<Task> call) => (await Assert.ThrowsAnyAsync<CommonException>(call)).ErrorCode.Code;
 
         /// <summary>One call in a scope of its own, as a host serves one request (these repositories write on the scope's context).</summary>
-        private static async Task<T> Request<TService, T>(Func<TService, Task<T>> call)
+        internal static async Task<T> Request<TService, T>(Func<TService, Task<T>> call)
         {
             using var scope = TestDatabase.Scope();
             return await call(scope.Get<TService>());
         }
 
-        private static Task Request<TService>(Func<TService, Task> call) => Request<TService, bool>(async s => { await call(s); return true; });
+        internal static Task Request<TService>(Func<TService, Task> call) => Request<TService, bool>(async s => { await call(s); return true; });
 
         /// <summary>Stores rows the jobs read but do not write (user links, sites, alerts), in a scope of its own.</summary>
         internal static void Insert(params Entity[] rows)
@@ -152,12 +152,20 @@ namespace Biding.Database.Tests
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICompanyServicePublisher>();
             var name = Unique("publisher view");
-            var a = await scope.Get<IPublisherService>().Create(new PublisherDTO.Request.Administrator { Active = true, Company = NewCompany(name + " a") });
-            var b = await scope.Get<IPublisherService>().Create(new PublisherDTO.Request.Administrator { Active = true, Company = NewCompany(name + " b") });
+            Task<PublisherDTO.Result.Administrator> Publisher(string suffix, bool active) =>
+                Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(new PublisherDTO.Request.Administrator { Active = active, Company = NewCompany(name + suffix) }));
+            var a = await Publisher(" a", true);
+            var b = await Publisher(" b", true);
+            var idle = await Publisher(" idle", false);
+            var plain = await Request<ICompanyService, CompanyDTO.Result.Administrator>(s => s.Create(NewCompany(name + " plain")));
             var user = Guid.NewGuid().ToString();
-            Insert(new UserCompany { IdUser = user, IdCompany = a.Company.Id }, new UserCompany { IdUser = user, IdCompany = b.Company.Id });
+            foreach (var idCompany in new[] { a.Company.Id, b.Company.Id, idle.Company.Id, plain.Id })
+                await Request<IUserCompanyService>(s => s.Create(new UserCompanyDTO.Request { IdUser = user, IdCompany = idCompany }));
 
             Assert.Equal(name + " a", (await service.GetByIdAndUserId(a.Company.Id, user)).Name);
+            // A company of the user that holds no active publisher is not a publisher company of theirs.
+            Assert.Null(await service.GetByIdAndUserId(idle.Company.Id, user));
+            Assert.Null(await service.GetByIdAndUserId(plain.Id, user));
             Assert.Equal(new[] { a.Company.Id, b.Company.Id }.OrderBy(i => i), (await service.GetByUserId(user)).Select(c => c.Id).OrderBy(i => i));
 
             var denied = await Assert.ThrowsAsync<ServiceException>(() => service.GetByIdAndUserId(a.Company.Id, Guid.NewGuid().ToString()));
@@ -175,17 +183,23 @@ namespace Biding.Database.Tests
             var db = scope.Get<BidingContext>();
             var name = Unique("Publisher");
             var commercial = await NewCommercial(scope, name + " sales");
-            var a = await service.Create(new PublisherDTO.Request.Administrator { Active = true, MargePercentage = 12, IdCommercial = commercial.Id, Company = NewCompany(name + " a") });
+            var a = await Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(new PublisherDTO.Request.Administrator { Active = true, MargePercentage = 12, MalusPercentage = 2, IdCommercial = commercial.Id, Company = NewCompany(name + " a") }));
             var b = await service.Create(new PublisherDTO.Request.Administrator { Active = false, Company = NewCompany(name + " b") });
             Assert.Equal(name + " a", a.Company.Name);
             Assert.Equal(name + " sales", a.CommercialName);
             Assert.Equal(12, db.Publishers.Single(p => p.Id == a.Id).MargePercentage);
             Assert.Equal(name + " b", db.Companies.Single(c => c.Id == db.Publishers.Single(p => p.Id == b.Id).IdCompany).Name);
 
-            Assert.Equal(name + " a", (await service.Get(a.Id)).Company.Name);
-            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetByName(name.ToUpper())).Select(p => p.Id).OrderBy(i => i));
+            // Each read gives back the stored margin, malus and commercial.
+            (string, decimal, decimal, string) Terms(PublisherDTO.Result.Administrator p) => (p.Company.Name, p.MargePercentage, p.MalusPercentage, p.CommercialName);
+            var expected = (name + " a", 12m, 2m, name + " sales");
+            Assert.Equal(expected, Terms(await Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Get(a.Id))));
+            var byName = await Request<IPublisherService, List<PublisherDTO.Result.Administrator>>(s => s.GetByName(name.ToUpper()));
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), byName.Select(p => p.Id).OrderBy(i => i));
+            Assert.Equal(expected, Terms(byName.Single(p => p.Id == a.Id)));
             Assert.Equal(b.Id, (await service.GetByCompanyId(b.Company.Id)).Id);
-            Assert.Equal(2, (await service.GetAll()).Count(p => p.Id == a.Id || p.Id == b.Id));
+            var all = (await Request<IPublisherService, List<PublisherDTO.Result.Administrator>>(s => s.GetAll())).Where(p => p.Id == a.Id || p.Id == b.Id).ToList();
+            Assert.Equal((2, expected), (all.Count, Terms(all.Single(p => p.Id == a.Id))));
 
             var change = new PublisherDTO.Request.Administrator { Id = b.Id, Active = true, MargePercentage = 20, MalusPercentage = 3, Company = NewCompany(name + " c") };
             var updated = await Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Update(change));
@@ -213,25 +227,23 @@ namespace Biding.Database.Tests
             var commercial = await NewCommercial(scope, name + " sales");
             var user = Guid.NewGuid().ToString();
             var stranger = Guid.NewGuid().ToString();
-            Insert(new UserCompany { IdUser = user, IdCompany = commercial.Company.Id });
+            await Request<IUserCompanyService>(s => s.Create(new UserCompanyDTO.Request { IdUser = user, IdCompany = commercial.Company.Id }));
 
-            var a = await service.Create(new PublisherDTO.Request.Commercial { Active = true, IdCommercial = commercial.Id, Company = CommercialCompany(name + " a") }, user);
-            var b = await service.Create(new PublisherDTO.Request.Commercial { Active = true, IdCommercial = commercial.Id, Company = CommercialCompany(name + " b") }, user);
+            var a = await Request<IPublisherServiceCommercial, PublisherDTO.Result.Commercial>(s => s.Create(new PublisherDTO.Request.Commercial { Active = true, IdCommercial = commercial.Id, Company = CommercialCompany(name + " a") }, user));
+            var b = await Request<IPublisherServiceCommercial, PublisherDTO.Result.Commercial>(s => s.Create(new PublisherDTO.Request.Commercial { Active = true, IdCommercial = commercial.Id, Company = CommercialCompany(name + " b") }, user));
             Assert.Equal(name + " a", a.Company.Name);
             Assert.Equal(commercial.Id, db.Publishers.Single(p => p.Id == a.Id).IdCommercial);
             Assert.Equal(name + " b", (await service.Get(b.Id)).Company.Name);
             var denied = await Assert.ThrowsAsync<ServiceException>(() => service.Create(new PublisherDTO.Request.Commercial { IdCommercial = commercial.Id, Company = CommercialCompany("x") }, stranger));
             Assert.Equal((ErrorCodes.USER_UNAUTHORIZED.Code, 401), (denied.ErrorCode.Code, denied.StatusCode));
 
-            // The commercial's rights on publisher companies and the companies it follows are rows the host keeps.
-            Assert.Null(await service.Get(a.Id, user));
-            Insert(new CommercialUserByCompany { IdCompany = a.Company.Id, IdUser = user }, new CommercialUserByCompany { IdCompany = b.Company.Id, IdUser = user },
-                new CommercialCompanyPublisher { IdPublisher = a.Company.Id, IdCommercialCompany = commercial.Company.Id, IdUser = user });
+            // A publisher the user creates is assigned to them and followed by their commercial's company.
             Assert.Equal(name + " a", (await service.Get(a.Id, user)).Company.Name);
             Assert.Null(await service.Get(a.Id, stranger));
             Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetAll(user)).Select(p => p.Id).OrderBy(i => i));
             Assert.Equal(b.Id, (await service.GetByCompanyId(b.Company.Id, user)).Id);
-            Assert.Equal(a.Id, Assert.Single(await service.GetByCommercialCompanyId(commercial.Company.Id, user)).Id);
+            Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetByCommercialCompanyId(commercial.Company.Id, user)).Select(p => p.Id).OrderBy(i => i));
+            Assert.Empty(await service.GetByCommercialCompanyId(commercial.Company.Id, stranger));
 
             var updated = await Request<IPublisherServiceCommercial, PublisherDTO.Result.Commercial>(s => s.Update(new PublisherDTO.Request.Commercial { Id = b.Id, Active = true, IdCommercial = commercial.Id, Company = CommercialCompany(name + " c") }, user));
             Assert.Equal((name + " c", false), (updated.Company.Name, updated.Active));
@@ -268,9 +280,8 @@ namespace Biding.Database.Tests
             Assert.Equal(country.Name, all.Single(c => c.Id == a.Id).CountryName);
             Assert.Equal(a.Id, (await service.GetByCompanyId(a.Company.Id)).Id);
 
-            var publisher = await scope.Get<IPublisherService>().Create(new PublisherDTO.Request.Administrator { Company = NewCompany(name + " publisher") });
-            Insert(new Commercial { IdCompany = b.Company.Id, IdPublisher = publisher.Id, Active = true });
-            Assert.Equal(b.Company.Id, (await service.GetByIdPublisher(publisher.Id)).Company.Id);
+            var publisher = await Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(new PublisherDTO.Request.Administrator { IdCommercial = b.Id, Company = NewCompany(name + " publisher") }));
+            Assert.Equal(b.Company.Id, (await Request<ICommercialService, CommercialDTO.Result.Administrator>(s => s.GetByIdPublisher(publisher.Id))).Company.Id);
 
             var updated = await Request<ICommercialService, CommercialDTO.Result.Administrator>(s => s.Update(new CommercialDTO.Request.Administrator { Id = a.Id, Active = false, Company = NewCompany(name + " c") }));
             Assert.Equal((name + " c", false), (updated.Company.Name, updated.Active));

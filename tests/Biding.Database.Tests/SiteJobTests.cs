@@ -158,20 +158,25 @@ namespace Biding.Database.Tests
             db.ChangeTracker.Clear();
         }
 
+        /// <summary>A publisher that the commercial user creates for a new commercial of their company, and that company's id; one request each.</summary>
+        private static async Task<(string, PublisherDTO.Result.Commercial)> OwnPublisher(User user)
+        {
+            var commercial = await CompanyJobTests.Request<ICommercialService, CommercialDTO.Result.Administrator>(s => s.Create(new CommercialDTO.Request.Administrator { Active = true, Company = new CompanyDTO.Request.Administrator { Name = Unique("sales"), City = "Paris" } }));
+            await CompanyJobTests.Request<IUserCompanyService>(s => s.Create(new UserCompanyDTO.Request { IdUser = user.Id, IdCompany = commercial.Company.Id }));
+            return (commercial.Company.Id, await CompanyJobTests.Request<IPublisherServiceCommercial, PublisherDTO.Result.Commercial>(s => s.Create(
+                new PublisherDTO.Request.Commercial { Active = true, IdCommercial = commercial.Id, Company = new CompanyDTO.Request.Commercial { Name = Unique("publisher"), City = "Paris" } }, user.Id)));
+        }
+
         [Fact]
         public async Task J80_CommercialSeesSitesOfItsPublishersAndSetsItsMargin()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteServiceCommercial>();
-            var publisher = await NewPublisher(scope);
-            var a = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
-            var b = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
             var commercial = await NewUser(scope);
             var stranger = await NewUser(scope);
-            var commercialCompany = Guid.NewGuid().ToString();
-            // The commercial links are written by no job of the library.
-            await Insert(scope, new CommercialUserByCompany { IdCompany = publisher.Company.Id, IdUser = commercial.Id },
-                new CommercialCompanyPublisher { IdPublisher = publisher.Company.Id, IdCommercialCompany = commercialCompany, IdUser = commercial.Id });
+            var (commercialCompany, publisher) = await OwnPublisher(commercial);
+            var a = await CompanyJobTests.Request<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(NewSite(publisher.Company.Id)));
+            var b = await CompanyJobTests.Request<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(NewSite(publisher.Company.Id)));
 
             Assert.Equal(new[] { a.Id, b.Id }.OrderBy(i => i), (await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, commercial.Id)).Select(s => s.Id).OrderBy(i => i));
             Assert.Null(await service.GetAllByPublisherIdAndCommercialUserId(publisher.Id, stranger.Id));
@@ -242,11 +247,11 @@ namespace Biding.Database.Tests
             await Throws(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Create(Request(domainA + "x"), stranger.Id));
         }
 
-        /// <summary>A publisher with one site and two formats (the first with a script).</summary>
-        private static async Task<(PublisherDTO.Result.Administrator, SiteDTO.Result.Administrator, FormatDTO.Result.Administrator, FormatDTO.Result.Administrator)> Placed(IServiceScope scope)
+        /// <summary>A publisher (or the given publisher company) with one site and two formats (the first with a script).</summary>
+        private static async Task<(PublisherDTO.Result.Administrator, SiteDTO.Result.Administrator, FormatDTO.Result.Administrator, FormatDTO.Result.Administrator)> Placed(IServiceScope scope, string idCompany = null)
         {
-            var publisher = await NewPublisher(scope);
-            var site = await scope.Get<ISiteService>().Create(NewSite(publisher.Company.Id));
+            var publisher = idCompany == null ? await NewPublisher(scope) : null;
+            var site = await CompanyJobTests.Request<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(NewSite(idCompany ?? publisher.Company.Id)));
             var f1 = await CreateFormat(scope, IFormatJsRepository.fixedBloc.Id);
             var f2 = await CreateFormat(scope);
             return (publisher, site, f1, f2);
@@ -456,10 +461,9 @@ namespace Biding.Database.Tests
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatServiceCommercial>();
-            var (publisher, site, f1, f2) = await Placed(scope);
             var commercial = await NewUser(scope);
             var stranger = await NewUser(scope);
-            await Insert(scope, new CommercialUserByCompany { IdCompany = publisher.Company.Id, IdUser = commercial.Id });
+            var (_, site, f1, f2) = await Placed(scope, (await OwnPublisher(commercial)).Item2.Company.Id);
             SiteFormatDTO.Request.Commercial Request(string idFormat) => new SiteFormatDTO.Request.Commercial { Name = Unique("ctag"), IdSite = site.Id, IdFormat = idFormat, Active = true, BidFloor = 1 };
             var a = await service.Create(Request(f1.Id), commercial.Id);
             var b = await service.Create(Request(f2.Id), commercial.Id, "cdn.example");
