@@ -2018,9 +2018,6 @@ namespace Biding.Database.Migrations
                         .ValueGeneratedOnAdd()
                         .HasColumnType("text");
 
-                    b.Property<bool>("Active")
-                        .HasColumnType("boolean");
-
                     b.Property<int>("AdsTxt")
                         .HasColumnType("integer");
 
@@ -2235,9 +2232,6 @@ namespace Biding.Database.Migrations
                     b.Property<string>("CreationIdUser")
                         .HasColumnType("text");
 
-                    b.Property<string>("IdFormatSize")
-                        .HasColumnType("text");
-
                     b.Property<string>("IdGarraVoFormatName")
                         .HasColumnType("text");
 
@@ -2255,8 +2249,6 @@ namespace Biding.Database.Migrations
                         .HasColumnType("text");
 
                     b.HasKey("Id");
-
-                    b.HasIndex("IdFormatSize");
 
                     b.HasIndex("IdSiteFormat", "IdSize")
                         .IsUnique()
@@ -2698,15 +2690,6 @@ namespace Biding.Database.Migrations
                     b.Navigation("Format");
 
                     b.Navigation("Site");
-                });
-
-            modelBuilder.Entity("Biding.Database.Models.SiteFormatSize", b =>
-                {
-                    b.HasOne("Biding.Database.Models.FormatSize", "FormatSize")
-                        .WithMany()
-                        .HasForeignKey("IdFormatSize");
-
-                    b.Navigation("FormatSize");
                 });
 
             modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityRoleClaim<string>", b =>

@@ -978,6 +978,24 @@ namespace Biding.Database.Migrations
                 });
 
             migrationBuilder.CreateTable(
+                name: "SiteFormatSizes",
+                columns: table => new
+                {
+                    Id = table.Column<string>(type: "text", nullable: false),
+                    IdSiteFormat = table.Column<string>(type: "text", nullable: false),
+                    IdSize = table.Column<string>(type: "text", nullable: true),
+                    IdGarraVoFormatName = table.Column<string>(type: "text", nullable: true),
+                    CreationDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    ModificationDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    CreationIdUser = table.Column<string>(type: "text", nullable: true),
+                    ModificationIdUser = table.Column<string>(type: "text", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SiteFormatSizes", x => x.Id);
+                });
+
+            migrationBuilder.CreateTable(
                 name: "SiteProspects",
                 columns: table => new
                 {
@@ -1184,7 +1202,6 @@ namespace Biding.Database.Migrations
                     IdPublisher = table.Column<string>(type: "text", nullable: false),
                     IdCompany = table.Column<string>(type: "text", nullable: true),
                     IdCommercial = table.Column<string>(type: "text", nullable: true),
-                    Active = table.Column<bool>(type: "boolean", nullable: false),
                     IdCountry = table.Column<string>(type: "text", nullable: true),
                     IdSiteCategory = table.Column<string>(type: "text", nullable: true),
                     Name = table.Column<string>(type: "varchar(150)", nullable: true),
@@ -1213,30 +1230,6 @@ namespace Biding.Database.Migrations
                         name: "FK_Sites_Companies_IdCompany",
                         column: x => x.IdCompany,
                         principalTable: "Companies",
-                        principalColumn: "Id");
-                });
-
-            migrationBuilder.CreateTable(
-                name: "SiteFormatSizes",
-                columns: table => new
-                {
-                    Id = table.Column<string>(type: "text", nullable: false),
-                    IdSiteFormat = table.Column<string>(type: "text", nullable: false),
-                    IdSize = table.Column<string>(type: "text", nullable: true),
-                    IdGarraVoFormatName = table.Column<string>(type: "text", nullable: true),
-                    IdFormatSize = table.Column<string>(type: "text", nullable: true),
-                    CreationDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
-                    ModificationDate = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
-                    CreationIdUser = table.Column<string>(type: "text", nullable: true),
-                    ModificationIdUser = table.Column<string>(type: "text", nullable: true)
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_SiteFormatSizes", x => x.Id);
-                    table.ForeignKey(
-                        name: "FK_SiteFormatSizes_FormatSizes_IdFormatSize",
-                        column: x => x.IdFormatSize,
-                        principalTable: "FormatSizes",
                         principalColumn: "Id");
                 });
 
@@ -1399,11 +1392,6 @@ namespace Biding.Database.Migrations
                 unique: true);
 
             migrationBuilder.CreateIndex(
-                name: "IX_SiteFormatSizes_IdFormatSize",
-                table: "SiteFormatSizes",
-                column: "IdFormatSize");
-
-            migrationBuilder.CreateIndex(
                 name: "IndexSiteDomain",
                 table: "Sites",
                 column: "Domain",
@@ -1518,6 +1506,9 @@ namespace Biding.Database.Migrations
                 name: "FormatJs");
 
             migrationBuilder.DropTable(
+                name: "FormatSizes");
+
+            migrationBuilder.DropTable(
                 name: "GarraVoFormatNameSizes");
 
             migrationBuilder.DropTable(
@@ -1585,9 +1576,6 @@ namespace Biding.Database.Migrations
 
             migrationBuilder.DropTable(
                 name: "Sites");
-
-            migrationBuilder.DropTable(
-                name: "FormatSizes");
 
             migrationBuilder.DropTable(
                 name: "Companies");

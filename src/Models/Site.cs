@@ -21,7 +21,6 @@ namespace Biding.Database.Models
         public Company Company { get; set; }
         [ForeignKey("Commercial")]
         public string IdCommercial { get; set; }
-        public bool Active { get; set; }
         [ForeignKey("Country")]
         public string IdCountry { get; set; }
         [ForeignKey("SiteCategory")]

@@ -14,8 +14,5 @@ namespace Biding.Database.Models
         [ForeignKey("Size")]
         public string IdSize { get; set; }
         public string IdGarraVoFormatName { get; set; }
-        [ForeignKey("FormatSize")]
-        public string IdFormatSize { get; set; }
-        public FormatSize FormatSize { get; set; }
     }
 }

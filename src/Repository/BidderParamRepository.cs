@@ -341,7 +341,7 @@ namespace Biding.Database.Repository
             using BidingContext _context = this.ContextFactory.CreateDbContext();
             // This query runs synchronously, while the name lookups below are awaited.
             var result = (from s in _context.Sites
-                               where s.Active
+                               where s.IdSiteStatus == ISiteStatusRepository.SiteStatusValide.Id
                                join bp in _context.BidderParams on s.Id equals bp.IdSite
                                where bp.IdAdvertiser != ""
                                where bp.Active
@@ -363,14 +363,14 @@ namespace Biding.Database.Repository
             return result;
         }
         /// <summary>
-        /// All settings linked to the format, active or not.
+        /// All settings of the site format's site linked to its format, active or not.
         /// </summary>
         public async Task<List<BidderParam>> GetAllWithInactivesBySiteFormatId(string idSiteFormat)
         {
             using BidingContext _context = this.ContextFactory.CreateDbContext();
             var query = _context.FormatBidderParams;
             var _bidderParamsIds = _context.BidderParams;
-            var bidderParamsIds = await _bidderParamsIds.Where(bp => query.Where(fbp => fbp.IdFormat == idSiteFormat).Select(fbp => fbp.IdBidderParam).Contains(bp.Id)).ToListAsync();
+            var bidderParamsIds = await _bidderParamsIds.Where(bp => _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdSite == bp.IdSite && query.Any(fbp => fbp.IdFormat == sf.IdFormat && fbp.IdBidderParam == bp.Id))).ToListAsync();
             var result = new List<BidderParam>();
             foreach (var bidderParam in bidderParamsIds)
             {
@@ -395,14 +395,22 @@ namespace Biding.Database.Repository
         }
         /// <summary>
         /// Active and inactive settings that are joined to an existing site. Settings without a
-        /// matching site row are left out.
+        /// matching site row are left out. Each filter member applies when it is set; the site
+        /// format as in GetAllWithInactivesBySiteFormatId.
         /// </summary>
         public async Task<List<BidderParam>> GetAllWithInactivesByFilter(BidderParamFilter filter)
         {
             using BidingContext _context = this.ContextFactory.CreateDbContext();
-            var result = (from s in _context.Sites
-                          join bp in _context.BidderParams on s.Id equals bp.IdSite
-                          select bp).ToList();
+            var query = from s in _context.Sites
+                        join bp in _context.BidderParams on s.Id equals bp.IdSite
+                        select bp;
+            if (filter.IdBidders != null && filter.IdBidders.Any())
+                query = query.Where(bp => filter.IdBidders.Contains(bp.IdBidder));
+            if (filter.IdGarraVoFormatNames != null && filter.IdGarraVoFormatNames.Any())
+                query = query.Where(bp => filter.IdGarraVoFormatNames.Contains(bp.IdGarraVoFormatName));
+            if (!string.IsNullOrEmpty(filter.IdSiteFormat))
+                query = query.Where(bp => _context.SiteFormats.Any(sf => sf.Id == filter.IdSiteFormat && sf.IdSite == bp.IdSite && _context.FormatBidderParams.Any(fbp => fbp.IdFormat == sf.IdFormat && fbp.IdBidderParam == bp.Id)));
+            var result = query.ToList();
             foreach (var bidderParam in result)
             {
                 bidderParam.AdvertiserName = await (from p in _context.Advertisers

@@ -27,14 +27,14 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// Returns the sizes linked to one site format through its size rows; an unknown id gives
-        /// an empty list.
+        /// Returns the format sizes of the site format's format whose size is one of its size rows;
+        /// an unknown id gives an empty list.
         /// </summary>
         public async Task<List<FormatSize>> GetByIdSiteFormat(string idSiteFormat)
         {
             using (BidingContext _context = ContextFactory.CreateDbContext())
             {
-                var formatSizeList = await _context.SiteFormatSizes.Where(sfs => sfs.IdSiteFormat == idSiteFormat)?.Select(sfs => sfs.FormatSize).ToListAsync();
+                var formatSizeList = await _context.FormatSizes.Where(fs => _context.SiteFormatSizes.Any(sfs => sfs.IdSiteFormat == idSiteFormat && sfs.IdSize == fs.IdSize && _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdFormat == fs.IdFormat))).ToListAsync();
                 return formatSizeList;
             }
         }

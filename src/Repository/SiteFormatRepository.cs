@@ -317,6 +317,7 @@ namespace Biding.Database.Repository
                                       join fbp in Context.FormatBidderParams on bp.Id equals fbp.IdBidderParam
                                       join b in Context.Bidders on bp.IdBidder equals b.Id
                                       where bp.IdSite == siteFormat.IdSite && fbp.IdFormat == siteFormat.IdFormat && bp.Active && b.active
+                                      where Context.BidderSites.Any(bs => bs.IdSite == siteFormat.IdSite && bs.IdBidder == b.Id && bs.Active)
                                       where (bp.IdAdvertiser == GarraVoAdvertiserId) == garraVo
                                       select new { bp.Id, bp.Param, b.PrebidName }).ToListAsync();
 

@@ -93,7 +93,7 @@ namespace Biding.Database.Repository
 
         public async Task<List<Site>> GetAllActives()
         {
-            return await Context.Sites.Where(s => s.Active).ToListAsync();
+            return await Context.Sites.Where(s => s.IdSiteStatus == ISiteStatusRepository.SiteStatusValide.Id).ToListAsync();
         }
 
         /// <summary>

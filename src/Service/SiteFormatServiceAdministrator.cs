@@ -289,9 +289,6 @@ namespace Biding.Database.Service
         public async Task AdjustAllBidFloors()
         {
             var today = DateTime.UtcNow;
-            // These are declared outside the loops, so reference values carry over. A site or
-            // format without auto mode active reuses whatever values were last set, from an
-            // earlier site or placement, or 0.
             decimal fillrate = 0;
             decimal referenceFillrate = 0;
             decimal referenceIncrementAmount = 0;
@@ -301,25 +298,24 @@ namespace Biding.Database.Service
             {
                 foreach (Site site in sites)
                 {
-                    // Site settings apply first and placement settings override them. The
-                    // placement override then stays in effect for later placements of the same
-                    // site that have auto mode off.
-                    if (site.BidFloorAutoActive == true)
-                    {
-                        referenceFillrate = site.BidFloorAutoReferenceFillrate;
-                        referenceIncrementAmount = site.BidFloorAutoAmountIncrement;
-                    }
                     List<SiteFormat> siteFormats = await SiteFormatRepository.GetAllWithoutExternalEntitiesByIdSite(site.Id);
                     if (siteFormats != null && siteFormats.Count > 0)
                     {
                         foreach (SiteFormat siteFormat in siteFormats)
                         {
-                            if (siteFormat.Active == true && siteFormat.DemoMode == false)
+                            // Placement settings when its auto mode is on, else the site's when the
+                            // site's is on; with both off the floor is left as it is.
+                            if (siteFormat.Active == true && siteFormat.DemoMode == false && (siteFormat.BidFloorAutoActive == true || site.BidFloorAutoActive == true))
                             {
                                 if (siteFormat.BidFloorAutoActive == true)
                                 {
                                     referenceFillrate = siteFormat.BidFloorAutoReferenceFillrate;
                                     referenceIncrementAmount = siteFormat.BidFloorAutoAmountIncrement;
+                                }
+                                else
+                                {
+                                    referenceFillrate = site.BidFloorAutoReferenceFillrate;
+                                    referenceIncrementAmount = site.BidFloorAutoAmountIncrement;
                                 }
 
                                 // The fill rate is read for the current UTC day. A fill rate of

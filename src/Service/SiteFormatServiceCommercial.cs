@@ -64,7 +64,7 @@ namespace Biding.Database.Service
                     {
                         if (this.FormatRepository.Exist(siteFormatDTORequest.IdFormat))
                         {
-                            Models.SiteFormat siteFormat = Mapper.Map<Models.SiteFormat>(siteFormatDTORequest);
+                            Models.SiteFormat siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat);
                             return Mapper.Map<DTO.SiteFormatDTO.Result.Commercial>(siteFormat);
                         }
@@ -108,7 +108,7 @@ namespace Biding.Database.Service
                     {
                         if (this.FormatRepository.Exist(siteFormatDTORequest.IdFormat))
                         {
-                            Models.SiteFormat siteFormat = Mapper.Map<Models.SiteFormat>(siteFormatDTORequest);
+                            Models.SiteFormat siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat, domainName);
                             return Mapper.Map<DTO.SiteFormatDTO.Result.Commercial>(siteFormat);
                         }

@@ -55,9 +55,9 @@ namespace Biding.Database.Service
                     {
                         if (FormatRepository.Exist(siteFormatDTORequest.IdFormat) == true)
                         {
-                            // The mapped entity keeps the request's Id, so the same call creates
-                            // or updates depending on what the repository does with that Id.
-                            var siteFormat = Mapper.Map<SiteFormat>(siteFormatDTORequest);
+                            // The request is mapped onto the stored placement of its Id, if any, so
+                            // an update keeps what the request doesn't carry.
+                            var siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat);
                             var siteFormatDTOResult = Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
                             return siteFormatDTOResult;
@@ -98,7 +98,7 @@ namespace Biding.Database.Service
                     {
                         if (FormatRepository.Exist(siteFormatDTORequest.IdFormat) == true)
                         {
-                            var siteFormat = Mapper.Map<SiteFormat>(siteFormatDTORequest);
+                            var siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat, domainName);
                             var siteFormatDTOResult = Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
                             return siteFormatDTOResult;

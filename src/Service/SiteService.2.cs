@@ -270,8 +270,8 @@ namespace Biding.Database.Service
             }
         }
         /// <summary>
-        /// Unlike Create, this also rejects an empty user id (401). It does not touch the domain or
-        /// the status, so both are stored exactly as mapped from the request.
+        /// Unlike Create, this also rejects an empty user id (401). The request is mapped onto the
+        /// stored site, so the domain is stored as sent and what the request doesn't carry is kept.
         /// </summary>
         public async Task<PublisherResult> Update(PublisherRequest siteDTORequest, string idUser)
         {
@@ -290,10 +290,6 @@ namespace Biding.Database.Service
                     Publisher publisher = await PublisherRepository.GetByCompanyId(siteDTORequest.IdCompany);
                     if (publisher != null)
                     {
-                        // The whole site is rebuilt from the request, so any field the request
-                        // leaves out is saved with its mapped default.
-                        Site site = Mapper.Map<Site>(siteDTORequest);
-                        site.IdPublisher = publisher.Id;
                         if (!SiteRepository.Exist(siteDTORequest.Id))
                         {
                             throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
@@ -308,7 +304,7 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            site = await SiteRepository.Save(site);
+                            Site site = await SiteRepository.Save(Mapper.Map(siteDTORequest, existingSite));
                             return Mapper.Map<PublisherResult>(site);
                         }
                     }

@@ -16,6 +16,11 @@ namespace Biding.Database.Tests
 
         internal static T Row<T>(IServiceScope scope, string id) where T : Entity => Db(scope).Set<T>().Single(e => e.Id == id);
 
+        /// <summary>One call in a scope of its own, as one request of a web host.</summary>
+        internal static async Task<T> InScope<T>(Func<IServiceScope, Task<T>> call) { using var s = TestDatabase.Scope(); return await call(s); }
+
+        internal static async Task InScope(Func<IServiceScope, Task> call) { using var s = TestDatabase.Scope(); await call(s); }
+
         internal static async Task Throws(ErrorCode code, Func<Task> call) => Assert.Equal(code.Code, (await Assert.ThrowsAnyAsync<CommonException>(call)).ErrorCode.Code);
 
         internal static FormatDTO.Request.Administrator NewFormat(string name, string idFormatJs = null) => new FormatDTO.Request.Administrator
@@ -75,6 +80,7 @@ namespace Biding.Database.Tests
             var service = scope.Get<IBidderParamService>();
             var publisher = await NewPublisher(scope);
             var site = await NewSite(scope, publisher.Id);
+            var site2 = await InScope(s => NewSite(s, publisher.Id));
             var bidder = await NewBidder(scope);
             var format = await CreateFormat(scope);
             var a = await service.Create(NewParam(bidder.Id, site, "{\"placementId\":1}"));
@@ -93,6 +99,16 @@ namespace Biding.Database.Tests
             Assert.Contains(notIn, p => p.Id == b.Id);
             Assert.DoesNotContain(notIn, p => p.Id == a.Id);
             Assert.Contains(await service.GetAllWithInactivesByFilter(new BidderParamFilter()), p => p.Id == b.Id);
+            // A placement gives the params of its site linked to its format; the filter applies each member it is given.
+            var elsewhere = await InScope(s => s.Get<IBidderParamService>().Create(NewParam(bidder.Id, site2, "{}")));
+            await InScope(s => s.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = format.Id, IdBidderParam = elsewhere.Id }));
+            var placement = await InScope(s => s.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = site, IdFormat = format.Id }));
+            Assert.Equal(a.Id, Assert.Single(await InScope(s => s.Get<IBidderParamService>().GetAllWithInactivesBySiteFormatId(placement.Id))).Id);
+            Task<List<BidderParamDTO.Result.Administrator>> Filtered(string idBidder, string idGarraVoFormatName) => InScope(s => s.Get<IBidderParamService>().GetAllWithInactivesByFilter(
+                new BidderParamFilter { IdBidders = new List<string> { idBidder }, IdGarraVoFormatNames = new List<string> { idGarraVoFormatName }, IdSiteFormat = placement.Id }));
+            Assert.Equal(a.Id, Assert.Single(await Filtered(bidder.Id, IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id)).Id);
+            Assert.Empty(await Filtered(Guid.NewGuid().ToString(), IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id));
+            Assert.Empty(await Filtered(bidder.Id, IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id));
 
             var change = NewParam(bidder.Id, site, "{\"placementId\":3}");
             change.Id = b.Id;
@@ -292,6 +308,15 @@ namespace Biding.Database.Tests
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, a.GarraVoFormatName.Name);
             Assert.Equal(2, (await service.GetByFormatId(format.Id)).Count);
             Assert.Equal(2, Db(scope).FormatSizes.Count(fs => fs.IdFormat == format.Id));
+            // The format sizes of a placement: those of its format for its own sizes.
+            var other = await InScope(s => CreateFormat(s));
+            await InScope(s => s.Get<IFormatSizeService>().Create(new FormatSizeDTO.Request.Administrator { IdFormat = other.Id, IdSize = sizes[0].Id }));
+            var publisher = await InScope(s => NewPublisher(s));
+            var site = await InScope(s => NewSite(s, publisher.Id));
+            var placement = await InScope(s => s.Get<ISiteFormatService>().Create(new SiteFormatDTO.Request.Administrator { Name = Unique("tag"), IdSite = site, IdFormat = format.Id }));
+            await InScope(s => s.Get<ISiteFormatSizeService>().Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = sizes[0].Id }));
+            await InScope(s => s.Get<ISiteFormatSizeService>().Create(new SiteFormatSizeDTO.Request.Administrator { IdSiteFormat = placement.Id, IdSize = sizes[2].Id }));
+            Assert.Equal(a.Id, Assert.Single(await InScope(s => s.Get<IFormatSizeService>().GetByIdSiteFormat(placement.Id))).Id);
 
             var duplicate = new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = sizes[0].Id };
             var error = Assert.Single(await service.GetModelError(duplicate));

@@ -38,8 +38,8 @@ namespace Biding.Database.Tests
 
         private record World(Site A, Site B, Site Idle, Format Pave, Format Pave2, Format Banner, Format Plain, Bidder One, Bidder Two, Bidder Three, string Tag);
 
-        /// <summary>Two active sites and an inactive one, formats linked to partner format names, partner bidders.</summary>
-        private static World Seed(IServiceScope scope)
+        /// <summary>Two validated sites and one awaiting validation, formats linked to partner format names, partner bidders.</summary>
+        private static async Task<World> Seed(IServiceScope scope)
         {
             scope.Get<IGarraVoSynchronizationService>();
             var context = scope.Get<BidingContext>();
@@ -53,7 +53,16 @@ namespace Biding.Database.Tests
             }
             var company = New(new Company { Name = "partner test " + tag });
             var publisher = New(new Publisher { IdCompany = company.Id, Active = true });
-            Site NewSite(string name, bool active) => New(new Site { IdPublisher = publisher.Id, IdCompany = company.Id, Name = name + tag, Domain = $"https://{name}-{tag}.example", Active = active });
+            context.SaveChanges();
+            // Sites through the service, each in its own scope, as a request does.
+            async Task<Site> NewSite(string name, bool valid)
+            {
+                using var request = TestDatabase.Scope();
+                var site = SiteJobTests.NewSite(company.Id, $"{name}-{tag}.example");
+                site.IdSiteStatus = valid ? ISiteStatusRepository.SiteStatusValide.Id : site.IdSiteStatus;
+                var id = (await request.Get<ISiteService>().Create(site)).Id;
+                return request.Get<BidingContext>().Sites.Single(s => s.Id == id);
+            }
             Format NewFormat(string name, string idGarraVoFormatName)
             {
                 var format = New(new Format
@@ -66,24 +75,17 @@ namespace Biding.Database.Tests
             }
             Bidder NewBidder(string name) => New(new Bidder { IdCompany = company.Id, IdAdvertiser = PartnerAdvertiser, PrebidName = name + tag, active = true });
             var pave = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id;
-            var world = new World(NewSite("a", true), NewSite("b", true), NewSite("idle", false), NewFormat("pave", pave), NewFormat("pave2", pave),
+            var world = new World(await NewSite("a", true), await NewSite("b", true), await NewSite("idle", false), NewFormat("pave", pave), NewFormat("pave2", pave),
                 NewFormat("banner", IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id), NewFormat("plain", null),
                 NewBidder("one"), NewBidder("two"), NewBidder("three"), tag);
             context.SaveChanges();
             return world;
         }
 
-        private static BidderParam NewPartnerParam(BidingContext context, Site site, Bidder bidder)
+        private static Task<BidderParamDTO.Result.Administrator> NewPartnerParam(Site site, Bidder bidder) => StatsData.Call<IBidderParamService, BidderParamDTO.Result.Administrator>(s => s.Create(new BidderParamDTO.Request.Administrator
         {
-            var param = new BidderParam
-            {
-                Id = Guid.NewGuid().ToString(), CreationDate = DateTime.UtcNow, ModificationDate = DateTime.UtcNow, IdAdvertiser = PartnerAdvertiser,
-                IdBidder = bidder.Id, IdSite = site.Id, Param = "{}", IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id, Active = true
-            };
-            context.Add(param);
-            context.SaveChanges();
-            return param;
-        }
+            IdAdvertiser = PartnerAdvertiser, IdBidder = bidder.Id, IdSite = site.Id, Param = "{}", IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id, Active = true
+        }));
 
         [Theory]
         [InlineData(1)]
@@ -93,9 +95,9 @@ namespace Biding.Database.Tests
         {
             _ = Stubs.HttpDataDir;
             using var setup = TestDatabase.Scope();
-            var w = Seed(setup);
-            var staleOnA = NewPartnerParam(setup.Get<BidingContext>(), w.A, w.Three);
-            var staleOnIdle = NewPartnerParam(setup.Get<BidingContext>(), w.Idle, w.Three);
+            var w = await Seed(setup);
+            var staleOnA = await NewPartnerParam(w.A, w.Three);
+            var staleOnIdle = await NewPartnerParam(w.Idle, w.Three);
             Answer("prebidIDs.json", new[]
             {
                 PrebidEntry(w.A.Domain, "PAVE HAUT", ("Criteo", w.One.PrebidName, "{\"networkId\": 1}"), ("Teads", w.Two.PrebidName, "{\"pageId\": 2}")),
@@ -125,7 +127,7 @@ namespace Biding.Database.Tests
             var links = context.FormatBidderParams.Where(l => ids.Contains(l.IdBidderParam) && myFormats.Contains(l.IdFormat)).ToList();
             Assert.Equal(6, links.Count);
             Assert.All(imported, bp => Assert.Equal(new[] { w.Pave.Id, w.Pave2.Id }.OrderBy(i => i), links.Where(l => l.IdBidderParam == bp.Id).Select(l => l.IdFormat).OrderBy(i => i)));
-            // V1 only adds; V2 replaces every partner param; V3 replaces those of active sites.
+            // V1 only adds; V2 replaces every partner param; V3 replaces those of validated sites.
             Assert.Equal(version == 1, stored.Any(bp => bp.Id == staleOnA.Id));
             Assert.Equal(version != 2, stored.Any(bp => bp.Id == staleOnIdle.Id));
         }
@@ -135,7 +137,7 @@ namespace Biding.Database.Tests
         {
             _ = Stubs.HttpDataDir;
             using var setup = TestDatabase.Scope();
-            var w = Seed(setup);
+            var w = await Seed(setup);
             var context = setup.Get<BidingContext>();
             SiteFormat NewSiteFormat(Site site, Format format)
             {

@@ -28,6 +28,7 @@ namespace Biding.Database.Tests
             [typeof(BidderParam)] = new[] { "DemandType", "Height", "Width", "IdSiteFormat" },
             [typeof(FormatBidderParam)] = new[] { "BidderParam" },
             [typeof(SellerJSON)] = new[] { "Sellers", "Identifiers" },
+            [typeof(Site)] = new[] { "Active" },
         };
 
         // Maps the services call that no profile declared before (issue 4).

@@ -242,9 +242,7 @@ namespace Biding.Database.Tests
             Assert.Equal(3, db.Sizes.Single(s => s.Id == b.Id).Height);
 
             var siteFormat = Guid.NewGuid().ToString();
-            var formatSize = new FormatSize { IdFormat = Guid.NewGuid().ToString(), IdSize = a.Id };
-            CompanyJobTests.Insert(formatSize);
-            CompanyJobTests.Insert(new SiteFormatSize { IdSiteFormat = siteFormat, IdSize = a.Id, IdFormatSize = formatSize.Id });
+            CompanyJobTests.Insert(new SiteFormatSize { IdSiteFormat = siteFormat, IdSize = a.Id });
             Assert.Equal(a.Id, Assert.Single(await service.GetBySiteFormatId(siteFormat)).Id);
 
             // One width by height pair per size.

@@ -220,11 +220,14 @@ namespace Biding.Database.Tests
             Assert.True(await service.DomainExist(domainA));
             Assert.True(await service.Deletable(b.Id));
 
+            // An update keeps what the request doesn't carry.
+            await InScope(s => s.Get<ISiteServiceCommercial>().Update(new SiteDTO.Request.Commercial { Id = a.Id, CommercialMarge = 7.5m }));
             var change = Request(domainA);
             change.Id = a.Id;
             change.Cmp = true;
             await service.Update(change, owner.Id);
-            Assert.True(Row<Site>(scope, a.Id).Cmp);
+            var stored = Row<Site>(scope, a.Id);
+            Assert.Equal((true, 7.5m, ISiteStatusRepository.SiteStatusAttenteValidation.Id), (stored.Cmp, stored.CommercialMarge, stored.IdSiteStatus));
             await Throws(ErrorCodes.USER_NOT_IN_COMPANY, () => service.Update(change, stranger.Id));
             var foreign = await scope.Get<ISiteService>().Create(NewSite(otherPublisher.Company.Id));
             change.Id = foreign.Id;
@@ -322,6 +325,10 @@ namespace Biding.Database.Tests
             Assert.Equal(bidder.PrebidName, (string)adUnit["bids"][0]["bidder"]);
             Assert.Equal(42, (int)adUnit["bids"][0]["params"]["placementId"]);
             Assert.Equal(updated.AdUnit, await service.GenerateAdUnitStringBySiteFormatId(placement.Id));
+            // A bidder whose link to the site is off gives no bid (J14).
+            var link = Db(scope).BidderSites.Single(l => l.IdSite == site.Id && l.IdBidder == bidder.Id);
+            await InScope(s => s.Get<IBidderSiteServiceAdministrator>().Update(new BidderSiteDTO.Request.Administrator { Id = link.Id, IdSite = site.Id, IdBidder = bidder.Id, Active = false }));
+            Assert.Empty(JObject.Parse(await InScope(s => Admin(s).GenerateAdUnitStringBySiteFormatId(placement.Id)))["bids"]);
             Assert.Equal(IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Name, Assert.Single((await service.Get(placement.Id)).GarraVoFormatNames).Name);
 
             // The duplicate size check, then a size taken away: the ad unit is rebuilt on each size change.
@@ -382,29 +389,34 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J68_BidFloorsFollowTodaysFillRate()
         {
-            using var scope = TestDatabase.Scope();
-            var service = scope.Get<ISiteFormatService>();
-            var db = Db(scope);
-            var (_, site, f1, f2) = await Placed(scope);
-            // No job of the library turns a site on.
-            var stored = Row<Site>(scope, site.Id);
-            (stored.Active, stored.BidFloorAutoActive, stored.BidFloorAutoReferenceFillrate, stored.BidFloorAutoAmountIncrement) = (true, true, 50, 0.5m);
-            db.Update(stored);
-            await db.SaveChangesAsync();
-            db.ChangeTracker.Clear();
-            var high = await service.Create(NewPlacement(site.Id, f1.Id));
-            var lowRequest = NewPlacement(site.Id, f2.Id);
-            lowRequest.BidFloor = 0.2m;
-            var low = await service.Create(lowRequest);
-            var idle = await service.Create(NewPlacement(site.Id, f2.Id));
-            await Insert(scope,
-                new AggregatedAdDisplay { IdSiteFormat = high.Id, BidRequests = 100, Impressions = 80 },
-                new AggregatedAdDisplay { IdSiteFormat = low.Id, BidRequests = 100, Impressions = 20 });
+            var publisher = await InScope(s => NewPublisher(s));
+            var format = await InScope(s => NewFormatId(s));
+            async Task<string> Site(string idStatus, bool auto)
+            {
+                var request = NewSite(publisher.Company.Id);
+                (request.IdSiteStatus, request.BidFloorAutoActive, request.BidFloorAutoReferenceFillrate, request.BidFloorAutoAmountIncrement) = (idStatus, auto, 50, 0.5m);
+                return (await InScope(s => s.Get<ISiteService>().Create(request))).Id;
+            }
+            // A placement with today's fill rate (impressions per 100 bid requests); its own auto mode: reference 10, increment 1.
+            async Task<string> Place(string idSite, decimal bidFloor, bool auto, int impressions)
+            {
+                var request = NewPlacement(idSite, format);
+                (request.BidFloor, request.BidFloorAutoActive, request.BidFloorAutoReferenceFillrate, request.BidFloorAutoAmountIncrement) = (bidFloor, auto, 10, 1);
+                var id = (await InScope(s => Admin(s).Create(request))).Id;
+                await InScope(s => s.Get<IAggregatedAdDisplayService>().Create(new AggregatedAdDisplayDTO.Request.Administrator { IdSiteFormat = id, BidRequests = 100, Impressions = impressions, CreationDate = DateTime.UtcNow }));
+                return id;
+            }
+            var valid = ISiteStatusRepository.SiteStatusValide.Id;
+            var on = await Site(valid, true);
+            var off = await Site(valid, false);
+            var waiting = await Site(ISiteStatusRepository.SiteStatusAttenteValidation.Id, true);
+            // Own settings when the placement's auto mode is on, else the site's when that is on, else no change; validated sites only.
+            var ids = new[] { await Place(on, 1.5m, false, 80), await Place(on, 0.2m, false, 20), await Place(on, 1.5m, true, 80),
+                await Place(off, 1.5m, true, 80), await Place(off, 0.5m, false, 80), await Place(waiting, 1.5m, true, 80) };
 
-            await service.AdjustAllBidFloors();
-            Assert.Equal(2.0m, Row<SiteFormat>(scope, high.Id).BidFloor);
-            Assert.Equal(0m, Row<SiteFormat>(scope, low.Id).BidFloor);
-            Assert.Equal(1.5m, Row<SiteFormat>(scope, idle.Id).BidFloor);
+            await InScope(s => Admin(s).AdjustAllBidFloors());
+            using var scope = TestDatabase.Scope();
+            Assert.Equal(new[] { 2.0m, 0m, 2.5m, 2.5m, 0.5m, 1.5m }, ids.Select(id => Row<SiteFormat>(scope, id).BidFloor));
         }
 
         [Fact]
@@ -473,11 +485,16 @@ namespace Biding.Database.Tests
             Assert.Empty(await service.GetAllBySiteIdAndUserId(site.Id, stranger.Id));
             Assert.Equal(a.Id, Assert.Single(await service.GetBySiteIdAndFormatId(site.Id, f1.Id)).Id);
 
+            // An update keeps what the request doesn't carry.
+            var managed = NewPlacement(site.Id, f1.Id);
+            (managed.Id, managed.Passback) = (a.Id, "<passback/>");
+            await InScope(s => Admin(s).Update(managed));
             var change = Request(f1.Id);
             change.Id = a.Id;
             change.BidFloor = 3;
             await service.Update(change, commercial.Id);
-            Assert.Equal(3, Row<SiteFormat>(scope, a.Id).BidFloor);
+            var stored = Row<SiteFormat>(scope, a.Id);
+            Assert.Equal((3m, 10m, "<passback/>"), (stored.BidFloor, stored.MargePercentage, stored.Passback));
             await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Update(change, stranger.Id));
             await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Create(Request(f1.Id), stranger.Id));
 
@@ -518,12 +535,18 @@ namespace Biding.Database.Tests
             Assert.Equal(2, (await service.GetAllBySiteIdAndUserId(site.Id, owner.Id)).Count);
             Assert.Empty(await service.GetAllBySiteIdAndUserId(site.Id, stranger.Id));
 
+            // An update keeps what the request doesn't carry.
+            var managed = NewPlacement(site.Id, f1.Id);
+            (managed.Id, managed.Informations) = (a.Id, "info");
+            await InScope(s => Admin(s).Update(managed));
+            (bool, decimal, string) Kept() { var sf = Row<SiteFormat>(scope, a.Id); return (sf.Active, sf.MargePercentage, sf.Informations); }
             var change = Request(f1.Id);
             change.Id = a.Id;
             change.Active = false;
             await service.Update(change, owner.Id);
-            Assert.False(Row<SiteFormat>(scope, a.Id).Active);
+            Assert.Equal((false, 10m, "info"), Kept());
             await service.Save(change, owner.Id, "cdn.example");
+            Assert.Equal((false, 10m, "info"), Kept());
             Assert.Equal(await service.GetHardIntegrationTag(a.Id, "cdn.example"), Row<SiteFormat>(scope, a.Id).HardIntegration);
             await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Update(change, stranger.Id));
             Assert.Null((await service.GetTagParamBySiteFormatId(b.Id)).FormatJsName);

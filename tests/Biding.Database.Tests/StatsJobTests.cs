@@ -58,7 +58,7 @@ namespace Biding.Database.Tests
             w.BidderCompany = new Company { Id = Id(), Name = "Bidder " + w.Tag };
             w.Commercial = new Commercial { Id = Id(), IdCompany = w.ComCompany.Id, Active = true, MargePercentage = 10 };
             w.Publisher = new Publisher { Id = Id(), IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, MargePercentage = publisherMarge, Active = true };
-            w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10, Active = true };
+            w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10 };
             w.Format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
             w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = siteFormatName, Active = true, CreationDate = siteFormatCreated ?? DateTime.UtcNow };
             w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = bidderMarge, active = true, IdAdvertiser = idAdvertiser };
