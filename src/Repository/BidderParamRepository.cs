@@ -363,14 +363,20 @@ namespace Biding.Database.Repository
             return result;
         }
         /// <summary>
+        /// The settings of the site format's site that are linked to its format.
+        /// </summary>
+        private static IQueryable<BidderParam> OfSiteFormat(BidingContext _context, IQueryable<BidderParam> bidderParams, string idSiteFormat)
+        {
+            return bidderParams.Where(bp => _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdSite == bp.IdSite && _context.FormatBidderParams.Any(fbp => fbp.IdFormat == sf.IdFormat && fbp.IdBidderParam == bp.Id)));
+        }
+        /// <summary>
         /// All settings of the site format's site linked to its format, active or not.
         /// </summary>
         public async Task<List<BidderParam>> GetAllWithInactivesBySiteFormatId(string idSiteFormat)
         {
             using BidingContext _context = this.ContextFactory.CreateDbContext();
-            var query = _context.FormatBidderParams;
             var _bidderParamsIds = _context.BidderParams;
-            var bidderParamsIds = await _bidderParamsIds.Where(bp => _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdSite == bp.IdSite && query.Any(fbp => fbp.IdFormat == sf.IdFormat && fbp.IdBidderParam == bp.Id))).ToListAsync();
+            var bidderParamsIds = await OfSiteFormat(_context, _bidderParamsIds, idSiteFormat).ToListAsync();
             var result = new List<BidderParam>();
             foreach (var bidderParam in bidderParamsIds)
             {
@@ -409,7 +415,7 @@ namespace Biding.Database.Repository
             if (filter.IdGarraVoFormatNames != null && filter.IdGarraVoFormatNames.Any())
                 query = query.Where(bp => filter.IdGarraVoFormatNames.Contains(bp.IdGarraVoFormatName));
             if (!string.IsNullOrEmpty(filter.IdSiteFormat))
-                query = query.Where(bp => _context.SiteFormats.Any(sf => sf.Id == filter.IdSiteFormat && sf.IdSite == bp.IdSite && _context.FormatBidderParams.Any(fbp => fbp.IdFormat == sf.IdFormat && fbp.IdBidderParam == bp.Id)));
+                query = OfSiteFormat(_context, query, filter.IdSiteFormat);
             var result = query.ToList();
             foreach (var bidderParam in result)
             {
