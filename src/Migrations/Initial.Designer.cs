@@ -2015,9 +2015,6 @@ namespace Biding.Database.Migrations
                         .ValueGeneratedOnAdd()
                         .HasColumnType("text");
 
-                    b.Property<bool>("Active")
-                        .HasColumnType("boolean");
-
                     b.Property<int>("AdsTxt")
                         .HasColumnType("integer");
 
@@ -2232,9 +2229,6 @@ namespace Biding.Database.Migrations
                     b.Property<string>("CreationIdUser")
                         .HasColumnType("text");
 
-                    b.Property<string>("IdFormatSize")
-                        .HasColumnType("text");
-
                     b.Property<string>("IdGarraVoFormatName")
                         .HasColumnType("text");
 
@@ -2252,8 +2246,6 @@ namespace Biding.Database.Migrations
                         .HasColumnType("text");
 
                     b.HasKey("Id");
-
-                    b.HasIndex("IdFormatSize");
 
                     b.HasIndex("IdSiteFormat", "IdSize")
                         .IsUnique()
@@ -2695,15 +2687,6 @@ namespace Biding.Database.Migrations
                     b.Navigation("Format");
 
                     b.Navigation("Site");
-                });
-
-            modelBuilder.Entity("Biding.Database.Models.SiteFormatSize", b =>
-                {
-                    b.HasOne("Biding.Database.Models.FormatSize", "FormatSize")
-                        .WithMany()
-                        .HasForeignKey("IdFormatSize");
-
-                    b.Navigation("FormatSize");
                 });
 
             modelBuilder.Entity("Microsoft.AspNetCore.Identity.IdentityRoleClaim<string>", b =>
