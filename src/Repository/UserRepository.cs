@@ -1,6 +1,7 @@
 using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.Models;
+using Biding.Database.Models.Constants;
 using Biding.Database.Repository;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
@@ -130,12 +131,13 @@ namespace Biding.Database.Repository
         {
             using var context = ContextFactory.CreateDbContext();
 
-            // Every role row joined yields a row, so a user with several roles comes back several
-            // times; no condition is applied on the role.
+            // Every role row joined yields a row, so Distinct brings a user with both roles back
+            // to a single row.
             return await context.Users
                 .Join(context.UserRoles, u => u.Id, ur => ur.UserId, (u, ur) => new { u, ur })
                 .Join(context.Roles, ur => ur.ur.RoleId, r => r.Id, (ur, r) => new { ur, r })
-                .Select(ap => ap.ur.u).ToListAsync();
+                .Where(ap => ap.r.Name == RoleConstants.Commercial || ap.r.Name == RoleConstants.Administrator)
+                .Select(ap => ap.ur.u).Distinct().ToListAsync();
         }
         
         public async Task<List<User>> GetCommercialsAndAdministratorsByCommercialUserId(string commercialUserId)
@@ -145,9 +147,10 @@ namespace Biding.Database.Repository
             return await context.Users
                 .Join(context.UserRoles, u => u.Id, ur => ur.UserId, (u, ur) => new { u, ur })
                 .Join(context.Roles, ur => ur.ur.RoleId, r => r.Id, (ur, r) => new { ur, r })
+                .Where(ap => ap.r.Name == RoleConstants.Commercial || ap.r.Name == RoleConstants.Administrator)
                 .Join(context.UserCompanies, ur => ur.ur.u.Id, userCompany => userCompany.IdUser, (ur, r) => new { ur, r })
                 .Where(r => r.r.IdCompany == context.UserCompanies.Where(u => u.IdUser == commercialUserId).Select(x => x.IdCompany).FirstOrDefault())
-                .Select(ap => ap.ur.ur.u).ToListAsync();
+                .Select(ap => ap.ur.ur.u).Distinct().ToListAsync();
         }
 
         /// <summary>
@@ -276,10 +279,9 @@ namespace Biding.Database.Repository
 
             if (userToUpdate != null)
             {
-                // The removal result is not checked, so if AddPasswordAsync then fails, the user
-                // can be left with no password.
-                await UserManager.RemovePasswordAsync(userToUpdate);
-                IdentityResult updateUserResult = await UserManager.AddPasswordAsync(userToUpdate, newPassword);
+                // A reset checks the new password before it replaces the old one, so a refused one
+                // leaves the old password in place.
+                IdentityResult updateUserResult = await UserManager.ResetPasswordAsync(userToUpdate, await UserManager.GeneratePasswordResetTokenAsync(userToUpdate), newPassword);
 
                 if (updateUserResult.Succeeded)
                 {
@@ -382,13 +384,13 @@ namespace Biding.Database.Repository
             // other order it would be lost and stay usable until it expires.
             await this.BlacklistTokenRepository.ApplicationUserCurrentTokenToBlacklist(applicationUser);
 
-            applicationUser.CurrentToken = token;
-            applicationUser.CurrentTokenExpires = expires;
+            User userToUpdate = await UserManager.FindByIdAsync(applicationUser.Id);
+            userToUpdate.CurrentToken = token;
+            userToUpdate.CurrentTokenExpires = expires;
 
-            // Update copies only Email, UserName and LockoutEnabled onto a freshly loaded user.
-            // Whether CurrentToken and CurrentTokenExpires set above get stored depends on that
-            // loaded instance being the same tracked object as applicationUser.
-            User updateResult = await this.Update(applicationUser);
+            // Stored on the user as Identity loads it; Update would copy only Email, UserName and
+            // LockoutEnabled onto a freshly loaded user.
+            User updateResult = (await UserManager.UpdateAsync(userToUpdate)).Succeeded ? userToUpdate : null;
 
             //supprimer les tokens expirés
             await this.BlacklistTokenRepository.DeleteOutOfDateTokensByApplicationUserId(applicationUser.Id);
@@ -678,13 +680,14 @@ namespace Biding.Database.Repository
         /// <returns></returns>
         public async Task<User> ChangeEmail(User user, string newMail)
         {
-            // The email is set before the user name, keeping the user-name-equals-email rule. If
-            // the second step fails, the email has already changed and null is returned.
-            var emailResult = await UserManager.SetEmailAsync(user, newMail);
-            if (emailResult.Succeeded)
+            // The user name is set before the email, keeping the user-name-equals-email rule. The
+            // user name is the step that refuses an address already in use, so a refused change
+            // leaves both as they were and null is returned.
+            var usernameResult = await UserManager.SetUserNameAsync(user, newMail);
+            if (usernameResult.Succeeded)
             {
-                var usernameResult = await UserManager.SetUserNameAsync(user, newMail);
-                if (usernameResult.Succeeded)
+                var emailResult = await UserManager.SetEmailAsync(user, newMail);
+                if (emailResult.Succeeded)
                 {
                     return user;
                 }

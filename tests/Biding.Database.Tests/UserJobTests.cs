@@ -13,6 +13,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
 using Xunit;
+using static Biding.Database.Tests.CompanyJobTests;
 using AdminRequest = Biding.Database.DTO.UserDTO.Request.Administrator;
 
 namespace Biding.Database.Tests
@@ -33,6 +34,17 @@ namespace Biding.Database.Tests
             return (user, password);
         }
 
+        private static async Task<(UserDTO.Result.Administrator user, string password)> NewUser(string name)
+        {
+            using var scope = TestDatabase.Scope();
+            return await NewUser(scope, name);
+        }
+
+        /// <summary>One call of the user service in a request of its own.</summary>
+        private static Task<T> Call<T>(Func<IUserService, Task<T>> call) => Request(call);
+
+        private static Task<T> Commercial<T>(Func<IUserServiceCommercial, Task<T>> call) => Request(call);
+
         private static string NewCompany(IServiceScope scope)
         {
             var context = scope.Get<BidingContext>();
@@ -44,6 +56,12 @@ namespace Biding.Database.Tests
         }
 
         private static string RoleId(IServiceScope scope, string name) => scope.Get<BidingContext>().Roles.Single(r => r.Name == name).Id;
+
+        private static string RoleId(string name)
+        {
+            using var scope = TestDatabase.Scope();
+            return RoleId(scope, name);
+        }
 
         private static User Stored(string id)
         {
@@ -73,28 +91,33 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J85_SignUpSignInChangeAndResetPassword()
         {
-            using var scope = TestDatabase.Scope();
-            var service = scope.Get<IUserService>();
-            var (user, password) = await NewUser(scope, "signup");
+            var (user, password) = await NewUser("signup");
             Assert.False(string.IsNullOrEmpty(user.Id));
             Assert.Equal(user.Email, Stored(user.Id).UserName);
 
-            Assert.Equal(user.Id, (await service.ValidateUser(user.Email, password)).Id);
-            Assert.Null(await service.ValidateUser(user.Email, "Wrong-1!pass"));
+            Assert.Equal(user.Id, (await Call(s => s.ValidateUser(user.Email, password))).Id);
+            Assert.Null(await Call(s => s.ValidateUser(user.Email, "Wrong-1!pass")));
 
-            var token = await service.GenerateUserToken(user.Id);
+            // Each sign-in is a request of its own; the second one blacklists the first token.
+            var token = await Call(s => s.GenerateUserToken(user.Id));
             AssertSignedWith(token, AdminKey, user.Id);
             Assert.Equal(token, Stored(user.Id).CurrentToken);
             Assert.True(Stored(user.Id).CurrentTokenExpires > DateTime.UtcNow.AddHours(23));
+            await Task.Delay(1100);
+            Assert.Equal(await Call(s => s.GenerateUserToken(user.Id)), Stored(user.Id).CurrentToken);
+            Assert.True(await Request<IBlacklistTokenService, bool>(s => s.IsBlacklistToken(token)));
 
             var changed = Password();
-            Assert.True(await service.UpdatePassword(user.Id, password, changed, changed));
-            Assert.NotNull(await service.ValidateUser(user.Email, changed));
-            Assert.Null(await service.ValidateUser(user.Email, password));
+            Assert.True(await Call(s => s.UpdatePassword(user.Id, password, changed, changed)));
+            Assert.NotNull(await Call(s => s.ValidateUser(user.Email, changed)));
+            Assert.Null(await Call(s => s.ValidateUser(user.Email, password)));
 
-            var generated = service.GeneratePassword();
-            Assert.True(await service.GenerateNewPassword(user.Id, generated));
-            Assert.NotNull(await service.ValidateUser(user.Email, generated));
+            // A new password that the rules refuse leaves the old one in place.
+            await Assert.ThrowsAsync<CommonException>(() => Call(s => s.GenerateNewPassword(user.Id, "abc")));
+            Assert.NotNull(await Call(s => s.ValidateUser(user.Email, changed)));
+            var generated = await Call(s => Task.FromResult(s.GeneratePassword()));
+            Assert.True(await Call(s => s.GenerateNewPassword(user.Id, generated)));
+            Assert.NotNull(await Call(s => s.ValidateUser(user.Email, generated)));
         }
 
         [Fact]
@@ -123,43 +146,46 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J86_ManageUsersRolesCompaniesAndEmail()
         {
-            using var scope = TestDatabase.Scope();
-            var service = scope.Get<IUserService>();
-            var (first, _) = await NewUser(scope, "manage-a");
-            var (second, _) = await NewUser(scope, "manage-b");
-            var company = NewCompany(scope);
-            await scope.Get<IUserCompanyService>().Create(new UserCompanyDTO.Request { IdUser = first.Id, IdCompany = company });
+            var (first, _) = await NewUser("manage-a");
+            var (second, _) = await NewUser("manage-b");
+            string company;
+            using (var s = TestDatabase.Scope()) company = NewCompany(s);
+            await Request<IUserCompanyService>(s => s.Create(new UserCompanyDTO.Request { IdUser = first.Id, IdCompany = company }));
 
-            var byMail = await service.GetByFilter(new UserFilter { Mails = new List<string> { first.Email, second.Email } });
+            var byMail = await Call(s => s.GetByFilter(new UserFilter { Mails = new List<string> { first.Email, second.Email } }));
             Assert.Equal(new[] { first.Id, second.Id }.OrderBy(i => i), byMail.Select(u => u.Id).OrderBy(i => i));
-            var byCompany = await service.GetByFilter(new UserFilter { IdCompanies = new List<string> { company } });
+            var byCompany = await Call(s => s.GetByFilter(new UserFilter { IdCompanies = new List<string> { company } }));
             Assert.Equal(first.Id, Assert.Single(byCompany).Id);
-            Assert.Contains(service.GetAll().Result, u => u.Id == second.Id);
+            Assert.Contains(await Call(s => s.GetAll()), u => u.Id == second.Id);
 
-            var commercial = RoleId(scope, "Commercial");
-            var publisher = RoleId(scope, "Publisher");
-            Assert.True(await service.SetRole(first.Id, commercial));
-            Assert.True(await service.SetRole(first.Id, publisher));
-            var read = await service.GetByUserMail(first.Email);
-            Assert.Equal(new[] { "Commercial", "Publisher" }, read.Roles.Select(r => r.Name).OrderBy(n => n));
+            var commercial = RoleId("Commercial");
+            Assert.True(await Call(s => s.SetRole(first.Id, commercial)));
+            Assert.True(await Call(s => s.SetRole(first.Id, RoleId("Administrator"))));
+            Assert.True(await Call(s => s.SetRole(second.Id, RoleId("Publisher"))));
+            var read = await Call(s => s.GetByUserMail(first.Email));
+            Assert.Equal(new[] { "Administrator", "Commercial" }, read.Roles.Select(r => r.Name).OrderBy(n => n));
             Assert.Equal(company, Assert.Single(read.Companies).Id);
-            Assert.Contains(await service.GetCommercialsAndAdministrators(), u => u.Id == first.Id);
-            Assert.DoesNotContain(await service.GetCommercialsAndAdministrators(), u => u.Id == second.Id);
+            // Commercials and administrators only, each once.
+            var team = await Call(s => s.GetCommercialsAndAdministrators());
+            Assert.Single(team, u => u.Id == first.Id);
+            Assert.DoesNotContain(team, u => u.Id == second.Id);
 
-            Assert.True(await service.DeleteRole(first.Id, "Publisher"));
-            Assert.Empty((await service.DeleteUserRole(first.Id, commercial)).Roles);
-            Assert.Empty((await service.GetById(first.Id)).Roles);
+            Assert.True(await Call(s => s.DeleteRole(first.Id, "Administrator")));
+            Assert.Empty((await Call(s => s.DeleteUserRole(first.Id, commercial))).Roles);
+            Assert.Empty((await Call(s => s.GetById(first.Id))).Roles);
 
             var update = new AdminRequest { Id = second.Id, Email = second.Email, LockoutEnabled = false };
-            Assert.False((await service.Update(update)).LockoutEnabled);
+            Assert.False((await Call(s => s.Update(update))).LockoutEnabled);
             Assert.False(Stored(second.Id).LockoutEnabled);
 
+            // An address already in use is refused and leaves both fields as they were.
+            await Assert.ThrowsAsync<ServiceException>(() => Call(s => s.SaveEmail(new AdminRequest { Id = second.Id, Email = first.Email })));
+            Assert.Equal((second.Email, second.Email), (Stored(second.Id).Email, Stored(second.Id).UserName));
             var newMail = Unique("changed");
-            Assert.Equal(newMail, (await service.SaveEmail(new AdminRequest { Id = second.Id, Email = newMail })).Email);
-            Assert.Equal(newMail, Stored(second.Id).Email);
-            Assert.Equal(newMail, Stored(second.Id).UserName);
+            Assert.Equal(newMail, (await Call(s => s.SaveEmail(new AdminRequest { Id = second.Id, Email = newMail }))).Email);
+            Assert.Equal((newMail, newMail), (Stored(second.Id).Email, Stored(second.Id).UserName));
 
-            await service.Delete(second.Id);
+            await Request<IUserService>(s => s.Delete(second.Id));
             Assert.Null(Stored(second.Id));
         }
 
@@ -200,67 +226,72 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J88_CommercialSignInAndPasswords()
         {
-            using var scope = TestDatabase.Scope();
-            var service = scope.Get<IUserServiceCommercial>();
-            var (user, password) = await NewUser(scope, "commercial-signin");
-            Assert.Equal(user.Id, (await service.ValidateUser(user.Email, password)).Id);
-            Assert.Null(await service.ValidateUser(user.Email, "Wrong-1!pass"));
+            var (user, password) = await NewUser("commercial-signin");
+            Assert.Equal(user.Id, (await Commercial(s => s.ValidateUser(user.Email, password))).Id);
+            Assert.Null(await Commercial(s => s.ValidateUser(user.Email, "Wrong-1!pass")));
 
-            var token = await service.GenerateUserToken(user.Id);
+            var token = await Commercial(s => s.GenerateUserToken(user.Id));
             AssertSignedWith(token, CommercialKey, user.Id);
             Assert.Equal(token, Stored(user.Id).CurrentToken);
+            await Task.Delay(1100);
+            Assert.Equal(await Commercial(s => s.GenerateUserToken(user.Id)), Stored(user.Id).CurrentToken);
+            Assert.True(await Request<IBlacklistTokenService, bool>(s => s.IsBlacklistToken(token)));
 
             var changed = Password();
-            Assert.True(await service.UpdatePassword(user.Id, password, changed, changed));
-            Assert.NotNull(await service.ValidateUser(user.Email, changed));
-            Assert.Equal(400, (await Assert.ThrowsAsync<ServiceException>(() => service.UpdatePassword(user.Id, changed, Password(), Password()))).StatusCode);
+            Assert.True(await Commercial(s => s.UpdatePassword(user.Id, password, changed, changed)));
+            Assert.NotNull(await Commercial(s => s.ValidateUser(user.Email, changed)));
+            Assert.Equal(400, (await Assert.ThrowsAsync<ServiceException>(() => Commercial(s => s.UpdatePassword(user.Id, changed, Password(), Password())))).StatusCode);
 
-            var generated = service.GeneratePassword();
-            Assert.True(await service.GenerateNewPassword(user.Id, generated));
-            Assert.NotNull(await service.ValidateUser(user.Email, generated));
-            Assert.Equal(404, (await Assert.ThrowsAsync<ServiceException>(() => service.GenerateUserToken(Guid.NewGuid().ToString()))).StatusCode);
+            var generated = await Commercial(s => Task.FromResult(s.GeneratePassword()));
+            Assert.True(await Commercial(s => s.GenerateNewPassword(user.Id, generated)));
+            Assert.NotNull(await Commercial(s => s.ValidateUser(user.Email, generated)));
+            Assert.Equal(404, (await Assert.ThrowsAsync<ServiceException>(() => Commercial(s => s.GenerateUserToken(Guid.NewGuid().ToString())))).StatusCode);
         }
 
         [Fact]
         public async Task J89_CommercialManagesUsersOfItsCompany()
         {
-            using var scope = TestDatabase.Scope();
-            var service = scope.Get<IUserServiceCommercial>();
-            var links = scope.Get<IUserCompanyService>();
-            var (current, _) = await NewUser(scope, "commercial-current");
-            var (colleague, _) = await NewUser(scope, "commercial-colleague");
-            var (outsider, _) = await NewUser(scope, "commercial-outsider");
-            var company = NewCompany(scope);
-            await links.Create(new UserCompanyDTO.Request { IdUser = current.Id, IdCompany = company });
-            await links.Create(new UserCompanyDTO.Request { IdUser = colleague.Id, IdCompany = company });
-            await links.Create(new UserCompanyDTO.Request { IdUser = outsider.Id, IdCompany = NewCompany(scope) });
-            var commercial = RoleId(scope, "Commercial");
-            foreach (var id in new[] { current.Id, colleague.Id, outsider.Id })
+            var (current, _) = await NewUser("commercial-current");
+            var (colleague, _) = await NewUser("commercial-colleague");
+            var (outsider, _) = await NewUser("commercial-outsider");
+            var (publisherOnly, _) = await NewUser("commercial-publisher");
+            string company, other;
+            using (var s = TestDatabase.Scope()) (company, other) = (NewCompany(s), NewCompany(s));
+            foreach (var (id, idCompany) in new[] { (current.Id, company), (colleague.Id, company), (outsider.Id, other), (publisherOnly.Id, company) })
             {
-                Assert.True(await service.SetRole(id, commercial));
+                await Request<IUserCompanyService>(s => s.Create(new UserCompanyDTO.Request { IdUser = id, IdCompany = idCompany }));
+            }
+            var commercial = RoleId("Commercial");
+            foreach (var (id, role) in new[] { (current.Id, commercial), (current.Id, RoleId("Administrator")), (colleague.Id, commercial), (outsider.Id, commercial), (publisherOnly.Id, RoleId("Publisher")) })
+            {
+                Assert.True(await Commercial(s => s.SetRole(id, role)));
             }
 
-            var team = await service.GetCommercialsAndAdministratorsByCommercialUserId(current.Id);
+            // The commercials and administrators of the current user's company, each once.
+            var team = await Commercial(s => s.GetCommercialsAndAdministratorsByCommercialUserId(current.Id));
             Assert.Equal(new[] { current.Id, colleague.Id }.OrderBy(i => i), team.Select(u => u.Id).OrderBy(i => i));
 
-            Assert.Equal(colleague.Id, (await service.GetByUserMail(colleague.Email)).Id);
-            Assert.Equal(2, (await service.GetByFilter(new UserFilter { Mails = new List<string> { current.Email, outsider.Email } })).Count);
-            Assert.Equal("Commercial", Assert.Single((await service.GetById(colleague.Id)).Roles).Name);
-            Assert.Contains(await service.GetAll(), u => u.Id == outsider.Id);
+            Assert.Equal(colleague.Id, (await Commercial(s => s.GetByUserMail(colleague.Email))).Id);
+            Assert.Equal(2, (await Commercial(s => s.GetByFilter(new UserFilter { Mails = new List<string> { current.Email, outsider.Email } }))).Count);
+            Assert.Equal("Commercial", Assert.Single((await Commercial(s => s.GetById(colleague.Id))).Roles).Name);
+            Assert.Contains(await Commercial(s => s.GetAll()), u => u.Id == outsider.Id);
 
-            Assert.True(await service.DeleteRole(outsider.Id, "Commercial"));
-            Assert.True(await service.SetRole(outsider.Id, commercial));
-            Assert.Empty((await service.DeleteUserRole(outsider.Id, commercial)).Roles);
-            Assert.Equal(ErrorCodes.USER_NOT_IN_ROLE.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.DeleteUserRole(outsider.Id, commercial))).ErrorCode.Code);
+            Assert.True(await Commercial(s => s.DeleteRole(outsider.Id, "Commercial")));
+            Assert.True(await Commercial(s => s.SetRole(outsider.Id, commercial)));
+            Assert.Empty((await Commercial(s => s.DeleteUserRole(outsider.Id, commercial))).Roles);
+            Assert.Equal(ErrorCodes.USER_NOT_IN_ROLE.Code, (await Assert.ThrowsAsync<ServiceException>(() => Commercial(s => s.DeleteUserRole(outsider.Id, commercial)))).ErrorCode.Code);
 
-            Assert.False((await service.Update(new AdminRequest { Id = colleague.Id, Email = colleague.Email, LockoutEnabled = false })).LockoutEnabled);
+            Assert.False((await Commercial(s => s.Update(new AdminRequest { Id = colleague.Id, Email = colleague.Email, LockoutEnabled = false }))).LockoutEnabled);
             Assert.False(Stored(colleague.Id).LockoutEnabled);
+            // An address already in use is refused and leaves both fields as they were.
+            await Assert.ThrowsAsync<ServiceException>(() => Commercial(s => s.SaveEmail(new AdminRequest { Id = colleague.Id, Email = current.Email })));
+            Assert.Equal((colleague.Email, colleague.Email), (Stored(colleague.Id).Email, Stored(colleague.Id).UserName));
             var newMail = Unique("commercial-changed");
-            await service.SaveEmail(new AdminRequest { Id = colleague.Id, Email = newMail });
+            await Commercial(s => s.SaveEmail(new AdminRequest { Id = colleague.Id, Email = newMail }));
             Assert.Equal(newMail, Stored(colleague.Id).UserName);
-            Assert.Equal(404, (await Assert.ThrowsAsync<ServiceException>(() => service.GetByUserMail(Unique("nobody")))).StatusCode);
+            Assert.Equal(404, (await Assert.ThrowsAsync<ServiceException>(() => Commercial(s => s.GetByUserMail(Unique("nobody"))))).StatusCode);
 
-            await service.Delete(outsider.Id);
+            await Request<IUserServiceCommercial>(s => s.Delete(outsider.Id));
             Assert.Null(Stored(outsider.Id));
         }
 
@@ -337,22 +368,21 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J92_BlacklistTokenPolicyRefusesRevokedBearer()
         {
-            using var scope = TestDatabase.Scope();
-            var (user, _) = await NewUser(scope, "policy");
-            var revoked = await scope.Get<IUserService>().GenerateUserToken(user.Id);
+            var (user, _) = await NewUser("policy");
+            // Each sign-in and each authorization is a request of its own.
+            var revoked = await Call(s => s.GenerateUserToken(user.Id));
             await Task.Delay(1100);
-            var fresh = await scope.Get<IUserService>().GenerateUserToken(user.Id);
-            var accessor = scope.Get<IHttpContextAccessor>();
-            var authorization = scope.Get<IAuthorizationService>();
+            var fresh = await Call(s => s.GenerateUserToken(user.Id));
             var principal = new System.Security.Claims.ClaimsPrincipal(new System.Security.Claims.ClaimsIdentity("Bearer"));
-
-            accessor.HttpContext = new DefaultHttpContext();
-            accessor.HttpContext.Request.Headers.Authorization = "Bearer " + revoked;
-            Assert.False((await authorization.AuthorizeAsync(principal, null, "BlacklistToken")).Succeeded);
-            accessor.HttpContext = new DefaultHttpContext();
-            accessor.HttpContext.Request.Headers.Authorization = "Bearer " + fresh;
-            Assert.True((await authorization.AuthorizeAsync(principal, null, "BlacklistToken")).Succeeded);
-            accessor.HttpContext = null;
+            foreach (var (bearer, passes) in new[] { (revoked, false), (fresh, true) })
+            {
+                using var scope = TestDatabase.Scope();
+                var accessor = scope.Get<IHttpContextAccessor>();
+                accessor.HttpContext = new DefaultHttpContext();
+                accessor.HttpContext.Request.Headers.Authorization = "Bearer " + bearer;
+                Assert.Equal(passes, (await scope.Get<IAuthorizationService>().AuthorizeAsync(principal, null, "BlacklistToken")).Succeeded);
+                accessor.HttpContext = null;
+            }
         }
 
         [Fact]
