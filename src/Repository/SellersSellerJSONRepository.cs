@@ -85,9 +85,8 @@ namespace Biding.Database.Repository
                         SellerId = Guid.NewGuid().ToString(),
                         SellerType = Biding.Database.Enumerations.SellerTypeEnum.PUBLISHER
                     };
-                    // Saved through the base repository, not the local context created above, so a
-                    // site save does not publish sellers.json.
-                    await base.Save(newSellersSellerJSON);
+                    // Saved through the base repository, not the local context created above.
+                    await Save(newSellersSellerJSON);
                 }
 
             }
@@ -115,8 +114,12 @@ namespace Biding.Database.Repository
         /// </summary>
         private async Task GenerateNewSellerJSON()
         {
-            // Takes the first header record; if none exists, the property reads below throw.
+            // Takes the first header record; while none exists, nothing is published.
             var sellerJSON = (await SellerJSONRepository.GetAll())?.FirstOrDefault();
+            if (sellerJSON == null)
+            {
+                return;
+            }
             var sellersSellerJSONs = await GetAll();
             var identifiersSellerJSONs = await IdentifierSellerJSONRepository.GetAll();
 

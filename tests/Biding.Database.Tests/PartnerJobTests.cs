@@ -199,6 +199,19 @@ namespace Biding.Database.Tests
             Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(""))).ErrorCode.Code);
         }
 
+        /// <summary>Stores a sellers.json header (J63) through its service unless one is stored already.</summary>
+        internal static async Task NewHeaderIfNone()
+        {
+            using (var scope = TestDatabase.Scope())
+            {
+                if ((await scope.Get<ISellerJSONService>().GetAll()).Any()) return;
+            }
+            using (var scope = TestDatabase.Scope())
+            {
+                await scope.Get<ISellerJSONService>().Create(new SellerJSONDTO.Request.Administrator { ContactEmail = "sellers@example.com", ContactAddress = "1 rue A", Version = "1.0", Ext = "" });
+            }
+        }
+
         [Fact]
         public async Task J63_SellersJsonHeaderCrud()
         {
@@ -227,12 +240,9 @@ namespace Biding.Database.Tests
         public async Task J64_SellersJsonEntries_CrudFilterAndPublishedFile()
         {
             var published = Path.Combine(Stubs.FtpRoot, "www", "sellers.json");
+            await NewHeaderIfNone();
             using var scope = TestDatabase.Scope();
             var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-            if (!(await scope.Get<ISellerJSONService>().GetAll()).Any())
-            {
-                await scope.Get<ISellerJSONService>().Create(new SellerJSONDTO.Request.Administrator { ContactEmail = "sellers@example.com", ContactAddress = "1 rue A", Version = "1.0", Ext = "" });
-            }
             var identifier = await scope.Get<IIdentifierSellerJSONService>().Create(new IdentifierSellerJSONDTO.Request.Administrator { Name = "TAG-ID " + tag, Value = "id" + tag });
             var service = scope.Get<ISellersSellerJSONService>();
             SellersSellerJSONDTO.Request.Administrator Entry(string name, SellerTypeEnum type) =>
@@ -268,6 +278,34 @@ namespace Biding.Database.Tests
             Assert.Equal(ErrorCodes.ALREADY_EXIST.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Create(new SellersSellerJSONDTO.Request.Administrator { Id = a.Id }))).ErrorCode.Code);
             Assert.Equal(ErrorCodes.NOT_FOUND.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Delete(b.Id))).ErrorCode.Code);
             Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(""))).ErrorCode.Code);
+        }
+
+        [Fact]
+        public async Task J64_J78_WithNoHeaderYetEntryAndSiteSavesPublishNothing()
+        {
+            var published = Path.Combine(Stubs.FtpRoot, "www", "sellers.json");
+            List<SellerJSONDTO.Result.Administrator> headers;
+            using (var scope = TestDatabase.Scope()) headers = await scope.Get<ISellerJSONService>().GetAll();
+            foreach (var header in headers)
+            {
+                using var scope = TestDatabase.Scope();
+                await scope.Get<ISellerJSONService>().Delete(header.Id);
+            }
+            File.Delete(published);
+
+            var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var entry = new SellersSellerJSONDTO.Request.Administrator { SellerId = tag, Name = tag, Domain = tag + ".example", SellerType = SellerTypeEnum.PUBLISHER, Comment = "" };
+            using (var scope = TestDatabase.Scope()) entry.Id = (await scope.Get<ISellersSellerJSONService>().Create(entry)).Id;
+            PublisherDTO.Result.Administrator publisher;
+            using (var scope = TestDatabase.Scope()) publisher = await FormatJobTests.NewPublisher(scope);
+            var site = await SiteJobTests.Create(SiteJobTests.NewSite(publisher.Company.Id));
+            var host = new Uri(site.Domain).Host;
+            using (var scope = TestDatabase.Scope())
+            {
+                Assert.True(scope.Get<BidingContext>().SellersSellerJSONs.Any(l => l.Id == entry.Id));
+                Assert.Equal(site.Name, scope.Get<BidingContext>().SellersSellerJSONs.Single(l => l.Domain == host).Name);
+            }
+            Assert.False(File.Exists(published));
         }
     }
 }

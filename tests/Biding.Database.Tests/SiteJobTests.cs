@@ -48,16 +48,20 @@ namespace Biding.Database.Tests
             IdSiteStatus = ISiteStatusRepository.SiteStatusAttenteValidation.Id
         };
 
+        /// <summary>Creates a site through ISiteService in a request of its own.</summary>
+        internal static Task<SiteDTO.Result.Administrator> Create(SiteDTO.Request.Administrator site) => CompanyJobTests.Request<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(site));
+
         [Fact]
         public async Task J78_SitesCrudWithSellersLineBidderLinksAndAdsTxt()
         {
+            await PartnerJobTests.NewHeaderIfNone();
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteService>();
             var db = Db(scope);
             var publisher = await NewPublisher(scope);
             var (domain, dir) = Stubs.SiteServer();
             File.WriteAllText(Path.Combine(dir, "ads.txt"), "a.example, 1, DIRECT\nb.example, 2, RESELLER\n");
-            var a = await service.Create(NewSite(publisher.Company.Id, domain, "a.example,1,DIRECT\nB.example, 2, reseller\nc.example, 3, DIRECT"));
+            var a = await Create(NewSite(publisher.Company.Id, domain, "a.example,1,DIRECT\nB.example, 2, reseller\nc.example, 3, DIRECT"));
             Assert.Equal(publisher.Id, a.Publisher.Id);
             Assert.Equal(30, a.TagRefreshDelaySeconds);
             var stored = Row<Site>(scope, a.Id);
@@ -65,9 +69,13 @@ namespace Biding.Database.Tests
             Assert.Equal("c.example, 3, DIRECT", stored.AdsTxtMissingContent);
 
             var bidder = await NewBidder(scope);
-            var b = await service.Create(NewSite(publisher.Company.Id));
+            var b = await Create(NewSite(publisher.Company.Id));
             var host = new Uri(b.Domain).Host;
             Assert.Equal(b.Name, db.SellersSellerJSONs.Single(l => l.Domain == host).Name);
+            // Each site save publishes sellers.json, the new site's seller line with the others.
+            var published = JObject.Parse(File.ReadAllText(Path.Combine(Stubs.FtpRoot, "www", "sellers.json")))["sellers"].Select(l => (string)l["domain"]);
+            Assert.Contains(new Uri(a.Domain).Host, published);
+            Assert.Contains(host, published);
             Assert.True(db.BidderSites.Any(l => l.IdSite == b.Id && l.IdBidder == bidder.Id && l.Active));
             Assert.Equal(1, Row<Site>(scope, b.Id).AdsTxt);
 

@@ -18,8 +18,13 @@ namespace Biding.Database.Tests
 
         public static string ConnectionString { get; private set; }
 
-        /// <summary>A new scope, as a web host opens one per request.</summary>
-        public static IServiceScope Scope() => Provider.CreateScope();
+        /// <summary>A new scope, as a web host opens one per request. The FTP stand-in runs first: once a
+        /// sellers.json header is stored, every site save uploads sellers.json.</summary>
+        public static IServiceScope Scope()
+        {
+            _ = Stubs.FtpRoot;
+            return Provider.CreateScope();
+        }
 
         public static T Get<T>(this IServiceScope scope) => scope.ServiceProvider.GetRequiredService<T>();
 
