@@ -35,6 +35,11 @@ namespace Biding.Database.DTO
                 /// Gets a bool value on whether or not the commercial should be considered for an auction.
                 /// </summary>
                 public bool Active { get; set; }
+
+                /// <summary>
+                /// Gets or sets the commercial's commission, in percent of the publisher's revenue.
+                /// </summary>
+                public decimal MargePercentage { get; set; }
             }
 
             /// <summary>
@@ -87,6 +92,11 @@ namespace Biding.Database.DTO
                 /// Gets a bool value on whether or not the advertiser should be considered for an auction.
                 /// </summary>
                 public bool Active { get; set; }
+
+                /// <summary>
+                /// Gets or sets the commercial's commission, in percent of the publisher's revenue.
+                /// </summary>
+                public decimal MargePercentage { get; set; }
             }
 
             /// <summary>

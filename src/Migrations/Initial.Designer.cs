@@ -67,9 +67,6 @@ namespace Biding.Database.Migrations
                     b.Property<string>("IdAggregatedAdDisplay")
                         .HasColumnType("text");
 
-                    b.Property<string>("IdBidder")
-                        .HasColumnType("text");
-
                     b.Property<string>("IdSiteFormat")
                         .HasColumnType("text");
 
@@ -2054,9 +2051,6 @@ namespace Biding.Database.Migrations
                     b.Property<string>("Domain")
                         .IsRequired()
                         .HasColumnType("varchar(253)");
-
-                    b.Property<string>("IdCommercial")
-                        .HasColumnType("text");
 
                     b.Property<string>("IdCompany")
                         .HasColumnType("text");

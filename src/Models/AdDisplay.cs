@@ -14,9 +14,6 @@ namespace Biding.Database.Models
         [ForeignKey("AggregatedAdDisplay")]
         public string IdAggregatedAdDisplay { get; set; }
 
-        [ForeignKey("Bidder")]
-        public string IdBidder { get; set; }
-
         public bool Archived { get; set; }
 
         [NotMapped]

@@ -25,7 +25,5 @@ namespace Biding.Database.Models
         public string PublisherName { get; set; }
         public string SiteName { get; set; }
         public bool DisplayBidFloor { get; set; }
-        public DateTime Date { get; set; }
-        public string IdAdvertiser { get; set; }
     }
 }

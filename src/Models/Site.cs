@@ -19,8 +19,6 @@ namespace Biding.Database.Models
         [ForeignKey("Company")]
         public string IdCompany { get; set; }
         public Company Company { get; set; }
-        [ForeignKey("Commercial")]
-        public string IdCommercial { get; set; }
         public bool Active { get; set; }
         [ForeignKey("Country")]
         public string IdCountry { get; set; }

@@ -269,16 +269,14 @@ namespace Biding.Database.Repository
         }
 
         /// <summary>
-        /// GetByFilter returns only one page, so this deletes at most one page of rows. The
-        /// archived flag is not checked. All removals are saved in one call, and the return value
-        /// is the affected-row count (0 when the page is empty).
+        /// GetByFilter returns only one page, so this deletes at most the archived rows of one
+        /// page; with no filter, every archived row. All removals are saved in one call, and the
+        /// return value is the affected-row count (0 when nothing is archived).
         /// </summary>
         public async Task<int> DeleteArchived(Models.AdDisplayFilter filter = null)
         {
             int rowsAffected = 0;
-            // GetByFilter dereferences filter, so a null filter will throw before anything is
-            // deleted.
-            var adDisplays = await GetByFilter(filter);
+            var adDisplays = filter == null ? await GetAllArchived() : (await GetByFilter(filter)).Where(ad => ad.Archived).ToList();
             if (adDisplays != null && adDisplays.Any())
             {
                 Context.AdDisplays.RemoveRange(adDisplays);
@@ -322,6 +320,9 @@ namespace Biding.Database.Repository
                     adDisplay.Archived = false;
                 }
                 await UpdateRange(adDisplays);
+                // Queries are untracked: the rows read next are new instances, which the caller
+                // updates in turn, so these are let go.
+                Context.ChangeTracker.Clear();
             }
             var allAdDisplaysForArchive = await GetAllNotArchived();
             var archivables = new List<List<Models.AdDisplay>>();
@@ -487,11 +488,11 @@ namespace Biding.Database.Repository
                         into ps
                         from p in ps.DefaultIfEmpty()
 
-                        join c in Context.Commercials on s.IdCommercial equals c.Id
+                        join c in Context.Commercials on p.IdCommercial equals c.Id
                         into cs
                         from c in cs.DefaultIfEmpty()
 
-                        join b in Context.Bidders on ad.IdBidder equals b.Id
+                        join b in Context.Bidders on ad.BidderCode equals b.PrebidName
                         into bs
                         from b in bs.DefaultIfEmpty()
 
@@ -536,7 +537,9 @@ namespace Biding.Database.Repository
                     {
                         var additionalCommercialQuery = from s in Context.Sites
 
-                                                        join c in Context.Commercials on s.IdCommercial equals c.Id
+                                                        join p in Context.Publishers on s.IdPublisher equals p.Id
+
+                                                        join c in Context.Commercials on p.IdCommercial equals c.Id
                                                         into cs
                                                         from c in cs.DefaultIfEmpty()
 
@@ -555,7 +558,9 @@ namespace Biding.Database.Repository
                                                         into ss
                                                         from s in ss.DefaultIfEmpty()
 
-                                                        join c in Context.Commercials on s.IdCommercial equals c.Id
+                                                        join p in Context.Publishers on s.IdPublisher equals p.Id
+
+                                                        join c in Context.Commercials on p.IdCommercial equals c.Id
                                                         into cs
                                                         from c in cs.DefaultIfEmpty()
 

@@ -16,12 +16,11 @@ namespace Biding.Database.Repository
 
         public async Task<List<AggregatedAdDisplay>> GetByDatesAndSiteAndFormat(DateTime beginDateTime, DateTime endDateTime, string idSite, string idFormat)
         {
-            // Only the date range is applied in the database, on the site format creation date
-            // rather than the display's own date; site and format filters run in memory
-            // afterwards.
+            // Only the date range is applied in the database, on the aggregate's own date; site
+            // and format filters run in memory afterwards.
             var result = await (from aad in Context.AggregatedAdDisplays
                                 join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
-                                where sf.CreationDate.Date >= beginDateTime.Date && sf.CreationDate.Date <= endDateTime.Date
+                                where aad.CreationDate.Date >= beginDateTime.Date && aad.CreationDate.Date <= endDateTime.Date
                                 select new { aad, sf }).ToListAsync();
 
             // A null or empty site id means no site filter.
@@ -69,13 +68,13 @@ namespace Biding.Database.Repository
 
         public async Task<List<(AggregatedAdDisplay AggregatedAdDisplay, Site Site, Format Format, Bidder Bidder, SiteFormat SiteFormat, Company Company)>> GetByFilter(AggregatedAdDisplayFilter filter)
         {
-            // As in GetByDatesAndSiteAndFormat, the range is checked against the site format
-            // creation date and the site and format filters run in memory.
+            // As in GetByDatesAndSiteAndFormat, the range is checked against the aggregate's date
+            // and the site and format filters run in memory.
             var result = await (from aad in Context.AggregatedAdDisplays
                                 join sf in Context.SiteFormats.Include(s => s.Site.Company).Include(s => s.Format) on aad.IdSiteFormat equals sf.Id
                                 join b in Context.Bidders on aad.IdBidder equals b.Id into bs
                                 from b in bs.DefaultIfEmpty()
-                                where sf.CreationDate.Date >= filter.BeginDateTime.Date && sf.CreationDate.Date <= filter.EndDateTime.Date
+                                where aad.CreationDate.Date >= filter.BeginDateTime.Date && aad.CreationDate.Date <= filter.EndDateTime.Date
                                 select new { aad, sf, b }).ToListAsync();
 
             // Unlike GetByDatesAndSiteAndFormat, an empty string here still filters; only null
@@ -111,7 +110,7 @@ namespace Biding.Database.Repository
                                 from c in cs.DefaultIfEmpty()
                                 join cc in Context.Companies on c.IdCompany equals cc.Id into ccs
                                 from cc in ccs.DefaultIfEmpty()
-                                where sf.CreationDate.Date >= beginDate.Date && sf.CreationDate.Date <= endDate.Date
+                                where aad.CreationDate.Date >= beginDate.Date && aad.CreationDate.Date <= endDate.Date
                                 select new { aad, sf, p, b, c, cc }).ToListAsync();
 
             // The publisher company appears twice, in the publisherCompany and bidderCompany
@@ -123,11 +122,23 @@ namespace Biding.Database.Repository
 
         public async Task<List<(AggregatedAdDisplay aad, Site s, Format f, Bidder b, SiteFormat sf)>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter)
         {
+            // The sites whose publisher's commercial belongs to the company, for a user of that
+            // company (as GetByFilter keeps a publisher user's sites); an unset end date leaves the
+            // range open, as the report does for its adjustments.
+            bool member = await Context.UserCompanies.AnyAsync(uc => uc.IdUser == filter.IdUser && uc.IdCompany == filter.IdCompany);
             var result = await (from aad in Context.AggregatedAdDisplays
                                 join sf in Context.SiteFormats on aad.IdSiteFormat equals sf.Id
                                 join b in Context.Bidders on aad.IdBidder equals b.Id
-                                where b.IdAdvertiser == filter.IdAdvertiser && aad.CreationDate.Date == filter.Date.Date && aad.IdSite == filter.IdSite
+                                join p in Context.Publishers on sf.Site.IdPublisher equals p.Id
+                                join c in Context.Commercials on p.IdCommercial equals c.Id
+                                where member && c.IdCompany == filter.IdCompany && aad.CreationDate.Date >= filter.BeginDateTime.Date
+                                && (filter.EndDateTime == DateTime.MinValue || aad.CreationDate.Date <= filter.EndDateTime.Date)
                                 select new { aad, sf, s = sf.Site, f = sf.Format, b }).ToListAsync();
+
+            if (!string.IsNullOrEmpty(filter.IdSite))
+                result = result.Where(r => r.sf.IdSite == filter.IdSite).ToList();
+            else if (filter.IdSites != null && filter.IdSites.Any())
+                result = result.Where(r => filter.IdSites.Contains(r.sf.IdSite)).ToList();
 
             return result == null ? null : result.Select(result => (result.aad, result.s, result.f, result.b, result.sf)).OrderByDescending(aad => aad.aad.CreationDate).ToList();
         }

@@ -27,6 +27,7 @@ namespace Biding.Database.Repository
         /// </summary>
         Task<decimal> GetCANetByDayAndSiteAndAdvertiser(DateTime day, string idSite, string idAdvertiser);
         Task<List<AggregatedAdDisplay>> CreateRange(List<AggregatedAdDisplay> adDisplays);
+        Task DeleteRange(List<string> ids);
         Task<List<AggregatedAdDisplay>> GetByDayAndSiteAndAdvertiser(DateTime day, string idSite, string idAdvertiser);
         Task<decimal> GetFillrateByDayAndSiteFormat(DateTime day, SiteFormat siteFormat);
         /// <summary>

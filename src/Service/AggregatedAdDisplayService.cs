@@ -197,8 +197,8 @@ namespace Biding.Database.Service
             // 8) Save all aggregatedAdDisplays
             // 9) Then put all AdDisplays archived in true, in order not to be included in another future aggregation.
             List<List<AdDisplay>> adDisplaysList = new List<List<AdDisplay>>();
-            // An "all" run asks the repository for every display, including archived ones. It also
-            // records which aggregates those displays already point to.
+            // An "all" run asks the repository for every display, including archived ones. The
+            // aggregates those displays already point to are deleted, as this run replaces them.
             if (all)
             {
                 List<string> aggregatedAdDisplayIdsToRemove = new List<string>();
@@ -214,6 +214,9 @@ namespace Biding.Database.Service
                         aggregatedAdDisplayIdsToRemove.Add(aggregatedAdDisplayId);
                     }
                 }
+
+                if (aggregatedAdDisplayIdsToRemove.Any())
+                    await AggregatedAdDisplayRepository.DeleteRange(aggregatedAdDisplayIdsToRemove);
             }
             else
             {

@@ -255,10 +255,10 @@ namespace Biding.Database.Tests
             var country = await countries.Create(new CountryDTO.Request { Name = Unique("country"), Alpha2ISOCode = "QC", Alpha3ISOCode = "QCC" });
             await countries.Create(new CountryDTO.Request { Name = Unique("country"), Alpha2ISOCode = "QD", Alpha3ISOCode = "QDD" });
             var name = Unique("Sales");
-            var a = await service.Create(new CommercialDTO.Request.Administrator { Active = true, Company = NewCompany(name + " a", country.Id) });
+            var a = await service.Create(new CommercialDTO.Request.Administrator { Active = true, MargePercentage = 12.5m, Company = NewCompany(name + " a", country.Id) });
             var b = await service.Create(new CommercialDTO.Request.Administrator { Active = true, Company = NewCompany(name + " b") });
-            Assert.Equal(name + " a", a.Company.Name);
-            Assert.True(db.Commercials.Single(c => c.Id == a.Id).Active);
+            Assert.Equal((name + " a", 12.5m), (a.Company.Name, a.MargePercentage));
+            Assert.Equal((true, 12.5m), (db.Commercials.Single(c => c.Id == a.Id).Active, db.Commercials.Single(c => c.Id == a.Id).MargePercentage));
 
             var got = await service.Get(a.Id);
             Assert.Equal((name + " a", country.Name), (got.CompanyName, got.CountryName));

@@ -58,13 +58,41 @@ namespace Biding.Database.Tests
             w.BidderCompany = new Company { Id = Id(), Name = "Bidder " + w.Tag };
             w.Commercial = new Commercial { Id = Id(), IdCompany = w.ComCompany.Id, Active = true, MargePercentage = 10 };
             w.Publisher = new Publisher { Id = Id(), IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, MargePercentage = publisherMarge, Active = true };
-            w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10, Active = true };
+            w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10, Active = true };
             w.Format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
             w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = siteFormatName, Active = true, CreationDate = siteFormatCreated ?? DateTime.UtcNow };
             w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = bidderMarge, active = true, IdAdvertiser = idAdvertiser };
             Seed(w.PubCompany, w.ComCompany, w.BidderCompany, w.Commercial, w.Publisher, w.Site, w.Format, w.SiteFormat, w.Bidder,
                 new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id },
                 new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
+            return w;
+        }
+
+        /// <summary>A world made through the services, as a user makes it: the placement is created today, the
+        /// publisher's commercial is the world's, the commercial user belongs to the commercial's company.</summary>
+        public static async Task<StatsWorld> NewWorldByServices(decimal bidderMarge = 20)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            var w = new StatsWorld { Tag = Guid.NewGuid().ToString("N").Substring(0, 10) };
+            var commercial = await Call<ICommercialService, CommercialDTO.Result.Administrator>(s => s.Create(
+                new CommercialDTO.Request.Administrator { Active = true, MargePercentage = 10, Company = CompanyJobTests.NewCompany("Com " + w.Tag) }));
+            var publisher = await Call<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(
+                new PublisherDTO.Request.Administrator { Active = true, MargePercentage = 30, IdCommercial = commercial.Id, Company = CompanyJobTests.NewCompany("Pub " + w.Tag) }));
+            var site = await Call<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(SiteJobTests.NewSite(publisher.Company.Id)));
+            var format = await Call<IFormatService, FormatDTO.Result.Administrator>(s => s.Create(FormatJobTests.NewFormat("Banner " + w.Tag)));
+            var placement = await Call<ISiteFormatService, SiteFormatDTO.Result.Administrator>(s => s.Create(
+                new SiteFormatDTO.Request.Administrator { Name = "Main", IdSite = site.Id, IdFormat = format.Id, Active = true }));
+            var bidder = await Call<IBidderService, BidderDTO.Result.Administrator>(s => s.Create(
+                new BidderDTO.Request.Administrator { PrebidName = "b" + w.Tag, Active = true, MargePercentage = bidderMarge, Company = CompanyJobTests.NewCompany("Bidder " + w.Tag) }));
+            await Call<IUserCompanyService, UserCompanyDTO.Result>(s => s.Create(new UserCompanyDTO.Request { IdUser = w.ComUser, IdCompany = commercial.Company.Id }));
+            w.ComCompany = new Company { Id = commercial.Company.Id };
+            w.PubCompany = new Company { Id = publisher.Company.Id };
+            w.Commercial = new Commercial { Id = commercial.Id, IdCompany = commercial.Company.Id };
+            w.Publisher = new Publisher { Id = publisher.Id, IdCompany = publisher.Company.Id, IdCommercial = commercial.Id };
+            w.Site = new Site { Id = site.Id, Name = site.Name, IdPublisher = publisher.Id };
+            w.Format = new Format { Id = format.Id, Name = format.Name };
+            w.SiteFormat = new SiteFormat { Id = placement.Id, IdSite = site.Id, IdFormat = format.Id, Name = placement.Name };
+            w.Bidder = new Bidder { Id = bidder.Id, PrebidName = bidder.PrebidName };
             return w;
         }
 
@@ -202,14 +230,14 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J2_BrowseAndPurgeArchivedDisplays()
         {
-            var w = NewWorld();
-            AdDisplay Row(bool archived) => new AdDisplay { Id = Id(), IdSiteFormat = w.SiteFormat.Id, BidderCode = "p" + w.Tag, Archived = archived, Cpm = 1, CreationDate = DateTime.UtcNow };
-            var rows = new[] { Row(true), Row(true), Row(false) };
-            Seed(rows);
+            var w = await NewWorldByServices();
+            AdDisplayRequest Row(bool archived) { var line = Line(w, "p" + w.Tag, 1m); line.archived = archived; return line; }
+            Task<AdDisplayResult> Make(bool archived) => Call<IAdDisplayService, AdDisplayResult>(s => s.Create(Row(archived)));
+            var rows = new[] { await Make(true), await Make(true), await Make(false) };
 
             int count = await Call<IAdDisplayService, int>(s => s.GetRecordNumberByFilter(new AdDisplayFilter { Position = 1, Slice = 10 }));
             var page = await Call<IAdDisplayService, List<AdDisplayResult>>(s => s.GetByFilter(new AdDisplayFilter { Position = 1, Slice = count }));
-            Assert.Equal(3, page.Count(d => d.IdSiteFormat == w.SiteFormat.Id && d.formatName == "Banner"));
+            Assert.Equal(3, page.Count(d => d.IdSiteFormat == w.SiteFormat.Id && d.formatName == w.Format.Name));
             var archived = await Call<IAdDisplayService, List<AdDisplayResult>>(s => s.GetAllArchived());
             Assert.Equal(2, archived.Count(d => d.IdSiteFormat == w.SiteFormat.Id));
             var groups = await Call<IAdDisplayService, List<List<AdDisplayResult>>>(s => s.AggregateAdDisplaysNotArchived());
@@ -218,6 +246,13 @@ namespace Biding.Database.Tests
             var purged = await Call<IAdDisplayService, List<AdDisplay>>(s => s.DeleteArchivedAdDisplays());
             Assert.Equal(2, purged.Count(d => d.IdSiteFormat == w.SiteFormat.Id));
             Assert.Equal(rows[2].Id, Query(c => c.AdDisplays.Single(d => d.IdSiteFormat == w.SiteFormat.Id)).Id);
+            // Delete archived: those of the filter's page, or with no filter all of them; never a line still to aggregate.
+            await Make(true);
+            Assert.True(await Call<IAdDisplayService, int>(s => s.DeleteArchived(new AdDisplayFilter { Position = 1, Slice = int.MaxValue })) >= 1);
+            Assert.Equal(rows[2].Id, Query(c => c.AdDisplays.Single(d => d.IdSiteFormat == w.SiteFormat.Id)).Id);
+            await Make(true);
+            Assert.True(await Call<IAdDisplayService, int>(s => s.DeleteArchived()) >= 1);
+            Assert.Equal(rows[2].Id, Query(c => c.AdDisplays.Single(d => d.IdSiteFormat == w.SiteFormat.Id)).Id);
             await Fails<IAdDisplayService>(ErrorCodes.PARAMETER_NULL, s => s.GetByFilter(null));
         }
 
@@ -225,7 +260,7 @@ namespace Biding.Database.Tests
         public async Task J7_ManageAggregatedDisplayRows()
         {
             var day = Day();
-            var w = NewWorld(siteFormatCreated: day);
+            var w = await NewWorldByServices();
             AggregatedRequest Row(int impressions) => new AggregatedRequest { IdSiteFormat = w.SiteFormat.Id, IdBidder = w.Bidder.Id, BidderCode = "c" + w.Tag, Impressions = impressions, BidRequests = 10, CreationDate = day };
             var a = await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(Row(3)));
             var b = await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(Row(4)));
@@ -236,8 +271,14 @@ namespace Biding.Database.Tests
             await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Update(change));
             Assert.Equal(7, Query(c => c.AggregatedAdDisplays.Single(x => x.Id == a.Id)).Impressions);
 
+            // The filters test the aggregate's own date: the update dated the first one on the day, the second is of today.
             var filtered = await Call<IAggregatedAdDisplayService, List<AggregatedResult>>(s => s.GetByFilter(new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day }));
-            Assert.Equal(new[] { 4, 7 }, filtered.Where(x => x.IdSiteFormat == w.SiteFormat.Id).Select(x => x.Impressions).OrderBy(i => i));
+            Assert.Equal(7, Assert.Single(filtered, x => x.IdSiteFormat == w.SiteFormat.Id).Impressions);
+            var today = await Call<IAggregatedAdDisplayService, List<AggregatedResult>>(s => s.GetByFilter(new AggregatedAdDisplayFilter { BeginDateTime = DateTime.UtcNow, EndDateTime = DateTime.UtcNow }));
+            Assert.Equal(4, Assert.Single(today, x => x.IdSiteFormat == w.SiteFormat.Id).Impressions);
+            var commercial = await Call<IAggregatedAdDisplayService, List<AggregatedResult>>(s => s.GetByCommercialFilter(
+                new AggregatedAdDisplayFilterCommercial { BeginDateTime = day, EndDateTime = day, IdCompany = w.ComCompany.Id, IdUser = w.ComUser }));
+            Assert.Equal(a.Id, Assert.Single(commercial).Id);
 
             await Run<IAggregatedAdDisplayService>(s => s.Delete(b.Id));
             Assert.False(Query(c => c.AggregatedAdDisplays.Any(x => x.Id == b.Id)));
@@ -250,30 +291,35 @@ namespace Biding.Database.Tests
         [Fact]
         public async Task J8_AggregateRawDisplays()
         {
-            var w = NewWorld(bidderMarge: 20);
-            var gross = NewWorld(bidderMarge: 0);
-            var now = DateTime.UtcNow;
-            AdDisplay Row(StatsWorld x, decimal cpm, bool failed = false) => new AdDisplay
-            {
-                Id = Id(), IdSiteFormat = x.SiteFormat.Id, IdBidder = x.Bidder.Id, BidderCode = "g" + x.Tag, Cpm = cpm, Failed = failed,
-                Currency = "USD", Width = 300, Height = 250, Mediatype = "banner", CreationDate = now
-            };
-            Seed(Row(w, 4m), Row(w, 6m), Row(gross, 2m));
-            Seed(Row(w, 0m, true));
+            var w = await NewWorldByServices(bidderMarge: 20);
+            var gross = await NewWorldByServices(bidderMarge: 0);
+            AdDisplayRequest Row(StatsWorld x, decimal cpm, bool failed = false) { var line = Line(x, x.Bidder.PrebidName, cpm); line.Failed = failed; return line; }
+            var first = await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(Row(w, 4m)));
+            foreach (var line in new[] { Row(w, 6m), Row(gross, 2m), Row(w, 0m, true) })
+                await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(line));
             var rate = Query(c => c.Parameters.First()).DollarToEuroExchangeRate;
 
             Assert.True(await Call<IAggregatedAdDisplayService, bool>(s => s.AggregateAdDisplays()));
 
             var aggregate = Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == w.SiteFormat.Id));
-            Assert.Equal((3, 2, 5m, 10m, 8m), (aggregate.BidRequests, aggregate.Impressions, aggregate.ECpm, aggregate.TotalCPM, aggregate.TotalCPMNet));
+            Assert.Equal((w.Bidder.Id, w.Commercial.Id, w.Site.Id), (aggregate.IdBidder, aggregate.IdCommercial, aggregate.IdSite));
+            Assert.Equal((3, 2, 5m, 10m, 8m, 4m), (aggregate.BidRequests, aggregate.Impressions, aggregate.ECpm, aggregate.TotalCPM, aggregate.TotalCPMNet, aggregate.ECpmNet));
             Assert.Equal((0.01m, 0.01m * rate), (aggregate.CADollars, aggregate.CAEuros));
-            // The publisher margin (30) is the platform's commission, the publisher keeps the rest.
-            Assert.Equal(0.007m, aggregate.PublisherRevenuNetDollars);
-            Assert.Equal(new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0), aggregate.CreationDate);
+            // The publisher margin (30) is the platform's commission, the publisher keeps the rest,
+            // and the commercial gets its own margin (10) of that.
+            Assert.Equal((0.007m, 10m, 0.0007m), (aggregate.PublisherRevenuNetDollars, aggregate.CommissionCommercial, aggregate.CommercialRevenuNetDollars));
+            Assert.Equal(first.CreationDate.Date.AddHours(first.CreationDate.Hour), aggregate.CreationDate);
             Assert.True(Query(c => c.AdDisplays.Where(d => d.IdSiteFormat == w.SiteFormat.Id).All(d => d.Archived && d.IdAggregatedAdDisplay == aggregate.Id)));
             // A gross bidder without margin raises one alert and gets no net figures.
             Assert.Single(Query(c => c.Alerts.Where(a => a.IdEntity == gross.Bidder.Id).ToList()));
+            Assert.False(Query(c => c.Alerts.Any(a => a.IdEntity == w.Bidder.Id)));
             Assert.Equal(0m, Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == gross.SiteFormat.Id)).TotalCPMNet);
+
+            // A run over all lines replaces their aggregates.
+            Assert.True(await Call<IAggregatedAdDisplayService, bool>(s => s.AggregateAdDisplays(true)));
+            var again = Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == w.SiteFormat.Id));
+            Assert.Equal(3, again.BidRequests);
+            Assert.True(Query(c => c.AdDisplays.Where(d => d.IdSiteFormat == w.SiteFormat.Id).All(d => d.Archived && d.IdAggregatedAdDisplay == again.Id)));
         }
 
         [Fact]
@@ -375,8 +421,8 @@ namespace Biding.Database.Tests
         public async Task J30_AdministratorReports()
         {
             var day = Day();
-            var w = NewWorld(siteFormatCreated: day, idAdvertiser: GarraVoAdvertiser);
-            var second = AddSiteFormat(w, "Second", "Skin", created: day);
+            var w = NewWorld(idAdvertiser: GarraVoAdvertiser);
+            var second = AddSiteFormat(w, "Second", "Skin");
             Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day.AddDays(1), 100, 60, 3m), Aggregate(w, day, 50, 50, 1m, second),
                 new AdvertiserAdjustementPercentage { Id = Id(), IdAdvertiser = w.Bidder.IdAdvertiser, IdSite = w.Site.Id, Day = day.AddDays(1), Percentage = 0.5m, ImpressionsPercentage = 0.5m });
             var filter = new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day.AddDays(1), IdSite = w.Site.Id, GroupBySiteFormat = true };
@@ -412,8 +458,8 @@ namespace Biding.Database.Tests
         public async Task J31_GenerateSaveAndDeleteDailyStats()
         {
             var day = Day();
-            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
-            var other = AddSiteFormat(w, "Other", "GAM", created: day);
+            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
+            var other = AddSiteFormat(w, "Other", "GAM");
             Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 10, 5, 1m), Aggregate(w, day, 10, 5, 1m, other));
 
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
@@ -499,6 +545,15 @@ namespace Biding.Database.Tests
             await Assert.ThrowsAsync<ArgumentNullException>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(new AggregatedAdDisplayFilter { EndDateTime = day })));
         }
 
+        /// <summary>An aggregate written through the service and dated through it (its creation stamps today).</summary>
+        private static async Task Dated(StatsWorld w, DateTime day, int impressions)
+        {
+            var row = new AggregatedRequest { IdSiteFormat = w.SiteFormat.Id, IdBidder = w.Bidder.Id, Impressions = impressions, BidRequests = impressions };
+            row.Id = (await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(row))).Id;
+            row.CreationDate = day;
+            await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Update(row));
+        }
+
         [Fact]
         public async Task J33_CommercialSeesOnlyItsOwnStats()
         {
@@ -517,6 +572,18 @@ namespace Biding.Database.Tests
             var notHis = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = other.ComUser }));
             Assert.Empty(notHis);
+
+            // V1, from the aggregates: those of the days asked for, on the sites whose publisher's commercial is of the user's company.
+            var mineByServices = await NewWorldByServices();
+            var otherByServices = await NewWorldByServices();
+            await Dated(mineByServices, day, 5);
+            await Dated(mineByServices, day.AddDays(1), 7);
+            await Dated(mineByServices, day.AddDays(2), 100);
+            await Dated(otherByServices, day, 50);
+            AggregatedAdDisplayFilterCommercial V1(StatsWorld x, string idUser) => new AggregatedAdDisplayFilterCommercial { IdCompany = x.ComCompany.Id, IdUser = idUser, BeginDateTime = day, EndDateTime = day.AddDays(1), GroupByDay = true };
+            var v1 = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(mineByServices, mineByServices.ComUser)));
+            Assert.Equal(new[] { (day, 5), (day.AddDays(1), 7) }, v1.Select(r => (r.Date, (int)r.Impressions)).OrderBy(r => r.Item1));
+            Assert.Empty(await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(mineByServices, otherByServices.ComUser))));
             await Fails<IDisplayStatServiceCommercial>(ErrorCodes.USER_ID_EMPTY, s => s.GetByFilterV2(new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id }));
             await Fails<IDisplayStatServiceCommercial>(ErrorCodes.COMPANY_NOT_FOUND, s => s.GetByFilter(new AggregatedAdDisplayFilterCommercial { IdUser = w.ComUser }));
         }
@@ -525,8 +592,8 @@ namespace Biding.Database.Tests
         public async Task J34_PublisherSeesOnlyItsOwnStats()
         {
             var day = Day();
-            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
-            var other = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
+            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
+            var other = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
             Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 100, 10, 1m), Aggregate(other, day, 100, 100, 9m));
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
 
