@@ -7,7 +7,11 @@ using Biding.Database.Repository;
 using Biding.Database.Service;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static Biding.Database.Tests.FormatJobTests;
 using static Biding.Database.Tests.OutsideCallTests;
+using BidderResult = Biding.Database.DTO.BidderDTO.Result.Administrator;
+using FormatResult = Biding.Database.DTO.FormatDTO.Result.Administrator;
+using SiteResult = Biding.Database.DTO.SiteDTO.Result.Administrator;
 
 namespace Biding.Database.Tests
 {
@@ -36,53 +40,41 @@ namespace Biding.Database.Tests
             return entry;
         }
 
-        private record World(Site A, Site B, Site Idle, Format Pave, Format Pave2, Format Banner, Format Plain, Bidder One, Bidder Two, Bidder Three, string Tag);
+        private record World(SiteResult A, SiteResult B, SiteResult Idle, FormatResult Pave, FormatResult Pave2, FormatResult Banner, FormatResult Plain, BidderResult One, BidderResult Two, BidderResult Three, string Tag);
 
-        /// <summary>Two validated sites and one awaiting validation, formats linked to partner format names, partner bidders.</summary>
-        private static async Task<World> Seed(IServiceScope scope)
+        /// <summary>Two validated sites and one awaiting validation, formats whose sizes are linked to partner format names, partner bidders; through the services, one request each.</summary>
+        private static async Task<World> Seed()
         {
-            scope.Get<IGarraVoSynchronizationService>();
-            var context = scope.Get<BidingContext>();
+            using (var scope = TestDatabase.Scope()) scope.Get<IGarraVoSynchronizationService>();
             var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-            T New<T>(T entity) where T : Entity
+            var publisher = await InScope(s => NewPublisher(s));
+            Task<SiteResult> NewSite(string name, bool valid)
             {
-                entity.Id = Guid.NewGuid().ToString();
-                entity.CreationDate = entity.ModificationDate = DateTime.UtcNow;
-                context.Add(entity);
-                return entity;
-            }
-            var company = New(new Company { Name = "partner test " + tag });
-            var publisher = New(new Publisher { IdCompany = company.Id, Active = true });
-            context.SaveChanges();
-            // Sites through the service, each in its own scope, as a request does.
-            async Task<Site> NewSite(string name, bool valid)
-            {
-                using var request = TestDatabase.Scope();
-                var site = SiteJobTests.NewSite(company.Id, $"{name}-{tag}.example");
+                var site = SiteJobTests.NewSite(publisher.Company.Id, $"{name}-{tag}.example");
                 site.IdSiteStatus = valid ? ISiteStatusRepository.SiteStatusValide.Id : site.IdSiteStatus;
-                var id = (await request.Get<ISiteService>().Create(site)).Id;
-                return request.Get<BidingContext>().Sites.Single(s => s.Id == id);
+                return SiteJobTests.Create(site);
             }
-            Format NewFormat(string name, string idGarraVoFormatName)
+            async Task<FormatResult> NewFormat(string name, string idGarraVoFormatName)
             {
-                var format = New(new Format
-                {
-                    Name = name + tag, Active = true, IdGarraVoFormatName = idGarraVoFormatName,
-                    IdFormatType = IFormatTypeRepository.FormatTypeDisplay.Id, IdFormatDiffusion = IFormatDiffusionRepository.FormatDiffusionDesktop.Id
-                });
-                New(new FormatSize { IdFormat = format.Id, IdSize = ISizeRepository.Size300X250.Id, IdGarraVoFormatName = idGarraVoFormatName });
+                var request = FormatJobTests.NewFormat(name + tag);
+                request.IdGarraVoFormatName = idGarraVoFormatName;
+                var format = await InScope(s => s.Get<IFormatService>().Create(request));
+                await InScope(s => s.Get<IFormatSizeService>().Create(new FormatSizeDTO.Request.Administrator { IdFormat = format.Id, IdSize = ISizeRepository.Size300X250.Id, IdGarraVoFormatName = idGarraVoFormatName }));
                 return format;
             }
-            Bidder NewBidder(string name) => New(new Bidder { IdCompany = company.Id, IdAdvertiser = PartnerAdvertiser, PrebidName = name + tag, active = true });
+            Task<BidderResult> NewBidder(string name)
+            {
+                var request = NewBidderRequest();
+                (request.IdAdvertiser, request.PrebidName) = (PartnerAdvertiser, name + tag);
+                return InScope(s => s.Get<IBidderService>().Create(request));
+            }
             var pave = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id;
-            var world = new World(await NewSite("a", true), await NewSite("b", true), await NewSite("idle", false), NewFormat("pave", pave), NewFormat("pave2", pave),
-                NewFormat("banner", IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id), NewFormat("plain", null),
-                NewBidder("one"), NewBidder("two"), NewBidder("three"), tag);
-            context.SaveChanges();
-            return world;
+            return new World(await NewSite("a", true), await NewSite("b", true), await NewSite("idle", false), await NewFormat("pave", pave), await NewFormat("pave2", pave),
+                await NewFormat("banner", IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id), await NewFormat("plain", null),
+                await NewBidder("one"), await NewBidder("two"), await NewBidder("three"), tag);
         }
 
-        private static Task<BidderParamDTO.Result.Administrator> NewPartnerParam(Site site, Bidder bidder) => StatsData.Call<IBidderParamService, BidderParamDTO.Result.Administrator>(s => s.Create(new BidderParamDTO.Request.Administrator
+        private static Task<BidderParamDTO.Result.Administrator> NewPartnerParam(SiteResult site, BidderResult bidder) => StatsData.Call<IBidderParamService, BidderParamDTO.Result.Administrator>(s => s.Create(new BidderParamDTO.Request.Administrator
         {
             IdAdvertiser = PartnerAdvertiser, IdBidder = bidder.Id, IdSite = site.Id, Param = "{}", IdGarraVoFormatName = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id, Active = true
         }));
@@ -94,8 +86,7 @@ namespace Biding.Database.Tests
         public async Task J48_SyncPrebidParams_WritesParamsAndFormatLinks(int version)
         {
             _ = Stubs.HttpDataDir;
-            using var setup = TestDatabase.Scope();
-            var w = await Seed(setup);
+            var w = await Seed();
             var staleOnA = await NewPartnerParam(w.A, w.Three);
             var staleOnIdle = await NewPartnerParam(w.Idle, w.Three);
             Answer("prebidIDs.json", new[]
@@ -137,9 +128,9 @@ namespace Biding.Database.Tests
         {
             _ = Stubs.HttpDataDir;
             using var setup = TestDatabase.Scope();
-            var w = await Seed(setup);
+            var w = await Seed();
             var context = setup.Get<BidingContext>();
-            SiteFormat NewSiteFormat(Site site, Format format)
+            SiteFormat NewSiteFormat(SiteResult site, FormatResult format)
             {
                 var siteFormat = new SiteFormat { Id = Guid.NewGuid().ToString(), CreationDate = DateTime.UtcNow, ModificationDate = DateTime.UtcNow, Name = "sf " + w.Tag, IdSite = site.Id, IdFormat = format.Id, GarraVoTag = "old", Active = true };
                 context.Add(siteFormat);

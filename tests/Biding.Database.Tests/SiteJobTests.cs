@@ -153,19 +153,6 @@ namespace Biding.Database.Tests
             await Throws(ErrorCodes.SITE_NOT_FOUND, () => service.CheckAdsTxt(Guid.NewGuid().ToString()));
         }
 
-        internal static async Task Insert(IServiceScope scope, params Entity[] rows)
-        {
-            var db = Db(scope);
-            foreach (var row in rows)
-            {
-                row.Id = Guid.NewGuid().ToString();
-                row.CreationDate = row.ModificationDate = DateTime.UtcNow;
-                db.Add(row);
-            }
-            await db.SaveChangesAsync();
-            db.ChangeTracker.Clear();
-        }
-
         /// <summary>A publisher that the commercial user creates for a new commercial of their company, and that company's id; one request each.</summary>
         private static async Task<(string, PublisherDTO.Result.Commercial)> OwnPublisher(User user)
         {
@@ -517,7 +504,7 @@ namespace Biding.Database.Tests
             Assert.Equal("Display", tag.FormatType);
             Assert.Equal(a.Id, (string)tag.AdUnit["code"]);
 
-            await Insert(scope, new AdDisplay { IdSiteFormat = b.Id });
+            await InScope(s => s.Get<IAdDisplayService>().Create(new AdDisplayDTO.Request.Administrator { IdSiteFormat = b.Id }));
             Assert.False(await service.Deletable(b.Id));
             Assert.True(await service.Deletable(a.Id));
             await Throws(ErrorCodes.USER_UNAUTHORIZED, () => service.Delete(a.Id, stranger.Id));
