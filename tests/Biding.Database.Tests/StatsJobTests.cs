@@ -47,8 +47,7 @@ namespace Biding.Database.Tests
         /// <summary>A day of its own for one test, long past.</summary>
         public static DateTime Day() => new DateTime(2005, 1, 1).AddDays(Random.Shared.Next(0, 5000));
 
-        public static StatsWorld NewWorld(string siteFormatName = "Main", string formatName = "Banner", DateTime? siteFormatCreated = null,
-            string garraVoFormat = null, string prebidName = null, decimal bidderMarge = 20, string idAdvertiser = null, decimal publisherMarge = 30, bool comUser = true)
+        public static StatsWorld NewWorld(string prebidName = null, string idAdvertiser = null)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             _ = partners.Value;
@@ -57,53 +56,57 @@ namespace Biding.Database.Tests
             w.ComCompany = new Company { Id = Id(), Name = "Com " + w.Tag };
             w.BidderCompany = new Company { Id = Id(), Name = "Bidder " + w.Tag };
             w.Commercial = new Commercial { Id = Id(), IdCompany = w.ComCompany.Id, Active = true, MargePercentage = 10 };
-            w.Publisher = new Publisher { Id = Id(), IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, MargePercentage = publisherMarge, Active = true };
+            w.Publisher = new Publisher { Id = Id(), IdCompany = w.PubCompany.Id, IdCommercial = w.Commercial.Id, MargePercentage = 30, Active = true };
             w.Site = new Site { Id = Id(), IdPublisher = w.Publisher.Id, IdCompany = w.PubCompany.Id, Name = "Site " + w.Tag, Domain = "www." + w.Tag + ".example", CommercialMarge = 10 };
-            w.Format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
-            w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = siteFormatName, Active = true, CreationDate = siteFormatCreated ?? DateTime.UtcNow };
-            w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = bidderMarge, active = true, IdAdvertiser = idAdvertiser };
+            w.Format = new Format { Id = Id(), Name = "Banner", IdFormatType = "t", IdFormatDiffusion = "d", Active = true };
+            w.SiteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = w.Format.Id, Name = "Main", Active = true, CreationDate = DateTime.UtcNow };
+            w.Bidder = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = prebidName ?? "b" + w.Tag, MargePercentage = 20, active = true, IdAdvertiser = idAdvertiser };
             Seed(w.PubCompany, w.ComCompany, w.BidderCompany, w.Commercial, w.Publisher, w.Site, w.Format, w.SiteFormat, w.Bidder,
-                new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id });
-            if (comUser)
-                Seed(new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
+                new UserCompany { Id = Id(), IdUser = w.PubUser, IdCompany = w.PubCompany.Id }, new UserCompany { Id = Id(), IdUser = w.ComUser, IdCompany = w.ComCompany.Id });
             return w;
         }
 
         /// <summary>A world made through the services, as a user makes it: the placement is created today, the
-        /// publisher's commercial is the world's, the commercial user belongs to the commercial's company.</summary>
-        public static async Task<StatsWorld> NewWorldByServices(decimal bidderMarge = 20)
+        /// publisher's commercial is the world's, the publisher user belongs to the publisher's company and the
+        /// commercial user (unless comUser is false) to the commercial's.</summary>
+        public static async Task<StatsWorld> NewWorldByServices(decimal bidderMarge = 20, string placement = "Main", string formatName = "Banner",
+            string prebidName = null, string idAdvertiser = null, bool comUser = true)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            _ = partners.Value;
             var w = new StatsWorld { Tag = Guid.NewGuid().ToString("N").Substring(0, 10) };
             var commercial = await Call<ICommercialService, CommercialDTO.Result.Administrator>(s => s.Create(
                 new CommercialDTO.Request.Administrator { Active = true, MargePercentage = 10, Company = CompanyJobTests.NewCompany("Com " + w.Tag) }));
             var publisher = await Call<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(
                 new PublisherDTO.Request.Administrator { Active = true, MargePercentage = 30, IdCommercial = commercial.Id, Company = CompanyJobTests.NewCompany("Pub " + w.Tag) }));
-            var site = await Call<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(SiteJobTests.NewSite(publisher.Company.Id)));
-            var format = await Call<IFormatService, FormatDTO.Result.Administrator>(s => s.Create(FormatJobTests.NewFormat("Banner " + w.Tag)));
-            var placement = await Call<ISiteFormatService, SiteFormatDTO.Result.Administrator>(s => s.Create(
-                new SiteFormatDTO.Request.Administrator { Name = "Main", IdSite = site.Id, IdFormat = format.Id, Active = true }));
-            var bidder = await Call<IBidderService, BidderDTO.Result.Administrator>(s => s.Create(
-                new BidderDTO.Request.Administrator { PrebidName = "b" + w.Tag, Active = true, MargePercentage = bidderMarge, Company = CompanyJobTests.NewCompany("Bidder " + w.Tag) }));
-            await Call<IUserCompanyService, UserCompanyDTO.Result>(s => s.Create(new UserCompanyDTO.Request { IdUser = w.ComUser, IdCompany = commercial.Company.Id }));
-            w.ComCompany = new Company { Id = commercial.Company.Id };
-            w.PubCompany = new Company { Id = publisher.Company.Id };
+            var siteRequest = SiteJobTests.NewSite(publisher.Company.Id);
+            siteRequest.CommercialMarge = 10;
+            var site = await Call<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(siteRequest));
+            var bidder = await Call<IBidderService, BidderDTO.Result.Administrator>(s => s.Create(new BidderDTO.Request.Administrator
+                { PrebidName = prebidName ?? "b" + w.Tag, Active = true, MargePercentage = bidderMarge, IdAdvertiser = idAdvertiser, Company = CompanyJobTests.NewCompany("Bidder " + w.Tag) }));
+            await Call<IUserCompanyService, UserCompanyDTO.Result>(s => s.Create(new UserCompanyDTO.Request { IdUser = w.PubUser, IdCompany = publisher.Company.Id }));
+            if (comUser)
+                await Call<IUserCompanyService, UserCompanyDTO.Result>(s => s.Create(new UserCompanyDTO.Request { IdUser = w.ComUser, IdCompany = commercial.Company.Id }));
+            w.ComCompany = new Company { Id = commercial.Company.Id, Name = "Com " + w.Tag };
+            w.PubCompany = new Company { Id = publisher.Company.Id, Name = "Pub " + w.Tag };
             w.Commercial = new Commercial { Id = commercial.Id, IdCompany = commercial.Company.Id };
             w.Publisher = new Publisher { Id = publisher.Id, IdCompany = publisher.Company.Id, IdCommercial = commercial.Id };
-            w.Site = new Site { Id = site.Id, Name = site.Name, IdPublisher = publisher.Id };
-            w.Format = new Format { Id = format.Id, Name = format.Name };
-            w.SiteFormat = new SiteFormat { Id = placement.Id, IdSite = site.Id, IdFormat = format.Id, Name = placement.Name };
+            w.Site = new Site { Id = site.Id, Name = site.Name, Domain = site.Domain, IdPublisher = publisher.Id };
             w.Bidder = new Bidder { Id = bidder.Id, PrebidName = bidder.PrebidName };
+            w.SiteFormat = await AddSiteFormat(w, placement, formatName);
+            w.Format = w.SiteFormat.Format;
             return w;
         }
 
-        /// <summary>Another site format (and format) on the world's site.</summary>
-        public static SiteFormat AddSiteFormat(StatsWorld w, string name, string formatName = "Banner", string garraVoFormat = null, DateTime? created = null)
+        /// <summary>Another placement (and format) on the world's site, made through the services today.</summary>
+        public static async Task<SiteFormat> AddSiteFormat(StatsWorld w, string name, string formatName = "Banner", string garraVoFormat = null)
         {
-            var format = new Format { Id = Id(), Name = formatName, IdFormatType = "t", IdFormatDiffusion = "d", IdGarraVoFormatName = garraVoFormat, Active = true };
-            var siteFormat = new SiteFormat { Id = Id(), IdSite = w.Site.Id, IdFormat = format.Id, Name = name, Active = true, CreationDate = created ?? DateTime.UtcNow };
-            Seed(format, siteFormat);
-            return siteFormat;
+            var request = FormatJobTests.NewFormat(formatName);
+            request.IdGarraVoFormatName = garraVoFormat ?? request.IdGarraVoFormatName;
+            var format = await Call<IFormatService, FormatDTO.Result.Administrator>(s => s.Create(request));
+            var placement = await Call<ISiteFormatService, SiteFormatDTO.Result.Administrator>(s => s.Create(
+                new SiteFormatDTO.Request.Administrator { Name = name, IdSite = w.Site.Id, IdFormat = format.Id, Active = true }));
+            return new SiteFormat { Id = placement.Id, IdSite = w.Site.Id, IdFormat = format.Id, Name = name, Format = new Format { Id = format.Id, Name = format.Name } };
         }
 
         /// <summary>One bidder per partner prebid name the imports look up, made once per run.</summary>
@@ -132,11 +135,8 @@ namespace Biding.Database.Tests
         }
 
         /// <summary>The latest EUR rate the imports convert with.</summary>
-        public static decimal Eur(decimal rate = 0.9m)
-        {
-            Seed(new Currency { Id = Id(), ISOCode = "EUR", Rate = rate, Base = "USD", Day = DateTime.UtcNow });
-            return rate;
-        }
+        public static Task Eur(decimal rate) =>
+            Call<ICurrencyService, CurrencyDTO.Result.Administrator>(s => s.Create(new CurrencyDTO.Request.Administrator { ISOCode = "EUR", Rate = rate, Day = DateTime.UtcNow }));
 
         public static void Seed(params object[] rows)
         {
@@ -177,9 +177,9 @@ namespace Biding.Database.Tests
             File.WriteAllText(Path.Combine(Stubs.HttpDataDir, $"stats.{day:yyyy-MM-dd}.json"), Newtonsoft.Json.JsonConvert.SerializeObject(rows));
         }
 
-        public static AggregatedAdDisplay Aggregate(StatsWorld w, DateTime day, int bidRequests, int impressions, decimal caEuros, SiteFormat siteFormat = null, Bidder bidder = null) => new AggregatedAdDisplay
+        public static AggregatedAdDisplay Aggregate(StatsWorld w, DateTime day, int bidRequests, int impressions, decimal caEuros) => new AggregatedAdDisplay
         {
-            Id = Id(), IdSiteFormat = (siteFormat ?? w.SiteFormat).Id, IdSite = w.Site.Id, IdPublisher = w.Publisher.Id, IdBidder = (bidder ?? w.Bidder).Id,
+            Id = Id(), IdSiteFormat = w.SiteFormat.Id, IdSite = w.Site.Id, IdPublisher = w.Publisher.Id, IdBidder = w.Bidder.Id,
             CreationDate = day, ModificationDate = day, BidRequests = bidRequests, Impressions = impressions,
             CAEuros = caEuros, CADollars = caEuros * 2, CANetEuros = caEuros, CANetDollars = caEuros * 2,
             TotalCPMNetEuros = caEuros * 1000, TotalCPMNetDollars = caEuros * 2000,
@@ -420,23 +420,40 @@ namespace Biding.Database.Tests
             Assert.Contains(Stubs.HttpRequests(), r => r.Contains("/REST/stats") && r.Contains("date=" + day.ToString("yyyy-MM-dd")));
         }
 
+        /// <summary>Display lines recorded through the service at the given time, one per CPM (0: a failed request).</summary>
+        private static async Task Displays(StatsWorld w, SiteFormat placement, DateTime at, params decimal[] cpms)
+        {
+            foreach (var cpm in cpms)
+            {
+                var line = Line(w, w.Bidder.PrebidName, cpm);
+                (line.Id, line.CreationDate, line.IdSiteFormat, line.Failed) = (Id(), at, placement.Id, cpm == 0);
+                await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(line));
+            }
+        }
+
         [Fact]
         public async Task J30_AdministratorReports()
         {
             var day = Day();
-            var w = NewWorld(idAdvertiser: GarraVoAdvertiser);
-            var second = AddSiteFormat(w, "Second", "Skin");
-            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day.AddDays(1), 100, 60, 3m), Aggregate(w, day, 50, 50, 1m, second),
-                new AdvertiserAdjustementPercentage { Id = Id(), IdAdvertiser = w.Bidder.IdAdvertiser, IdSite = w.Site.Id, Day = day.AddDays(1), Percentage = 0.5m, ImpressionsPercentage = 0.5m });
+            var w = await NewWorldByServices(idAdvertiser: GarraVoAdvertiser);
+            var second = await AddSiteFormat(w, "Second", "Skin");
+            // Aggregated from lines of past days on placements made today; a failed request makes an aggregate of its own.
+            await Displays(w, w.SiteFormat, day.AddHours(10), 1000m, 1000m);
+            await Displays(w, w.SiteFormat, day.AddHours(11), 0m);
+            await Displays(w, w.SiteFormat, day.AddDays(1).AddHours(10), 1000m, 1000m);
+            await Displays(w, second, day.AddHours(10), 1000m);
+            await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
+            await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Create(
+                new AdjustmentRequest { IdAdvertiser = GarraVoAdvertiser, IdSite = w.Site.Id, Day = day.AddDays(1), Percentage = 0.5m, ImpressionsPercentage = 0.5m }));
             var filter = new AggregatedAdDisplayFilter { BeginDateTime = day, EndDateTime = day.AddDays(1), IdSite = w.Site.Id, GroupBySiteFormat = true };
 
-            // V1: from the aggregates, the second day's rows raised by their advertiser's adjustment.
+            // V1: from the aggregates, the second day's rows raised by their advertiser's adjustment (requests 2 + 1 + 2 × 1.5).
             var v1 = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilter(filter));
             var main = v1.Single(r => r.IdSiteFormat == w.SiteFormat.Id);
-            Assert.Equal((250L, 130L, 6.5m, 52m), (main.BidRequests, main.Impressions, main.CAEuros, main.FillRate));
-            Assert.Equal((50L, 1m), (v1.Single(r => r.IdSiteFormat == second.Id).Impressions, v1.Single(r => r.IdSiteFormat == second.Id).CAEuros));
+            Assert.Equal((6L, 5L, 5m, 83m), (main.BidRequests, main.Impressions, main.CADollars, main.FillRate));
+            Assert.Equal((1L, 1m), (v1.Single(r => r.IdSiteFormat == second.Id).Impressions, v1.Single(r => r.IdSiteFormat == second.Id).CADollars));
             var old = await Call<IDisplayStatServiceAdministrator, List<DisplayStatDTOAdministrator>>(s => s.GetByFilterOld(filter));
-            Assert.Equal(3, old.Count);
+            Assert.Equal(4, old.Count);
 
             // V2: from the stored daily stats.
             var stat = await ManualStat(w, w.SiteFormat, day, 1000, 500, 20m);
@@ -455,26 +472,29 @@ namespace Biding.Database.Tests
             await Fails<IDisplayStatServiceAdministrator>(ErrorCodes.PARAMETER_NULL, s => s.GetByFilterV2(null));
         }
 
-        private static Task<DisplayStatDTOAdministrator> ManualStat(StatsWorld w, SiteFormat siteFormat, DateTime day, long requests, long impressions, decimal euros, Bidder bidder = null) =>
+        private static Task<DisplayStatDTOAdministrator> ManualStat(StatsWorld w, SiteFormat siteFormat, DateTime day, long requests, long impressions, decimal euros) =>
             Call<IDisplayStatServiceAdministrator, DisplayStatDTOAdministrator>(s => s.ManualSave(new DisplayStatDTOAdministrator
             {
-                IdSiteFormat = siteFormat.Id, IdBidder = (bidder ?? w.Bidder).Id, Date = day, BidRequests = requests, Impressions = impressions, CAEuros = euros, CADollars = euros * 2
+                IdSiteFormat = siteFormat.Id, IdBidder = w.Bidder.Id, Date = day, BidRequests = requests, Impressions = impressions, CAEuros = euros, CADollars = euros * 2
             }));
 
         [Fact]
         public async Task J31_GenerateSaveAndDeleteDailyStats()
         {
             var day = Day();
-            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
-            var other = AddSiteFormat(w, "Other", "GAM");
-            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 10, 5, 1m), Aggregate(w, day, 10, 5, 1m, other));
+            var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
+            var other = await AddSiteFormat(w, "Other", "GAM");
+            await Displays(w, w.SiteFormat, day.AddHours(10), 1000m, 1000m, 1000m);
+            await Displays(w, w.SiteFormat, day.AddHours(11), 1000m);
+            await Displays(w, other, day.AddHours(10), 1000m);
+            await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
 
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
 
             // Only FULLPAGE site formats of the GAM format give stats, once per aggregate however often it runs.
             var generated = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.BidRequests).ToList());
-            Assert.Equal(new[] { 10L, 100L }, generated.Select(d => d.BidRequests));
+            Assert.Equal(new[] { 1L, 3L }, generated.Select(d => d.BidRequests));
             Assert.All(generated, d => Assert.Equal((false, w.Bidder.Id, "Bidder " + w.Tag, w.PubCompany.Id, w.ComCompany.Id, w.ComCompany.Name, 30m),
                 (d.ManualInput, d.IdBidder, d.BidderName, d.IdCompanyPublisher, d.IdCompanyCommercial, d.CommercialCompanyName, d.CommissionEvlaVo)));
 
@@ -498,10 +518,10 @@ namespace Biding.Database.Tests
         public async Task J32_ImportPartnerCsvFiles()
         {
             // The commercial company has no user: the row to replace is found all the same.
-            var w = NewWorld(siteFormatName: "Header Partner 2", comUser: false);
-            var p1 = AddSiteFormat(w, "Partner 1 slot");
-            var p3 = AddSiteFormat(w, "Partner 3 slot");
-            var rate = Eur(0.9m);
+            var w = await NewWorldByServices(placement: "Header Partner 2", comUser: false);
+            var p1 = await AddSiteFormat(w, "Partner 1 slot");
+            var p3 = await AddSiteFormat(w, "Partner 3 slot");
+            await Eur(0.9m);
             var day = Day();
             string d0 = day.ToString("yyyy-MM-dd"), d1 = day.AddDays(1).ToString("yyyy-MM-dd");
 
@@ -522,7 +542,7 @@ namespace Biding.Database.Tests
             Assert.Equal(3, after.Count);
 
             Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(null)));
-            var none = NewWorld();
+            var none = await NewWorldByServices();
             var e = await Assert.ThrowsAsync<Exception>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv("a,b,c\n"), none.Site.Id)));
             Assert.Contains("Partner 2", e.Message);
         }
@@ -531,11 +551,11 @@ namespace Biding.Database.Tests
         public async Task J32_ImportPartnerApiStats()
         {
             var day = Day();
-            var w = NewWorld(garraVoFormat: "2", prebidName: "missena");
-            var skin = AddSiteFormat(w, "Skin", "Skin", garraVoFormat: "1");
-            var vidoomy = new Bidder { Id = Id(), IdCompany = w.BidderCompany.Id, PrebidName = "vidoomy", active = true };
-            Seed(vidoomy);
-            var rate = Eur(0.8m);
+            var w = await NewWorldByServices(prebidName: "missena");
+            var skin = await AddSiteFormat(w, "Skin", "Skin", garraVoFormat: "1");
+            var vidoomy = await Call<IBidderService, BidderDTO.Result.Administrator>(s => s.Create(
+                new BidderDTO.Request.Administrator { PrebidName = "vidoomy", Active = true, Company = CompanyJobTests.NewCompany("Vidoomy " + w.Tag) }));
+            await Eur(0.8m);
             string d0 = day.ToString("yyyy-MM-dd");
             PartnerStats(day,
                 new { date = d0, url = w.Site.Domain, partner = " Missena ", format = "PAVE HAUT", views = 600, total = 6.0m },
@@ -554,48 +574,38 @@ namespace Biding.Database.Tests
             await Assert.ThrowsAsync<ArgumentNullException>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(new AggregatedAdDisplayFilter { EndDateTime = day })));
         }
 
-        /// <summary>An aggregate written through the service and dated through it (its creation stamps today).</summary>
-        private static async Task Dated(StatsWorld w, DateTime day, int impressions)
-        {
-            var row = new AggregatedRequest { IdSiteFormat = w.SiteFormat.Id, IdBidder = w.Bidder.Id, Impressions = impressions, BidRequests = impressions };
-            row.Id = (await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Create(row))).Id;
-            row.CreationDate = day;
-            await Call<IAggregatedAdDisplayService, AggregatedResult>(s => s.Update(row));
-        }
-
         [Fact]
         public async Task J33_CommercialSeesOnlyItsOwnStats()
         {
             var day = Day();
-            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM", siteFormatCreated: day);
-            var other = NewWorld();
+            var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
+            var other = await NewWorldByServices();
+            await Displays(w, w.SiteFormat, day.AddHours(10), 1000m);
+            await Displays(w, w.SiteFormat, day.AddDays(1).AddHours(10), 1000m, 1000m);
+            await Displays(w, w.SiteFormat, day.AddDays(2).AddHours(10), 1000m);
+            await Displays(other, other.SiteFormat, day.AddHours(10), 1000m);
+            await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
             // A generated and a manual stat on one day: both are the commercial's.
-            Seed(Aggregate(w, day, 100, 40, 2m));
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
             await ManualStat(w, w.SiteFormat, day, 100, 50, 10m);
             await ManualStat(w, w.SiteFormat, day.AddDays(1), 100, 30, 5m);
             await ManualStat(other, other.SiteFormat, day, 100, 100, 99m);
             await ManualStat(w, w.SiteFormat, DateTime.UtcNow.Date, 100, 100, 1m);
 
+            // The generated stat: one impression at CPM 1000 is 1 USD, 0.82 EUR; the publisher keeps 70 % of it, the commercial 10 % of that.
             var mine = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = w.ComUser, GroupByDay = true }));
-            Assert.Equal(new[] { (day.AddDays(1), 30L, 3.5m), (day, 90L, 8m) }, mine.Select(r => (r.Date, r.Impressions, r.RevenuEuros)));
-            Assert.Equal(0.7m, mine[1].CommercialRevenuNetEuros);
+            Assert.Equal(new[] { (day.AddDays(1), 30L, 3.5m), (day, 51L, 7.57m) }, mine.Select(r => (r.Date, r.Impressions, r.RevenuEuros)));
+            Assert.Equal(0.76m, mine[1].CommercialRevenuNetEuros);
             var notHis = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = other.ComUser }));
             Assert.Empty(notHis);
 
             // V1, from the aggregates: those of the days asked for, on the sites whose publisher's commercial is of the user's company.
-            var mineByServices = await NewWorldByServices();
-            var otherByServices = await NewWorldByServices();
-            await Dated(mineByServices, day, 5);
-            await Dated(mineByServices, day.AddDays(1), 7);
-            await Dated(mineByServices, day.AddDays(2), 100);
-            await Dated(otherByServices, day, 50);
-            AggregatedAdDisplayFilterCommercial V1(StatsWorld x, string idUser) => new AggregatedAdDisplayFilterCommercial { IdCompany = x.ComCompany.Id, IdUser = idUser, BeginDateTime = day, EndDateTime = day.AddDays(1), GroupByDay = true };
-            var v1 = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(mineByServices, mineByServices.ComUser)));
-            Assert.Equal(new[] { (day, 5), (day.AddDays(1), 7) }, v1.Select(r => (r.Date, (int)r.Impressions)).OrderBy(r => r.Item1));
-            Assert.Empty(await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(mineByServices, otherByServices.ComUser))));
+            AggregatedAdDisplayFilterCommercial V1(string idUser) => new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id, IdUser = idUser, BeginDateTime = day, EndDateTime = day.AddDays(1), GroupByDay = true };
+            var v1 = await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(w.ComUser)));
+            Assert.Equal(new[] { (day, 1), (day.AddDays(1), 2) }, v1.Select(r => (r.Date, (int)r.Impressions)).OrderBy(r => r.Item1));
+            Assert.Empty(await Call<IDisplayStatServiceCommercial, List<DisplayStatDTOCommercial>>(s => s.GetByFilter(V1(other.ComUser))));
             await Fails<IDisplayStatServiceCommercial>(ErrorCodes.USER_ID_EMPTY, s => s.GetByFilterV2(new AggregatedAdDisplayFilterCommercial { IdCompany = w.ComCompany.Id }));
             await Fails<IDisplayStatServiceCommercial>(ErrorCodes.COMPANY_NOT_FOUND, s => s.GetByFilter(new AggregatedAdDisplayFilterCommercial { IdUser = w.ComUser }));
         }
@@ -604,21 +614,24 @@ namespace Biding.Database.Tests
         public async Task J34_PublisherSeesOnlyItsOwnStats()
         {
             var day = Day();
-            var w = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
-            var other = NewWorld(siteFormatName: "FULLPAGE", formatName: "GAM");
-            Seed(Aggregate(w, day, 100, 40, 2m), Aggregate(w, day, 100, 10, 1m), Aggregate(other, day, 100, 100, 9m));
+            var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
+            var other = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
+            await Displays(w, w.SiteFormat, day.AddHours(10), 1000m, 1000m, 2000m);
+            await Displays(other, other.SiteFormat, day.AddHours(10), 9000m);
+            await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
-            // A manual stat beside the generated ones: the publisher sees both.
+            // A manual stat beside the generated one: the publisher sees both.
             await ManualStat(w, w.SiteFormat, day, 100, 50, 10m);
 
+            // The generated stat (3 requests, 3 impressions, 4 USD: 2.296 EUR for the publisher) and the manual one.
             var filter = new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, GroupBySite = true };
             var v2 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilterV2(filter));
-            Assert.Equal((300L, 100L, 8.5m, 33m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].RevenuEuros, v2[0].FillRate));
+            Assert.Equal((103L, 53L, 9.3m, 51m), (Assert.Single(v2).BidRequests, v2[0].Impressions, v2[0].RevenuEuros, v2[0].FillRate));
             var bySiteFormat = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetBySiteFormat(new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser }));
-            Assert.Equal(new[] { ("FULLPAGE", 100L), ("Others", 0L) }, bySiteFormat.Select(r => (r.SiteFormatName, r.Impressions)));
+            Assert.Equal(new[] { ("FULLPAGE", 53L), ("Others", 0L) }, bySiteFormat.Select(r => (r.SiteFormatName, r.Impressions)));
             var v1 = await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilter(
                 new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = w.PubUser, BeginDateTime = day, EndDateTime = day, GroupBySite = true }));
-            Assert.Equal((50L, 1.5m), (Assert.Single(v1).Impressions, v1[0].RevenuEuros));
+            Assert.Equal((3L, 2.3m), (Assert.Single(v1).Impressions, v1[0].RevenuEuros));
             Assert.Empty(await Call<IDisplayStatServicePublisher, List<DisplayStatDTOPublisher>>(s => s.GetByFilterV2(
                 new AggregatedAdDisplayFilter { IdCompany = w.PubCompany.Id, IdUser = other.PubUser })));
             await Fails<IDisplayStatServicePublisher>(ErrorCodes.COMPANY_NOT_FOUND, s => s.GetByFilterV2(new AggregatedAdDisplayFilter { IdUser = w.PubUser }));
