@@ -27,13 +27,9 @@ namespace Biding.Database.Tests
         private static async Task<string> Code(Func<Task> call) => (await Assert.ThrowsAnyAsync<CommonException>(call)).ErrorCode.Code;
 
         /// <summary>One call in a scope of its own, as a host serves one request (these repositories write on the scope's context).</summary>
-        internal static async Task<T> Request<TService, T>(Func<TService, Task<T>> call)
-        {
-            using var scope = TestDatabase.Scope();
-            return await call(scope.Get<TService>());
-        }
+        internal static Task<T> Request<TService, T>(Func<TService, Task<T>> call) => FormatJobTests.InScope(scope => call(scope.Get<TService>()));
 
-        internal static Task Request<TService>(Func<TService, Task> call) => Request<TService, bool>(async s => { await call(s); return true; });
+        internal static Task Request<TService>(Func<TService, Task> call) => FormatJobTests.InScope(scope => call(scope.Get<TService>()));
 
         /// <summary>Stores rows the jobs read but do not write (user links, sites, alerts), in a scope of its own.</summary>
         internal static void Insert(params Entity[] rows)

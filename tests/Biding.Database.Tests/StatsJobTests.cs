@@ -153,17 +153,9 @@ namespace Biding.Database.Tests
         }
 
         /// <summary>One service call in its own scope, as a web host makes one per request.</summary>
-        public static async Task<R> Call<S, R>(Func<S, Task<R>> call)
-        {
-            using var scope = TestDatabase.Scope();
-            return await call(scope.Get<S>());
-        }
+        public static Task<R> Call<S, R>(Func<S, Task<R>> call) => FormatJobTests.InScope(scope => call(scope.Get<S>()));
 
-        public static async Task Run<S>(Func<S, Task> call)
-        {
-            using var scope = TestDatabase.Scope();
-            await call(scope.Get<S>());
-        }
+        public static Task Run<S>(Func<S, Task> call) => FormatJobTests.InScope(scope => call(scope.Get<S>()));
 
         public static async Task Fails<S>(ErrorCode code, Func<S, Task> call)
         {
