@@ -354,7 +354,7 @@ namespace Biding.Database.Repository
                             IdAggregatedAdDisplay = aggregatedAdDisplay.Id,
                             IdSite = site.Id,
                             IdFormat = format.Id,
-                            IdBidder = bidder.Id,
+                            IdBidder = bidder?.Id,
                             IdSiteFormat = siteFormat.Id,
                             BidderName = commercial.company?.Name,
                             CommissionAdvertiser = publisherMargePercentage,

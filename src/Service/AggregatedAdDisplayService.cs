@@ -207,11 +207,12 @@ namespace Biding.Database.Service
 
                 foreach (List<AdDisplay> adDisplays in adDisplaysList)
                 {
-                    var aggregatedAdDisplayId = adDisplays?.FirstOrDefault().IdAggregatedAdDisplay;
-
-                    if (!String.IsNullOrEmpty(aggregatedAdDisplayId))
+                    foreach (var aggregatedAdDisplayId in adDisplays.Select(ad => ad.IdAggregatedAdDisplay).Distinct())
                     {
-                        aggregatedAdDisplayIdsToRemove.Add(aggregatedAdDisplayId);
+                        if (!String.IsNullOrEmpty(aggregatedAdDisplayId))
+                        {
+                            aggregatedAdDisplayIdsToRemove.Add(aggregatedAdDisplayId);
+                        }
                     }
                 }
 

@@ -313,6 +313,18 @@ namespace Biding.Database.Tests
             var again = Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == w.SiteFormat.Id));
             Assert.Equal(3, again.BidRequests);
             Assert.True(Query(c => c.AdDisplays.Where(d => d.IdSiteFormat == w.SiteFormat.Id).All(d => d.Archived && d.IdAggregatedAdDisplay == again.Id)));
+
+            // Lines of one hour that two runs aggregated apart end in one aggregate: no old one is left behind.
+            var past = await AddSiteFormat(w, "Past");
+            var hour = Day().AddHours(10);
+            foreach (var minute in new[] { 5, 20 })
+            {
+                await Displays(w, past, hour.AddMinutes(minute), 4m);
+                await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
+            }
+            Assert.Equal(2, Query(c => c.AggregatedAdDisplays.Count(a => a.IdSiteFormat == past.Id)));
+            await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays(true));
+            Assert.Equal(2, Query(c => c.AggregatedAdDisplays.Single(a => a.IdSiteFormat == past.Id)).Impressions);
         }
 
         [Fact]
@@ -479,6 +491,8 @@ namespace Biding.Database.Tests
             await Displays(w, w.SiteFormat, day.AddHours(10), 1000m, 1000m, 1000m);
             await Displays(w, w.SiteFormat, day.AddHours(11), 1000m);
             await Displays(w, other, day.AddHours(10), 1000m);
+            // Failed requests aggregate apart, with no bidder.
+            await Displays(w, w.SiteFormat, day.AddHours(12), 0m, 0m);
             await Run<IAggregatedAdDisplayService>(s => s.AggregateAdDisplays());
 
             await Run<IDisplayStatServiceAdministrator>(s => s.GenerateByPeriod(day, day));
@@ -486,7 +500,9 @@ namespace Biding.Database.Tests
 
             // Only FULLPAGE site formats of the GAM format give stats, once per aggregate however often it runs.
             var generated = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.BidRequests).ToList());
-            Assert.Equal(new[] { 1L, 3L }, generated.Select(d => d.BidRequests));
+            Assert.Equal(new[] { 1L, 2L, 3L }, generated.Select(d => d.BidRequests));
+            Assert.Null(generated[1].IdBidder);
+            generated.RemoveAt(1);
             Assert.All(generated, d => Assert.Equal((false, w.Bidder.Id, "Bidder " + w.Tag, w.PubCompany.Id, w.ComCompany.Id, w.ComCompany.Name, 30m),
                 (d.ManualInput, d.IdBidder, d.BidderName, d.IdCompanyPublisher, d.IdCompanyCommercial, d.CommercialCompanyName, d.CommissionEvlaVo)));
 
