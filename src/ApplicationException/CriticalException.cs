@@ -36,6 +36,7 @@ namespace Biding.Database.ApplicationException
             // StatusCode is set only by this constructor; every other constructor leaves it at 0,
             // so callers reading it must treat 0 as "not supplied".
             this.StatusCode = statusCode;
+            this.ErrorCode = errorCode;
         }
 
         /// <summary>
@@ -45,6 +46,7 @@ namespace Biding.Database.ApplicationException
         public CriticalException(ErrorCode errorCode)
             : base(errorCode)
         {
+            this.ErrorCode = errorCode;
         }
 
         /// <summary>
