@@ -22,9 +22,9 @@ namespace Biding.Database.DTO.AutomapperProfiles
             // A null bidder or an empty advertiser id leaves the name null.
             if (source != null && !string.IsNullOrEmpty(source.IdAdvertiser))
             {
-                // A missing advertiser gives null, but an advertiser without a company throws
+                // A missing advertiser or an advertiser without a company gives null
                 // here.
-                member = AdvertiserService.Get(source.IdAdvertiser).Result?.Company.Name;
+                member = AdvertiserService.Get(source.IdAdvertiser).Result?.Company?.Name;
             }
             return member;
         }
