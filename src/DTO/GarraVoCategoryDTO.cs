@@ -3,11 +3,11 @@ namespace Biding.Database.DTO
     public class GarraVoCategoryDTO
     {
         /// <summary>
-        /// Both properties are get-only with no constructor, so they always stay null unless set by
-        /// reflection.
+        /// Both properties have public setters so that mapping and deserialization can populate
+        /// them.
         /// </summary>
-        public string Id { get; }
+        public string Id { get; set; }
 
-        public string Name { get; }
+        public string Name { get; set; }
     }
 }
