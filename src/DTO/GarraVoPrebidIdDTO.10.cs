@@ -14,6 +14,10 @@ namespace Biding.Database.DTO
                     // JObject.Parse throws JsonReaderException on malformed text, which the catch
                     // turns into null; a valid JSON value that is not an object (such as an array)
                     // is also a JsonReaderException here.
+                    if (YieldOneJObject == null)
+                    {
+                        return null;
+                    }
                     var json = Newtonsoft.Json.Linq.JObject.Parse(YieldOneJObject).ToString();
                     if(!String.IsNullOrEmpty(json))
                     {
@@ -57,6 +61,10 @@ namespace Biding.Database.DTO
                 try
                 {
                     // Same parsing rules as YieldOneObject: invalid or non-object JSON gives null.
+                    if (OperaJObject == null)
+                    {
+                        return null;
+                    }
                     var json = Newtonsoft.Json.Linq.JObject.Parse(OperaJObject).ToString();
                     if(!String.IsNullOrEmpty(json))
                     {
