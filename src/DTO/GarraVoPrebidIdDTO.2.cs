@@ -19,6 +19,7 @@ namespace Biding.Database.DTO
                     // Parsing as a JObject means only a JSON object is accepted; an array, a bare
                     // value or malformed text throws JsonReaderException and the getter yields
                     // null.
+                    if (RichAudienceJObject == null) return null;
                     var tmp = JObject.Parse(RichAudienceJObject).ToString();
                     if (!string.IsNullOrEmpty(tmp))
                     {
@@ -59,6 +60,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (BetweenJObject == null) return null;
                     var tmp = JObject.Parse(BetweenJObject).ToString();
                     if (!string.IsNullOrEmpty(tmp))
                     {
@@ -90,6 +92,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (AdagioJObject == null) return null;
                     var tmp = JObject.Parse(AdagioJObject).ToString();
                     if (!string.IsNullOrEmpty(tmp))
                     {
@@ -121,6 +124,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (TripleLiftJObject == null) return null;
                     var tmp = JObject.Parse(TripleLiftJObject).ToString();
                     if (!string.IsNullOrEmpty(tmp))
                     {
