@@ -19,6 +19,7 @@ namespace Biding.Database.DTO
                 {
                     // A parsed object always prints at least "{}", so the empty check below never
                     // rejects it. The parse step exists to reject non-object text early.
+                    if (SharethroughJObject == null) return null;
                     string varsharethroughobject = JObject.Parse(SharethroughJObject).ToString();
                     if (!string.IsNullOrEmpty(varsharethroughobject))
                     {
@@ -62,6 +63,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (AdyoulikeJObject == null) return null;
                     string varadyoulikeObject = JObject.Parse(AdyoulikeJObject).ToString();
                     if (!string.IsNullOrEmpty(varadyoulikeObject))
                     {
@@ -95,6 +97,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (EPlanningJObject == null) return null;
                     string varepianObject = JObject.Parse(EPlanningJObject).ToString();
                     if (!string.IsNullOrEmpty(varepianObject))
                     {
@@ -127,6 +130,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (CriteoJObject == null) return null;
                     string varcreateoObject = JObject.Parse(CriteoJObject).ToString();
                     if (!string.IsNullOrEmpty(varcreateoObject))
                     {
