@@ -23,6 +23,8 @@ namespace Biding.Database.DTO
                     // Parsing as a JObject rejects any text that is not a single JSON object, such
                     // as an array or bare value, through JsonReaderException, so such text reads
                     // as no entry.
+                    if (SovrnJObject == null)
+                        return null;
                     var json = JObject.Parse(SovrnJObject).ToString();
 
                     if (!string.IsNullOrEmpty(json))
@@ -69,6 +71,8 @@ namespace Biding.Database.DTO
                 try
                 {
 
+                    if (SmileWantedJObject == null)
+                        return null;
                     var json = JObject.Parse(SmileWantedJObject).ToString();
 
                     if (!string.IsNullOrEmpty(json))
@@ -105,6 +109,8 @@ namespace Biding.Database.DTO
                 try
                 {
 
+                    if (BlueroostermediaJObject == null)
+                        return null;
                     var json = JObject.Parse(BlueroostermediaJObject).ToString();
 
                     if (!string.IsNullOrEmpty(json))
@@ -146,6 +152,8 @@ namespace Biding.Database.DTO
                 try
                 {
 
+                    if (TeadsJObject == null)
+                        return null;
                     var json = JObject.Parse(TeadsJObject).ToString();
 
                     if (!string.IsNullOrEmpty(json))
