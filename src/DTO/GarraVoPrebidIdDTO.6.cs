@@ -19,8 +19,8 @@ namespace Biding.Database.DTO
                 try
                 {
                     // JObject.Parse both checks that the text is a JSON object and normalises it.
-                    // A null stored string makes Parse throw an ArgumentNullException, which the
-                    // catch below does not handle.
+                    // A null stored string gives null before parsing.
+                    if (OtmJObject == null) return null;
                     string otmJson = JObject.Parse(OtmJObject).ToString();
                     // A parsed object always prints as at least "{}", so in practice this check
                     // never fails.
@@ -67,6 +67,7 @@ namespace Biding.Database.DTO
                 try
                 {
                     // The local name otmJson is reused here but holds the EmxDigital text.
+                    if (EmxDigitalJObject == null) return null;
                     string otmJson = JObject.Parse(EmxDigitalJObject).ToString();
                     if (!string.IsNullOrEmpty(otmJson))
                     {
@@ -104,6 +105,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (RtbhouseJObject == null) return null;
                     string otmJson = JObject.Parse(RtbhouseJObject).ToString();
                     if (!string.IsNullOrEmpty(otmJson))
                     {
@@ -141,6 +143,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (NobidJObject == null) return null;
                     string otmJson = JObject.Parse(NobidJObject).ToString();
                     if (!string.IsNullOrEmpty(otmJson))
                     {
