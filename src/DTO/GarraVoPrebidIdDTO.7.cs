@@ -19,7 +19,8 @@ namespace Biding.Database.DTO
                 {
                     // Parsing first rejects text that is not a JSON object, so malformed text
                     // lands in the catch and yields null. Only JsonReaderException is caught; a
-                    // null string fails with a different exception and is not handled here.
+                    // null string is checked before parsing and also yields null.
+                    if (AdriverJObject == null) return null;
                     var text = JObject.Parse(AdriverJObject).ToString();
                     if (!string.IsNullOrEmpty(text))
                     {
@@ -65,6 +66,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (SeedtagJObject == null) return null;
                     var text = JObject.Parse(SeedtagJObject).ToString();
                     if (!string.IsNullOrEmpty(text))
                     {
@@ -105,6 +107,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (AdaptmxJObject == null) return null;
                     var text = JObject.Parse(AdaptmxJObject).ToString();
                     if (!string.IsNullOrEmpty(text))
                     {
@@ -144,6 +147,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (YahooJObject == null) return null;
                     var text = JObject.Parse(YahooJObject).ToString();
                     if (!string.IsNullOrEmpty(text))
                     {
