@@ -15,7 +15,7 @@ namespace Biding.Database.DTO
                     // Empty text or any JSON that is not an object, such as an array or the
                     // literal null, makes Parse throw JsonReaderException, so the getter returns
                     // null instead of a bid entry.
-                    string json = JObject.Parse(this.GingerAdJObject).ToString();
+                    string json = JObject.Parse(this.GingerAdJObject ?? string.Empty).ToString();
                     if (!string.IsNullOrEmpty(json))
                     {
                         // The dynamic object lets bidder and params be read by member name. Their
@@ -63,7 +63,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
-                    string json = JObject.Parse(this.RiseJObject).ToString();
+                    string json = JObject.Parse(this.RiseJObject ?? string.Empty).ToString();
                     if (!string.IsNullOrEmpty(json))
                     {
                         dynamic json_obj = JsonConvert.DeserializeObject(json);
@@ -102,7 +102,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
-                    string json = JObject.Parse(this.YandexJObject).ToString();
+                    string json = JObject.Parse(this.YandexJObject ?? string.Empty).ToString();
                     if (!string.IsNullOrEmpty(json))
                     {
                         dynamic json_obj = JsonConvert.DeserializeObject(json);
@@ -141,7 +141,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
-                    string json = JObject.Parse(this.OguryJObject).ToString();
+                    string json = JObject.Parse(this.OguryJObject ?? string.Empty).ToString();
                     if (!string.IsNullOrEmpty(json))
                     {
                         dynamic json_obj = JsonConvert.DeserializeObject(json);
