@@ -19,6 +19,7 @@ namespace Biding.Database.DTO
                 {
                     // Text that is empty or is not a JSON object (for example an array) throws
                     // JsonReaderException here, so the getter returns null.
+                    if (OnetagJObject == null) return null;
                     string jsonObject = JObject.Parse(OnetagJObject).ToString();
                     if (!string.IsNullOrEmpty(jsonObject))
                     {
@@ -59,6 +60,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (Media152JObject == null) return null;
                     string jsonObject = JObject.Parse(Media152JObject).ToString();
                     if (!string.IsNullOrEmpty(jsonObject))
                     {
@@ -89,6 +91,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (IndexJObject == null) return null;
                     string jsonObject = JObject.Parse(IndexJObject).ToString();
                     if (!string.IsNullOrEmpty(jsonObject))
                     {
@@ -119,6 +122,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (OpenXJObject == null) return null;
                     string jsonObject = JObject.Parse(OpenXJObject).ToString();
                     if (!string.IsNullOrEmpty(jsonObject))
                     {
