@@ -270,6 +270,7 @@ namespace Biding.Database.Repository
                 if (string.IsNullOrEmpty(company.Id))
                 {
                     company.Id = Guid.NewGuid().ToString();
+                    advertiser.IdCompany = company.Id;
                 }
 
                 Microsoft.EntityFrameworkCore.ChangeTracking.EntityEntry resultCompany = null;
