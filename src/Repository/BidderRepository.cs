@@ -92,14 +92,14 @@ namespace Biding.Database.Repository
         {
 
             // Blocks deletion while any bidder parameter still refers to this bidder id; the
-            // company check below reuses the same id, so it is passed the bidder id, not a company
-            // id.
+            // company check below is given the company id of this bidder.
             if (await Context.BidderParams.Where(bp => bp.IdBidder == id)?.AnyAsync())
             {
                 // Ad units has bidder params cant delete
                 return false;
             }
-            if (!await CompanyRepository.CanDelete(id))
+            var idCompany = await Context.Bidders.Where(b => b.Id == id).Select(b => b.IdCompany).FirstOrDefaultAsync();
+            if (idCompany != null && !await CompanyRepository.CanDelete(idCompany))
             {
                 return false;
             }
