@@ -227,8 +227,11 @@ namespace Biding.Database.Repository
             // Joins whatever tags remain into a single line by removing every newline, whether or
             // not any marker was removed.
             formatBidderParam.ParameterTags = formatBidderParam.ParameterTags.Replace("\n","");
-            Context.Update(formatBidderParam);
-            await Context.SaveChangesAsync();
+            if (Context.Entry(formatBidderParam).State != EntityState.Detached)
+            {
+                Context.Update(formatBidderParam);
+                await Context.SaveChangesAsync();
+            }
         }
         public async Task<List<FormatBidderParam>> GetByBidderParamId(string id)
         {
