@@ -9,7 +9,7 @@ namespace Biding.Database.Models
     public class CommercialCompanyPublisher : Entity
     {
         /// <summary>
-        /// Id of the publisher's company.
+        /// Id of the publisher.
         /// </summary>
         [Required]
         public string IdPublisher { get; set; }

@@ -37,7 +37,7 @@ namespace Biding.Database.Repository
         /// <summary>
         /// Assigns the publisher's company to the commercial user and to the commercial's company.
         /// </summary>
-        Task AddCommercialUser(string idPublisherCompany, string idCommercialCompany, string idCommercialUser);
+        Task AddCommercialUser(Publisher publisher, string idCommercialCompany, string idCommercialUser);
 
         Task<List<Publisher>> GetByName(string name);
     }

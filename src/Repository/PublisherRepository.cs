@@ -455,7 +455,7 @@ namespace Biding.Database.Repository
         {
             return await Context.Publishers
                 .Join(Context.CommercialCompanyPublisher,
-                    p => p.IdCompany,
+                    p => p.Id,
                         cu => cu.IdPublisher,
                     (p, cu) => new { p = p, cu = cu })
                 .Where(res => res.cu.IdCommercialCompany == idCommercialCompany && res.cu.IdUser == idCommercialUser).Select(res => res.p)
@@ -465,10 +465,10 @@ namespace Biding.Database.Repository
         /// <summary>
         /// Writes the CommercialUsersByCompany and CommercialCompanyPublisher rows the lookups above read.
         /// </summary>
-        public async Task AddCommercialUser(string idPublisherCompany, string idCommercialCompany, string idCommercialUser)
+        public async Task AddCommercialUser(Publisher publisher, string idCommercialCompany, string idCommercialUser)
         {
-            Context.AddRange(new CommercialUserByCompany { Id = Guid.NewGuid().ToString(), IdCompany = idPublisherCompany, IdUser = idCommercialUser },
-                new CommercialCompanyPublisher { Id = Guid.NewGuid().ToString(), IdPublisher = idPublisherCompany, IdCommercialCompany = idCommercialCompany, IdUser = idCommercialUser });
+            Context.AddRange(new CommercialUserByCompany { Id = Guid.NewGuid().ToString(), IdCompany = publisher.IdCompany, IdUser = idCommercialUser },
+                new CommercialCompanyPublisher { Id = Guid.NewGuid().ToString(), IdPublisher = publisher.Id, IdCommercialCompany = idCommercialCompany, IdUser = idCommercialUser });
             await Context.SaveChangesAsync();
         }
         

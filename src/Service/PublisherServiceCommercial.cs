@@ -100,7 +100,7 @@ namespace Biding.Database.Service
                         publisherM.IdCompany = companyM.Id;
                         publisherM = await PublisherRepository.Save(publisherM);
                         // The calling user gets the new publisher, followed by the commercial's company.
-                        await PublisherRepository.AddCommercialUser(companyM.Id, commercial.IdCompany, idUser);
+                        await PublisherRepository.AddCommercialUser(publisherM, commercial.IdCompany, idUser);
                     }
 
                     if (companyM == null || publisherM == null)
