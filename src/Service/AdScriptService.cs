@@ -43,8 +43,8 @@ namespace Biding.Database.Service
             {
                 throw new Exception("Le format n'a pas de fichier JS associé");
             }
-            // ASCII encoding replaces every non-ASCII character in the stored script with '?'.
-            return Encoding.ASCII.GetBytes(textJsToWrite);
+            // UTF-8 encoding keeps every non-ASCII character in the stored script.
+            return Encoding.UTF8.GetBytes(textJsToWrite);
         }
     }
 }
