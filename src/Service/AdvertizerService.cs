@@ -98,6 +98,7 @@ namespace Biding.Database.Service
                 var exist = this.AdvertiserRepository.Exist(advertiserDTO.Id);
                 if (!exist)
                 {
+                    advertiserDTO.Id = "";
                     return await this.Save(advertiserDTO);
                 }
 
