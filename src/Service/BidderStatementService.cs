@@ -178,7 +178,7 @@ namespace Biding.Database.Service
                 // The Date is taken from the first row of the group. The descriptive text fields
                 // are blanked because nothing below reads them.
                 var garraVoStatistics = garraVoStatisticsResult
-                .GroupBy(st => new { st.Partner, st.Url })
+                .GroupBy(st => new { Partner = st.Partner?.Trim(), st.Url })
                 .Select(st => new GarraVoStatisticsDTO()
                 {
                     Date = st.First().Date,
