@@ -49,7 +49,7 @@ namespace Biding.Database.Service
                 // failure.
                 try 
                 { 
-                    string credentials = "sync-account@adserver.example:<PASSWORD>";
+                    string credentials = Environment.GetEnvironmentVariable("CHILD_SERVER_CREDENTIALS") ?? "sync-account@adserver.example:<PASSWORD>";
                     // Basic authentication sends the UTF-8 bytes of "user:password" encoded as
                     // Base64.
                     string CredentialAsBase64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
