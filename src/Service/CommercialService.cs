@@ -83,6 +83,7 @@ namespace Biding.Database.Service
                 // A request with an empty Id passes this check and is created through Save.
                 if (!CommercialRepository.Exist(commercialDTORequest.Id))
                 {
+                    commercialDTORequest.Id = "";
                     return await Save(commercialDTORequest);
                 }
                 else
