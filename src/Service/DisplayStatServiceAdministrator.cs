@@ -563,7 +563,7 @@ namespace Biding.Database.Service
                         {
                             // Invariant culture fixes the decimal separator of the revenue column
                             // to a dot regardless of server locale. Note that Convert.ToDateTime
-                            // and Convert.ToDecimal below still use the current culture.
+                            // below still uses the current culture.
                             CsvReader csv = new CsvReader(reader, CultureInfo.InvariantCulture);
 
 #nullable enable
@@ -599,7 +599,7 @@ namespace Biding.Database.Service
                                                 displayStat.TagRequests = displayStat.BidRequests;
                                                 break;
                                             case 2:
-                                                displayStat.CADollars = Convert.ToDecimal(value);
+                                                displayStat.CADollars = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
                                                 // Euros are derived from dollars with the latest EUR
                                                 // rate and rounded to cents. For example, 12.345
                                                 // dollars at a rate of 0.9 gives 11.1105, which
@@ -707,7 +707,7 @@ namespace Biding.Database.Service
                                                 displayStat.TagRequests = displayStat.BidRequests;
                                                 break;
                                             case 4:
-                                                displayStat.CADollars = Convert.ToDecimal(value);
+                                                displayStat.CADollars = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
                                                 displayStat.CAEuros = Math.Round(displayStat.CADollars * currency.Rate, 2, MidpointRounding.AwayFromZero);
                                                 break;
                                         }
@@ -803,7 +803,7 @@ namespace Biding.Database.Service
                                                 displayStat.TagRequests = displayStat.BidRequests;
                                                 break;
                                             case 2:
-                                                displayStat.CADollars = Convert.ToDecimal(value);
+                                                displayStat.CADollars = Convert.ToDecimal(value, CultureInfo.InvariantCulture);
                                                 displayStat.CAEuros = Math.Round(displayStat.CADollars * currency.Rate, 2, MidpointRounding.AwayFromZero);
                                                 break;
                                         }
@@ -904,7 +904,7 @@ namespace Biding.Database.Service
                                 Currency currency = currencies?.Where(c => c.ISOCode == "EUR")?.FirstOrDefault();
                                 if (currency != null)
                                 {
-                                    Bidder bidder = await this.BidderRepository.GetByPrebidName(garraVoStatistic.Partner.ToLower());
+                                    Bidder bidder = garraVoStatistic.Partner != null ? await this.BidderRepository.GetByPrebidName(garraVoStatistic.Partner.ToLower()) : null;
                                     if (bidder != null)
                                     {
                                         Site site = await this.SiteRepository.GetByDomainName(garraVoStatistic.Url);
