@@ -19,8 +19,8 @@ namespace Biding.Database.Service
     {
         protected readonly HttpClient HttpClient;
         private static readonly string ClientBaseURL = Environment.GetEnvironmentVariable("GARRAVO_API_URL") ?? "https://www.garravo.com/REST/";
-        private const string email = "api.user@example.com";
-        private const string password = "YOUR_SECRET_KEY";
+        private static readonly string email = Environment.GetEnvironmentVariable("GARRAVO_API_EMAIL") ?? "api.user@example.com";
+        private static readonly string password = Environment.GetEnvironmentVariable("GARRAVO_API_SECRETKEY") ?? "YOUR_SECRET_KEY";
 
         /// <summary>
         /// Each instance creates its own HttpClient and never disposes it, so every derived service
