@@ -394,7 +394,7 @@ namespace Biding.Database.Service
                                                             var fieldsBdd = lineBdd.Split(",");
                                                             if (fieldsBdd.Length > 2 && !String.IsNullOrWhiteSpace(fieldsBdd[0]))
                                                             {
-                                                                if (fields[1].Trim() == fieldsBdd[1].Trim() && fields[2].Trim() == fieldsBdd[2].Trim())
+                                                                if (String.Equals(fields[0].Trim(), fieldsBdd[0].Trim(), StringComparison.OrdinalIgnoreCase) && fields[1].Trim() == fieldsBdd[1].Trim() && fields[2].Trim() == fieldsBdd[2].Trim())
                                                                 {
                                                                     list.Add(lineBdd);
                                                                 }
