@@ -34,7 +34,7 @@ namespace Biding.Database.Service
 
         /// <summary>
         /// Shared by Create and Update. The width/height uniqueness check runs in both, so an
-        /// update must leave the size with a width and height pair that no stored size already has.
+        /// update must leave the size with a width and height pair that no other stored size has.
         /// </summary>
         private async Task<AdministratorResult> Save(AdministratorRequest sizeDTO)
         {
@@ -46,7 +46,11 @@ namespace Biding.Database.Service
                 // clashes with an existing 300x250 even under a different id.
                 if (await SizeRepository.ExistBySize(size.Width, size.Height))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    Size stored = string.IsNullOrEmpty(sizeDTO.Id) ? null : await SizeRepository.GetById(sizeDTO.Id);
+                    if (stored == null || stored.Width != size.Width || stored.Height != size.Height)
+                    {
+                        throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    }
                 }
 
                 size = await SizeRepository.Save(size);
