@@ -153,7 +153,7 @@ namespace Biding.Database.Service
             {
 
                 var tokenHandler = new JwtSecurityTokenHandler();
-                var key = Encoding.ASCII.GetBytes("JWT_SIGNING_KEY_PLACEHOLDER");
+                var key = Encoding.ASCII.GetBytes(Environment.GetEnvironmentVariable("ADMINISTRATOR_JWT_SIGNING_KEY") ?? "JWT_SIGNING_KEY_PLACEHOLDER");
                 var tokenDescriptor = new SecurityTokenDescriptor
                 {
                     Subject = new ClaimsIdentity(new Claim[]
@@ -337,7 +337,7 @@ namespace Biding.Database.Service
             SmtpClient client = new SmtpClient
             {
                 UseDefaultCredentials = false,
-                Credentials = new NetworkCredential("noreply@mailer.example", "SMTP_PASSWORD_PLACEHOLDER"),
+                Credentials = new NetworkCredential("noreply@mailer.example", Environment.GetEnvironmentVariable("SMTP_PASSWORD") ?? "SMTP_PASSWORD_PLACEHOLDER"),
                 Port = int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "587"),
                 Host = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.office365.com",
                 DeliveryMethod = SmtpDeliveryMethod.Network,
