@@ -132,7 +132,7 @@ namespace Biding.Database.Service
 			if (user is not null)
 			{
 				var tokenHandler = new JwtSecurityTokenHandler();
-				var key = Encoding.ASCII.GetBytes("JWT_SIGNING_KEY_PLACEHOLDER_REPLACE_WITH_A_LONG_RANDOM_SECRET_VALUE");
+				var key = Encoding.ASCII.GetBytes(Environment.GetEnvironmentVariable("COMMERCIAL_JWT_SIGNING_KEY") ?? "JWT_SIGNING_KEY_PLACEHOLDER_REPLACE_WITH_A_LONG_RANDOM_SECRET_VALUE");
 				var tokenDescriptor = new SecurityTokenDescriptor
 				{
 					Subject = new ClaimsIdentity(new Claim[]
@@ -319,7 +319,7 @@ namespace Biding.Database.Service
 
 			SmtpClient smtpClient = new SmtpClient();
 			smtpClient.UseDefaultCredentials = false;
-			smtpClient.Credentials = new System.Net.NetworkCredential("noreply@mailer.example", "SMTP_PASSWORD_PLACEHOLDER");
+			smtpClient.Credentials = new System.Net.NetworkCredential("noreply@mailer.example", Environment.GetEnvironmentVariable("SMTP_PASSWORD") ?? "SMTP_PASSWORD_PLACEHOLDER");
 			smtpClient.Port = int.Parse(Environment.GetEnvironmentVariable("SMTP_PORT") ?? "587");
 			smtpClient.Host = Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.office365.com";
 			smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
