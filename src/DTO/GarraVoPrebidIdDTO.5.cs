@@ -14,6 +14,7 @@ namespace Biding.Database.DTO
                     // Parsing as a JObject means only a JSON object is accepted; text that is not
                     // valid JSON, or JSON whose root is not an object, raises JsonReaderException
                     // and the getter returns null.
+                    if (AdtelligentJObject == null) return null;
                     var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdtelligentJObject);
                     if (!string.IsNullOrEmpty(json_serializer.ToString()))
                     {
@@ -60,6 +61,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (AdformJObject == null) return null;
                     var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdformJObject);
                     if (!string.IsNullOrEmpty(json_serializer.ToString()))
                     {
@@ -96,6 +98,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (ZemantaJObject == null) return null;
                     var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(ZemantaJObject);
                     if (!string.IsNullOrEmpty(json_serializer.ToString()))
                     {
@@ -132,6 +135,7 @@ namespace Biding.Database.DTO
             {
                 try
                 {
+                    if (AdponeJObject == null) return null;
                     var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdponeJObject);
                     if (!string.IsNullOrEmpty(json_serializer.ToString()))
                     {
