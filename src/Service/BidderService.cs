@@ -128,6 +128,7 @@ namespace Biding.Database.Service
             {
                 if (!BidderRepository.Exist(bidderDTO.Id))
                 {
+                    bidderDTO.Id = "";
                     return await Save(bidderDTO);
                 }
                 else

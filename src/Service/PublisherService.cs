@@ -121,6 +121,7 @@ namespace Biding.Database.Service
                 // through to Save's create branch.
                 if (PublisherRepository.Exist(publisherDTORequest.Id) == false)
                 {
+                    publisherDTORequest.Id = "";
                     return await this.Save(publisherDTORequest);
                 }
 

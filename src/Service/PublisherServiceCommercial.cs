@@ -170,6 +170,7 @@ namespace Biding.Database.Service
 
                 if (PublisherRepository.Exist(publisherDTORequest.Id) == false)
                 {
+                    publisherDTORequest.Id = "";
                     return await this.Save(publisherDTORequest, idUser);
                 }
 
