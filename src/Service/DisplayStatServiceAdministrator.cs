@@ -871,7 +871,7 @@ namespace Biding.Database.Service
                         // merged first, so that only one stored record results per combination.
                         // The date of the first row in each group is kept.
                         IEnumerable<GarraVoStatisticsDTO> groupedData = garraVoStatistics.
-                            GroupBy(st => new { st.Partner, st.Url, st.Format }).
+                            GroupBy(st => new { Partner = st.Partner?.Trim(), st.Url, st.Format }).
                             Select(st => new GarraVoStatisticsDTO
                             {
                                 Date = st.First().Date,
