@@ -22,9 +22,9 @@ namespace Biding.Database.DTO.AutomapperProfiles
             if (source != null && !String.IsNullOrEmpty(source.IdCommercial))
             {
                 // Blocks on the async lookup because AutoMapper resolvers are synchronous. A
-                // missing record yields null rather than an error, but a found commercial with no
-                // Company would throw here.
-                res = CommercialService.Get(source.IdCommercial).Result?.Company.Name;
+                // missing record, or a found commercial with no Company, yields null rather than an
+                // error.
+                res = CommercialService.Get(source.IdCommercial).Result?.Company?.Name;
             }
 
             return res;
