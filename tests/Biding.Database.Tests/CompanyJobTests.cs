@@ -275,6 +275,9 @@ namespace Biding.Database.Tests
             Assert.Equal(2, all.Count);
             Assert.Equal(country.Name, all.Single(c => c.Id == a.Id).CountryName);
             Assert.Equal(a.Id, (await service.GetByCompanyId(a.Company.Id)).Id);
+            // A create that carries an id not stored yet makes a new commercial.
+            var d = await Request<ICommercialService, CommercialDTO.Result.Administrator>(s => s.Create(new CommercialDTO.Request.Administrator { Id = Guid.NewGuid().ToString(), Active = true, Company = NewCompany(name + " d") }));
+            Assert.Equal(name + " d", db.Companies.Single(c => c.Id == db.Commercials.Single(x => x.Id == d.Id).IdCompany).Name);
 
             var publisher = await Request<IPublisherService, PublisherDTO.Result.Administrator>(s => s.Create(new PublisherDTO.Request.Administrator { IdCommercial = b.Id, Company = NewCompany(name + " publisher") }));
             Assert.Equal(b.Company.Id, (await Request<ICommercialService, CommercialDTO.Result.Administrator>(s => s.GetByIdPublisher(publisher.Id))).Company.Id);

@@ -89,10 +89,14 @@ namespace Biding.Database.Tests
             var w = await Seed();
             var staleOnA = await NewPartnerParam(w.A, w.Three);
             var staleOnIdle = await NewPartnerParam(w.Idle, w.Three);
+            var onB = PrebidEntry(" " + w.B.Domain, "PAVE HAUT", ("Criteo", w.One.PrebidName, "{\"networkId\": 3}"));
+            // A key the partner leaves out, or sends as null, is no bid.
+            onB.Remove("Teads");
+            onB["Opera"] = null;
             Answer("prebidIDs.json", new[]
             {
                 PrebidEntry(w.A.Domain, "PAVE HAUT", ("Criteo", w.One.PrebidName, "{\"networkId\": 1}"), ("Teads", w.Two.PrebidName, "{\"pageId\": 2}")),
-                PrebidEntry(" " + w.B.Domain, "PAVE HAUT", ("Criteo", w.One.PrebidName, "{\"networkId\": 3}")),
+                onB,
                 // Entries with no local site, format name or bidder are dropped.
                 PrebidEntry($"https://unknown-{w.Tag}.example", "PAVE HAUT", ("Criteo", w.One.PrebidName, "{}")),
                 PrebidEntry(w.A.Domain, "NO SUCH FORMAT", ("Criteo", w.One.PrebidName, "{}")),

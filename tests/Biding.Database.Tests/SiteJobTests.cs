@@ -123,7 +123,8 @@ namespace Biding.Database.Tests
             var publisher = await NewPublisher(scope);
             var bidderLine = Unique("bidder") + ".example, 77, DIRECT";
             var (domain, dir) = Stubs.SiteServer();
-            var validDto = NewSite(publisher.Company.Id, domain, "own.example, 1, DIRECT");
+            // A stored line of another ad system with the bidder's account id and relationship is no duplicate of the bidder's line.
+            var validDto = NewSite(publisher.Company.Id, domain, "own.example, 1, DIRECT\nother.example, 77, DIRECT");
             validDto.IdSiteStatus = ISiteStatusRepository.SiteStatusValide.Id;
             var valid = await service.Create(validDto);
             var waiting = await service.Create(NewSite(publisher.Company.Id, null, "keep.example, 5, DIRECT"));

@@ -533,15 +533,18 @@ namespace Biding.Database.Tests
             var day = Day();
             string d0 = day.ToString("yyyy-MM-dd"), d1 = day.AddDays(1).ToString("yyyy-MM-dd");
 
+            // Revenue is read with a decimal dot whatever the server's culture.
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
             Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv($"date,count,revenue\n{d0},1000,12.345\n{d1},2000,20\n"), w.Site.Id)));
             Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportHilltopadsFile(Csv($"id,date,count,x,revenue\n1,{d0},\"12,345\",y,30\n"), w.Site.Id)));
             Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportMonetagFile(Csv($"date;count;revenue\n{d0};1,500;4.5\n"), w.Site.Id)));
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
             var stats = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).ToList());
             var adsplus = stats.Where(d => d.IdBidder == Partner("adsplus").Id).OrderBy(d => d.Date).ToList();
             Assert.Equal(new[] { (day, 1000L, 12.345m, 11.11m), (day.AddDays(1), 2000L, 20m, 18m) }, adsplus.Select(d => (d.Date, d.Impressions, d.CADollars, d.CAEuros)));
             Assert.Equal((p1.Id, 12345L, 27m), stats.Where(d => d.IdBidder == Partner("hilltopads").Id).Select(d => (d.IdSiteFormat, d.BidRequests, d.CAEuros)).Single());
-            Assert.Equal((p3.Id, 1500L), stats.Where(d => d.IdBidder == Partner("monetag").Id).Select(d => (d.IdSiteFormat, d.TagRequests)).Single());
+            Assert.Equal((p3.Id, 1500L, 4.5m), stats.Where(d => d.IdBidder == Partner("monetag").Id).Select(d => (d.IdSiteFormat, d.TagRequests, d.CADollars)).Single());
 
             // A second import replaces the day's row of that site format and bidder, and only that one.
             await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportAdsplusFile(Csv($"date,count,revenue\n{d0},3000,30\n"), w.Site.Id));
@@ -568,6 +571,7 @@ namespace Biding.Database.Tests
             PartnerStats(day,
                 new { date = d0, url = w.Site.Domain, partner = " Missena ", format = "PAVE HAUT", views = 600, total = 6.0m },
                 new { date = d0, url = w.Site.Domain, partner = " Missena ", format = "PAVE HAUT", views = 400, total = 4.0m },
+                new { date = d0, url = w.Site.Domain, partner = "Missena", format = "PAVE HAUT", views = 100, total = 1.0m },
                 new { date = d0, url = w.Site.Domain, partner = "Vidoomy", format = "MEGABANNER", views = 50, total = 2.5m },
                 new { date = d0, url = w.Site.Domain, partner = "Vidoomy", format = "PAVE HAUT", views = 0, total = 1m },
                 new { date = d0, url = "www.unknown.example", partner = "Vidoomy", format = "PAVE HAUT", views = 10, total = 1m });
@@ -577,7 +581,7 @@ namespace Biding.Database.Tests
             Assert.True(await Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(filter)));
 
             var stats = Query(c => c.DisplayStats.Where(d => d.IdSite == w.Site.Id).OrderBy(d => d.Date).ThenBy(d => d.Impressions).ToList());
-            Assert.Equal(new[] { (day, skin.Id, vidoomy.Id, 50L, 2m), (day, w.SiteFormat.Id, w.Bidder.Id, 1000L, 8m), (day.AddDays(1), w.SiteFormat.Id, w.Bidder.Id, 10L, 0.8m) },
+            Assert.Equal(new[] { (day, skin.Id, vidoomy.Id, 50L, 2m), (day, w.SiteFormat.Id, w.Bidder.Id, 1100L, 8.8m), (day.AddDays(1), w.SiteFormat.Id, w.Bidder.Id, 10L, 0.8m) },
                 stats.Select(d => (d.Date, d.IdSiteFormat, d.IdBidder, d.Impressions, d.CAEuros)));
             await Assert.ThrowsAsync<ArgumentNullException>(() => Call<IDisplayStatServiceAdministrator, bool>(s => s.ImportGarraVo(new AggregatedAdDisplayFilter { EndDateTime = day })));
         }
