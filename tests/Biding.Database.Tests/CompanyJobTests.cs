@@ -52,7 +52,7 @@ namespace Biding.Database.Tests
             await scope.Get<ICommercialService>().Create(new CommercialDTO.Request.Administrator { Active = true, Company = NewCompany(name) });
 
         [Fact]
-        public async Task J21_CompaniesCrudOthersAndByUser()
+        public async Task CompaniesCrudOthersAndByUser()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICompanyService>();
@@ -93,7 +93,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J22_CompanyKindIsPublisherAdvertiserOrNeither()
+        public async Task CompanyKindIsPublisherAdvertiserOrNeither()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICompanyService>();
@@ -118,7 +118,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J23_CommercialReadsOwnCompanies()
+        public async Task CommercialReadsOwnCompanies()
         {
             using var scope = TestDatabase.Scope();
             var admin = scope.Get<ICompanyService>();
@@ -143,7 +143,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J24_PublisherReadsOwnCompanies()
+        public async Task PublisherReadsOwnCompanies()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICompanyServicePublisher>();
@@ -172,7 +172,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J59_PublishersWithTheirCompanyCrudByNameAndCompany()
+        public async Task PublishersWithTheirCompanyCrudByNameAndCompany()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IPublisherService>();
@@ -214,7 +214,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J60_CommercialManagesOwnPublishers()
+        public async Task CommercialManagesOwnPublishers()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IPublisherServiceCommercial>();
@@ -254,7 +254,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J20_CommercialsWithTheirCompanyCrudByCompanyAndPublisher()
+        public async Task CommercialsWithTheirCompanyCrudByCompanyAndPublisher()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICommercialService>();
@@ -301,7 +301,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J6_AdvertisersWithTheirCompanyCrudByCompany()
+        public async Task AdvertisersWithTheirCompanyCrudByCompany()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IAdvertizerService>();
@@ -338,7 +338,7 @@ namespace Biding.Database.Tests
         };
 
         [Fact]
-        public async Task J12_BiddersWithCompanyAndSiteLinks()
+        public async Task BiddersWithCompanyAndSiteLinks()
         {
             var site = NewSite();
             Insert(site);
@@ -378,7 +378,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J13_BiddersByPrebidNameAndAdvertiser()
+        public async Task BiddersByPrebidNameAndAdvertiser()
         {
             Insert(NewSite());
             using var scope = TestDatabase.Scope();
@@ -398,7 +398,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J26_ContactsCrud()
+        public async Task ContactsCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IContactService>();
@@ -424,7 +424,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J61_BankDetailsCrud()
+        public async Task BankDetailsCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IRibService>();

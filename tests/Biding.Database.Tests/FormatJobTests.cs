@@ -74,7 +74,7 @@ namespace Biding.Database.Tests
         };
 
         [Fact]
-        public async Task J11_BidderParamsCrudAndLookups()
+        public async Task BidderParamsCrudAndLookups()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IBidderParamService>();
@@ -128,7 +128,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J14_BidderSiteLinks()
+        public async Task BidderSiteLinks()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IBidderSiteServiceAdministrator>();
@@ -159,7 +159,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J35_FormatBidderParamLinks()
+        public async Task FormatBidderParamLinks()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatBidderParamService>();
@@ -204,7 +204,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J38_FormatScriptsCrud()
+        public async Task FormatScriptsCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatJsService>();
@@ -229,7 +229,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J39_FormatsCrudAndFilter()
+        public async Task FormatsCrudAndFilter()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatService>();
@@ -268,7 +268,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J40_J41_CommercialAndPublisherReadFormats()
+        public async Task CommercialAndPublisherReadFormats()
         {
             using var scope = TestDatabase.Scope();
             var name = Unique("readable");
@@ -296,7 +296,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J42_FormatSizesCrudAndDuplicateCheck()
+        public async Task FormatSizesCrudAndDuplicateCheck()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatSizeService>();

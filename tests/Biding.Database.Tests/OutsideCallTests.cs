@@ -46,7 +46,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J50_FetchTags_GetWithAccountHeaders()
+        public async Task FetchTags_GetWithAccountHeaders()
         {
             int before = Stubs.HttpRequests().Length;
             using var scope = TestDatabase.Scope();
@@ -73,7 +73,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J47_FetchStatistics_FormPostWithDateAndSite()
+        public async Task FetchStatistics_FormPostWithDateAndSite()
         {
             int before = Stubs.HttpRequests().Length;
             using var scope = TestDatabase.Scope();
@@ -104,7 +104,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J45_FetchPrebidParams_AllSitesOrOne()
+        public async Task FetchPrebidParams_AllSitesOrOne()
         {
             int before = Stubs.HttpRequests().Length;
             using var scope = TestDatabase.Scope();
@@ -133,7 +133,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J46_RegisterSite_LocalChecksThenJsonPost()
+        public async Task RegisterSite_LocalChecksThenJsonPost()
         {
             _ = Stubs.HttpDataDir;
             using var scope = TestDatabase.Scope();
@@ -166,7 +166,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J19_RefreshTags_EveryServerInOrderWithBasicHeader()
+        public async Task RefreshTags_EveryServerInOrderWithBasicHeader()
         {
             _ = Stubs.HttpDataDir;
             var hosts = Enumerable.Range(1, 5).Select(i => $"tag-eu-{i}.api.adserver.example")

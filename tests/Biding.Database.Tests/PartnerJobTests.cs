@@ -83,7 +83,7 @@ namespace Biding.Database.Tests
         [InlineData(1)]
         [InlineData(2)]
         [InlineData(3)]
-        public async Task J48_SyncPrebidParams_WritesParamsAndFormatLinks(int version)
+        public async Task SyncPrebidParams_WritesParamsAndFormatLinks(int version)
         {
             _ = Stubs.HttpDataDir;
             var w = await Seed();
@@ -128,7 +128,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J49_SyncTags_WritesSiteFormatTags()
+        public async Task SyncTags_WritesSiteFormatTags()
         {
             _ = Stubs.HttpDataDir;
             using var setup = TestDatabase.Scope();
@@ -174,7 +174,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J52_SellersJsonIdentifiersCrud()
+        public async Task SellersJsonIdentifiersCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IIdentifierSellerJSONService>();
@@ -196,7 +196,7 @@ namespace Biding.Database.Tests
             Assert.Equal(ErrorCodes.ID_IS_EMPTY.Code, (await Assert.ThrowsAsync<ServiceException>(() => service.Get(""))).ErrorCode.Code);
         }
 
-        /// <summary>Stores a sellers.json header (J63) through its service unless one is stored already.</summary>
+        /// <summary>Stores a sellers.json header through its service unless one is stored already.</summary>
         internal static async Task NewHeaderIfNone()
         {
             using (var scope = TestDatabase.Scope())
@@ -210,7 +210,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J63_SellersJsonHeaderCrud()
+        public async Task SellersJsonHeaderCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISellerJSONService>();
@@ -234,7 +234,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J64_SellersJsonEntries_CrudFilterAndPublishedFile()
+        public async Task SellersJsonEntries_CrudFilterAndPublishedFile()
         {
             var published = Path.Combine(Stubs.FtpRoot, "www", "sellers.json");
             await NewHeaderIfNone();
@@ -278,7 +278,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J64_J78_WithNoHeaderYetEntryAndSiteSavesPublishNothing()
+        public async Task WithNoHeaderYetEntryAndSiteSavesPublishNothing()
         {
             var published = Path.Combine(Stubs.FtpRoot, "www", "sellers.json");
             List<SellerJSONDTO.Result.Administrator> headers;

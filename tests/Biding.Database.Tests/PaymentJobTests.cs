@@ -21,7 +21,7 @@ namespace Biding.Database.Tests
         };
 
         [Fact]
-        public async Task J15_ManageBidderStatements()
+        public async Task ManageBidderStatements()
         {
             var w = NewWorld();
             var day = Day();
@@ -52,7 +52,7 @@ namespace Biding.Database.Tests
             ExcelReaderFactory.CreateCsvReader(new MemoryStream(Encoding.UTF8.GetBytes(string.Join("\n", lines) + "\n")));
 
         [Fact]
-        public async Task J16_ImportPartnerSpreadsheets()
+        public async Task ImportPartnerSpreadsheets()
         {
             var w = NewWorld();
             var day = Day();
@@ -80,7 +80,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J17_GenerateDailyStatementsAgainstPartnerStats()
+        public async Task GenerateDailyStatementsAgainstPartnerStats()
         {
             var day = Day();
             var w = NewWorld(prebidName: "adpone");
@@ -110,7 +110,7 @@ namespace Biding.Database.Tests
         private static PaymentRequest Payment(StatsWorld w, int impressions) => new PaymentRequest { IdSite = w.Site.Id, Impressions = impressions, IncomesEuros = impressions / 100m, Date = DateTime.UtcNow.Date };
 
         [Fact]
-        public async Task J56_AdministratorManagesPayments()
+        public async Task AdministratorManagesPayments()
         {
             var w = NewWorld();
             var a = await Call<IPublisherPaymentServiceAdministrator, PaymentResult.Administrator>(s => s.Create(Payment(w, 1000)));
@@ -138,7 +138,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J57_J58_CommercialAndPublisherSeeOnlyTheirPayments()
+        public async Task CommercialAndPublisherSeeOnlyTheirPayments()
         {
             var w = NewWorld();
             var other = NewWorld();

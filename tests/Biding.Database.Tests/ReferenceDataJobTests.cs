@@ -21,7 +21,7 @@ namespace Biding.Database.Tests
             holder.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(T)).Select(f => ((T)f.GetValue(null)).Id).ToList();
 
         [Fact]
-        public async Task J25_J37_J43_J44_J51_J77_J82_J91_FixedReferenceLists()
+        public async Task FixedReferenceLists()
         {
             using var scope = TestDatabase.Scope();
             var companyTypes = scope.Get<ICompanyTypeService>();
@@ -69,7 +69,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J27_ContactTypesCrud()
+        public async Task ContactTypesCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IContactTypeService>();
@@ -92,7 +92,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J28_CountriesCrudByAlpha3AndImportFromTheCountryList()
+        public async Task CountriesCrudByAlpha3AndImportFromTheCountryList()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICountryService>();
@@ -126,7 +126,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J29_CurrenciesCrudAndLatestRates()
+        public async Task CurrenciesCrudAndLatestRates()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ICurrencyService>();
@@ -152,7 +152,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J53_J54_ParametersCrudAndPublisherView()
+        public async Task ParametersCrudAndPublisherView()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IParameterService>();
@@ -181,7 +181,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J55_PaymentMethodsCrud()
+        public async Task PaymentMethodsCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IPaymentMethodService>();
@@ -204,7 +204,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J65_SiteCategoriesCrud()
+        public async Task SiteCategoriesCrud()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteCategoryService>();
@@ -227,7 +227,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J83_SizesCrudUniqueDimensionsAndBySiteFormat()
+        public async Task SizesCrudUniqueDimensionsAndBySiteFormat()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISizeService>();
@@ -258,7 +258,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public void J96_J95_StartUpSeedersStoreTheirRowsOnce()
+        public void StartUpSeedersStoreTheirRowsOnce()
         {
             using var scope = TestDatabase.Scope();
             var db = scope.Get<BidingContext>();
@@ -284,7 +284,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public void J93_BidderSiteSeedLinksEverySiteToEveryBidderOnce()
+        public void BidderSiteSeedLinksEverySiteToEveryBidderOnce()
         {
             var site = CompanyJobTests.NewSite();
             var company = new Company { Id = Guid.NewGuid().ToString(), Name = Unique("seed") };
@@ -302,7 +302,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public void J94_DevelopmentDataSeedWithCountriesFromTheCountryList()
+        public void DevelopmentDataSeedWithCountriesFromTheCountryList()
         {
             _ = Stubs.HttpDataDir;
             using var scope = TestDatabase.Scope();

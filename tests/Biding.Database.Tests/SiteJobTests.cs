@@ -52,7 +52,7 @@ namespace Biding.Database.Tests
         internal static Task<SiteDTO.Result.Administrator> Create(SiteDTO.Request.Administrator site) => CompanyJobTests.Request<ISiteService, SiteDTO.Result.Administrator>(s => s.Create(site));
 
         [Fact]
-        public async Task J78_SitesCrudWithSellersLineBidderLinksAndAdsTxt()
+        public async Task SitesCrudWithSellersLineBidderLinksAndAdsTxt()
         {
             await PartnerJobTests.NewHeaderIfNone();
             using var scope = TestDatabase.Scope();
@@ -115,7 +115,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J79_AdsTxtRebuiltForEverySiteAndChecked()
+        public async Task AdsTxtRebuiltForEverySiteAndChecked()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteService>();
@@ -164,7 +164,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J80_CommercialSeesSitesOfItsPublishersAndSetsItsMargin()
+        public async Task CommercialSeesSitesOfItsPublishersAndSetsItsMargin()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteServiceCommercial>();
@@ -194,7 +194,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J81_PublisherManagesOnlyItsOwnSites()
+        public async Task PublisherManagesOnlyItsOwnSites()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteServicePublisher>();
@@ -269,7 +269,7 @@ namespace Biding.Database.Tests
         };
 
         [Fact]
-        public async Task J66_AdministratorManagesPlacements()
+        public async Task AdministratorManagesPlacements()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatService>();
@@ -302,7 +302,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J67_J74_AdUnitsFollowSizesAndBidderParams()
+        public async Task AdUnitsFollowSizesAndBidderParams()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatService>();
@@ -326,7 +326,7 @@ namespace Biding.Database.Tests
             Assert.Equal(bidder.PrebidName, (string)adUnit["bids"][0]["bidder"]);
             Assert.Equal(42, (int)adUnit["bids"][0]["params"]["placementId"]);
             Assert.Equal(updated.AdUnit, await service.GenerateAdUnitStringBySiteFormatId(placement.Id));
-            // A bidder whose link to the site is off gives no bid (J14).
+            // A bidder whose link to the site is off gives no bid.
             var link = Db(scope).BidderSites.Single(l => l.IdSite == site.Id && l.IdBidder == bidder.Id);
             await InScope(s => s.Get<IBidderSiteServiceAdministrator>().Update(new BidderSiteDTO.Request.Administrator { Id = link.Id, IdSite = site.Id, IdBidder = bidder.Id, Active = false }));
             Assert.Empty(JObject.Parse(await InScope(s => Admin(s).GenerateAdUnitStringBySiteFormatId(placement.Id)))["bids"]);
@@ -352,14 +352,14 @@ namespace Biding.Database.Tests
             await service.SynchronizeGarraVoTags(new List<GarraVoTagsDTO> { new GarraVoTagsDTO { Site = site.Domain, Format = IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Name, Tag = "<tag/>" } });
             Assert.Equal("<tag/>", Row<SiteFormat>(scope, placement.Id).GarraVoTag);
 
-            // A param whose site has placements is deleted with its format links (J11).
+            // A param whose site has placements is deleted with its format links.
             using var last = TestDatabase.Scope();
             await last.Get<IBidderParamService>().Delete(param.Id);
             Assert.False(Db(last).FormatBidderParams.Any(l => l.IdBidderParam == param.Id));
         }
 
         [Fact]
-        public async Task J69_J14_MissingBidderParamAlerts()
+        public async Task MissingBidderParamAlerts()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatService>();
@@ -388,7 +388,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J68_BidFloorsFollowTodaysFillRate()
+        public async Task BidFloorsFollowTodaysFillRate()
         {
             var publisher = await InScope(s => NewPublisher(s));
             var format = await InScope(s => NewFormatId(s));
@@ -421,7 +421,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J3_AdScriptOfAPlacement()
+        public async Task AdScriptOfAPlacement()
         {
             using var scope = TestDatabase.Scope();
             var (_, site, f1, f2) = await Placed(scope);
@@ -435,7 +435,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J36_BidderParamFannedOutOverTheSiteFormats()
+        public async Task BidderParamFannedOutOverTheSiteFormats()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IFormatBidderParamService>();
@@ -465,7 +465,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J70_J71_CommercialManagesPlacementsOfItsSites()
+        public async Task CommercialManagesPlacementsOfItsSites()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatServiceCommercial>();
@@ -515,7 +515,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J72_J73_PublisherManagesPlacementsOfItsSites()
+        public async Task PublisherManagesPlacementsOfItsSites()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteFormatServicePublisher>();
@@ -557,7 +557,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J75_AdministratorManagesProspects()
+        public async Task AdministratorManagesProspects()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteProspectServiceAdministrator>();
@@ -597,7 +597,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J76_CommercialManagesProspectsOfItsUser()
+        public async Task CommercialManagesProspectsOfItsUser()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<ISiteProspectServiceCommercial>();

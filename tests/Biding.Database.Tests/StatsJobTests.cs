@@ -188,7 +188,7 @@ namespace Biding.Database.Tests
         };
 
         [Fact]
-        public async Task J1_RecordDisplayLinesAndMergeV2()
+        public async Task RecordDisplayLinesAndMergeV2()
         {
             var w = NewWorld();
             var a = await Call<IAdDisplayService, AdDisplayResult>(s => s.Create(Line(w, "a" + w.Tag, 1.5m, 1)));
@@ -221,7 +221,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J2_BrowseAndPurgeArchivedDisplays()
+        public async Task BrowseAndPurgeArchivedDisplays()
         {
             var w = await NewWorldByServices();
             AdDisplayRequest Row(bool archived) { var line = Line(w, "p" + w.Tag, 1m); line.archived = archived; return line; }
@@ -250,7 +250,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J7_ManageAggregatedDisplayRows()
+        public async Task ManageAggregatedDisplayRows()
         {
             var day = Day();
             var w = await NewWorldByServices();
@@ -282,7 +282,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J8_AggregateRawDisplays()
+        public async Task AggregateRawDisplays()
         {
             var w = await NewWorldByServices(bidderMarge: 20);
             var gross = await NewWorldByServices(bidderMarge: 0);
@@ -328,7 +328,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J9_ResponseTimeAverages()
+        public async Task ResponseTimeAverages()
         {
             var w = NewWorld();
             var day = Day();
@@ -346,7 +346,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J10_ManageAlerts()
+        public async Task ManageAlerts()
         {
             var code = Id();
             var entity = Id();
@@ -368,7 +368,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J4_ManageAdjustmentPercentages()
+        public async Task ManageAdjustmentPercentages()
         {
             var w = NewWorld();
             var other = NewWorld();
@@ -405,7 +405,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J5_RecomputeAdjustmentsAgainstPartnerStats()
+        public async Task RecomputeAdjustmentsAgainstPartnerStats()
         {
             var day = Day();
             var w = NewWorld(idAdvertiser: GarraVoAdvertiser);
@@ -436,7 +436,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J30_AdministratorReports()
+        public async Task AdministratorReports()
         {
             var day = Day();
             var w = await NewWorldByServices(idAdvertiser: GarraVoAdvertiser);
@@ -483,7 +483,7 @@ namespace Biding.Database.Tests
             }));
 
         [Fact]
-        public async Task J31_GenerateSaveAndDeleteDailyStats()
+        public async Task GenerateSaveAndDeleteDailyStats()
         {
             var day = Day();
             var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
@@ -523,7 +523,7 @@ namespace Biding.Database.Tests
         private static StreamReader Csv(string text) => new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(text)));
 
         [Fact]
-        public async Task J32_ImportPartnerCsvFiles()
+        public async Task ImportPartnerCsvFiles()
         {
             // The commercial company has no user: the row to replace is found all the same.
             var w = await NewWorldByServices(placement: "Header Partner 2", comUser: false);
@@ -559,7 +559,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J32_ImportPartnerApiStats()
+        public async Task ImportPartnerApiStats()
         {
             var day = Day();
             var w = await NewWorldByServices(prebidName: "missena");
@@ -587,7 +587,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J33_CommercialSeesOnlyItsOwnStats()
+        public async Task CommercialSeesOnlyItsOwnStats()
         {
             var day = Day();
             var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");
@@ -623,7 +623,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J34_PublisherSeesOnlyItsOwnStats()
+        public async Task PublisherSeesOnlyItsOwnStats()
         {
             var day = Day();
             var w = await NewWorldByServices(placement: "FULLPAGE", formatName: "GAM");

@@ -89,7 +89,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J85_SignUpSignInChangeAndResetPassword()
+        public async Task SignUpSignInChangeAndResetPassword()
         {
             var (user, password) = await NewUser("signup");
             Assert.False(string.IsNullOrEmpty(user.Id));
@@ -121,7 +121,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J85_SignUpAndPasswordErrors()
+        public async Task SignUpAndPasswordErrors()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IUserService>();
@@ -144,7 +144,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J86_ManageUsersRolesCompaniesAndEmail()
+        public async Task ManageUsersRolesCompaniesAndEmail()
         {
             var (first, _) = await NewUser("manage-a");
             var (second, _) = await NewUser("manage-b");
@@ -190,7 +190,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J86_UnknownUsersAndRoles()
+        public async Task UnknownUsersAndRoles()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IUserService>();
@@ -204,7 +204,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J87_ForgotPasswordMailsTheResetLink()
+        public async Task ForgotPasswordMailsTheResetLink()
         {
             _ = Stubs.MailDir;
             using var scope = TestDatabase.Scope();
@@ -224,7 +224,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J88_CommercialSignInAndPasswords()
+        public async Task CommercialSignInAndPasswords()
         {
             var (user, password) = await NewUser("commercial-signin");
             Assert.Equal(user.Id, (await Commercial(s => s.ValidateUser(user.Email, password))).Id);
@@ -249,7 +249,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J89_CommercialManagesUsersOfItsCompany()
+        public async Task CommercialManagesUsersOfItsCompany()
         {
             var (current, _) = await NewUser("commercial-current");
             var (colleague, _) = await NewUser("commercial-colleague");
@@ -296,7 +296,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J90_CommercialForgotPasswordMailsTheResetLink()
+        public async Task CommercialForgotPasswordMailsTheResetLink()
         {
             _ = Stubs.MailDir;
             using var scope = TestDatabase.Scope();
@@ -314,7 +314,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J18_RevokeAndLookUpTokens()
+        public async Task RevokeAndLookUpTokens()
         {
             var live = "live-" + Guid.NewGuid();
             var expired = "expired-" + Guid.NewGuid();
@@ -347,7 +347,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J18_SigningInAgainBlacklistsThePreviousToken()
+        public async Task SigningInAgainBlacklistsThePreviousToken()
         {
             using var scope = TestDatabase.Scope();
             var (user, _) = await NewUser(scope, "resign");
@@ -366,7 +366,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J92_BlacklistTokenPolicyRefusesRevokedBearer()
+        public async Task BlacklistTokenPolicyRefusesRevokedBearer()
         {
             var (user, _) = await NewUser("policy");
             // Each sign-in and each authorization is a request of its own.
@@ -386,7 +386,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J62_ReadRolesAndCheckUserRole()
+        public async Task ReadRolesAndCheckUserRole()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IRoleService>();
@@ -405,7 +405,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J84_LinkUserToCompanyOnce()
+        public async Task LinkUserToCompanyOnce()
         {
             using var scope = TestDatabase.Scope();
             var service = scope.Get<IUserCompanyService>();
@@ -438,7 +438,7 @@ namespace Biding.Database.Tests
         }
 
         [Fact]
-        public async Task J97_SeedsRolesAndAdministratorOnce()
+        public async Task SeedsRolesAndAdministratorOnce()
         {
             using var scope = TestDatabase.Scope();
             var users = scope.Get<UserManager<User>>();
