@@ -28,8 +28,8 @@ namespace Biding.Database.Attribute
                 {
                     // Loads every category and filters in memory, blocking on the asynchronous
                     // call.
-                    var test = garraVoSiteCategoryRepository.GetAll().Result;
-                    if (test != null && test.Where(sc => sc.IdGarraVo == value.ToString()).Any())
+                    var categories = garraVoSiteCategoryRepository.GetAll().Result;
+                    if (categories != null && categories.Where(sc => sc.IdGarraVo == value.ToString()).Any())
                     {
                         return ValidationResult.Success;
                     }

@@ -15,18 +15,18 @@ namespace Biding.Database.DTO
                     // valid JSON, or JSON whose root is not an object, raises JsonReaderException
                     // and the getter returns null.
                     if (AdtelligentJObject == null) return null;
-                    var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdtelligentJObject);
-                    if (!string.IsNullOrEmpty(json_serializer.ToString()))
+                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(AdtelligentJObject);
+                    if (!string.IsNullOrEmpty(jsonObject.ToString()))
                     {
-                        dynamic resultant_array = JsonConvert.DeserializeObject(json_serializer.ToString());
+                        dynamic json = JsonConvert.DeserializeObject(jsonObject.ToString());
                         // Params is the "params" value turned back into JSON text, so nested
                         // values stay raw. If "params" is absent, it becomes the text "null". The
                         // lookups are case-sensitive: "bidder" and "params" must be lowercase in
                         // the stored JSON.
                         return new BidDTO()
                         {
-                            Bidder = resultant_array.bidder,
-                            Params = JsonConvert.SerializeObject(resultant_array.@params)
+                            Bidder = json.bidder,
+                            Params = JsonConvert.SerializeObject(json.@params)
                         };
                     }
                 }
@@ -62,14 +62,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (AdformJObject == null) return null;
-                    var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdformJObject);
-                    if (!string.IsNullOrEmpty(json_serializer.ToString()))
+                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(AdformJObject);
+                    if (!string.IsNullOrEmpty(jsonObject.ToString()))
                     {
-                        dynamic resultant_array = JsonConvert.DeserializeObject(json_serializer.ToString());
+                        dynamic json = JsonConvert.DeserializeObject(jsonObject.ToString());
                         return new BidDTO()
                         {
-                            Bidder = resultant_array.bidder,
-                            Params = JsonConvert.SerializeObject(resultant_array.@params)
+                            Bidder = json.bidder,
+                            Params = JsonConvert.SerializeObject(json.@params)
                         };
                     }
                 }
@@ -99,14 +99,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (ZemantaJObject == null) return null;
-                    var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(ZemantaJObject);
-                    if (!string.IsNullOrEmpty(json_serializer.ToString()))
+                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(ZemantaJObject);
+                    if (!string.IsNullOrEmpty(jsonObject.ToString()))
                     {
-                        dynamic resultant_array = JsonConvert.DeserializeObject(json_serializer.ToString());
+                        dynamic json = JsonConvert.DeserializeObject(jsonObject.ToString());
                         return new BidDTO()
                         {
-                            Bidder = resultant_array.bidder,
-                            Params = JsonConvert.SerializeObject(resultant_array.@params)
+                            Bidder = json.bidder,
+                            Params = JsonConvert.SerializeObject(json.@params)
                         };
                     }
                 }
@@ -136,14 +136,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (AdponeJObject == null) return null;
-                    var json_serializer = Newtonsoft.Json.Linq.JObject.Parse(AdponeJObject);
-                    if (!string.IsNullOrEmpty(json_serializer.ToString()))
+                    var jsonObject = Newtonsoft.Json.Linq.JObject.Parse(AdponeJObject);
+                    if (!string.IsNullOrEmpty(jsonObject.ToString()))
                     {
-                        dynamic resultant_array = JsonConvert.DeserializeObject(json_serializer.ToString());
+                        dynamic json = JsonConvert.DeserializeObject(jsonObject.ToString());
                         return new BidDTO()
                         {
-                            Bidder = resultant_array.bidder,
-                            Params = JsonConvert.SerializeObject(resultant_array.@params)
+                            Bidder = json.bidder,
+                            Params = JsonConvert.SerializeObject(json.@params)
                         };
                     }
                 }

@@ -66,12 +66,11 @@ namespace Biding.Database.DTO
             {
                 try
                 {
-                    // The local name otmJson is reused here but holds the EmxDigital text.
                     if (EmxDigitalJObject == null) return null;
-                    string otmJson = JObject.Parse(EmxDigitalJObject).ToString();
-                    if (!string.IsNullOrEmpty(otmJson))
+                    string emxDigitalJson = JObject.Parse(EmxDigitalJObject).ToString();
+                    if (!string.IsNullOrEmpty(emxDigitalJson))
                     {
-                        dynamic emxDigitalObj = JsonConvert.DeserializeObject(otmJson);
+                        dynamic emxDigitalObj = JsonConvert.DeserializeObject(emxDigitalJson);
                         return new BidDTO
                         {
                             Bidder = emxDigitalObj.bidder,
@@ -106,10 +105,10 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (RtbhouseJObject == null) return null;
-                    string otmJson = JObject.Parse(RtbhouseJObject).ToString();
-                    if (!string.IsNullOrEmpty(otmJson))
+                    string rtbhouseJson = JObject.Parse(RtbhouseJObject).ToString();
+                    if (!string.IsNullOrEmpty(rtbhouseJson))
                     {
-                        dynamic rtbhouseObj = JsonConvert.DeserializeObject(otmJson);
+                        dynamic rtbhouseObj = JsonConvert.DeserializeObject(rtbhouseJson);
                         return new BidDTO
                         {
                             Bidder = rtbhouseObj.bidder,
@@ -144,10 +143,10 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (NobidJObject == null) return null;
-                    string otmJson = JObject.Parse(NobidJObject).ToString();
-                    if (!string.IsNullOrEmpty(otmJson))
+                    string nobidJson = JObject.Parse(NobidJObject).ToString();
+                    if (!string.IsNullOrEmpty(nobidJson))
                     {
-                        dynamic nobidObj = JsonConvert.DeserializeObject(otmJson);
+                        dynamic nobidObj = JsonConvert.DeserializeObject(nobidJson);
                         return new BidDTO
                         {
                             Bidder = nobidObj.bidder,

@@ -20,17 +20,17 @@ namespace Biding.Database.DTO
                     // A parsed object always prints at least "{}", so the empty check below never
                     // rejects it. The parse step exists to reject non-object text early.
                     if (SharethroughJObject == null) return null;
-                    string varsharethroughobject = JObject.Parse(SharethroughJObject).ToString();
-                    if (!string.IsNullOrEmpty(varsharethroughobject))
+                    string sharethroughJson = JObject.Parse(SharethroughJObject).ToString();
+                    if (!string.IsNullOrEmpty(sharethroughJson))
                     {
                         // Member lookup on the dynamic object is case-sensitive, so only the
                         // lowercase "bidder" and "params" keys are read. A missing key gives a
                         // null Bidder, or a Params of "null".
-                        dynamic varsharethroughobj = JsonConvert.DeserializeObject(varsharethroughobject);
+                        dynamic sharethroughObj = JsonConvert.DeserializeObject(sharethroughJson);
                         return new BidDTO()
                         {
-                            Bidder = varsharethroughobj.bidder,
-                            Params = JsonConvert.SerializeObject(varsharethroughobj.@params)
+                            Bidder = sharethroughObj.bidder,
+                            Params = JsonConvert.SerializeObject(sharethroughObj.@params)
                         };
                     }
                 }
@@ -64,14 +64,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (AdyoulikeJObject == null) return null;
-                    string varadyoulikeObject = JObject.Parse(AdyoulikeJObject).ToString();
-                    if (!string.IsNullOrEmpty(varadyoulikeObject))
+                    string adyoulikeJson = JObject.Parse(AdyoulikeJObject).ToString();
+                    if (!string.IsNullOrEmpty(adyoulikeJson))
                     {
-                        dynamic varadyoulikeobj = JsonConvert.DeserializeObject(varadyoulikeObject);
+                        dynamic adyoulikeObj = JsonConvert.DeserializeObject(adyoulikeJson);
                         return new BidDTO()
                         {
-                            Bidder = varadyoulikeobj.bidder,
-                            Params = JsonConvert.SerializeObject(varadyoulikeobj.@params)
+                            Bidder = adyoulikeObj.bidder,
+                            Params = JsonConvert.SerializeObject(adyoulikeObj.@params)
                         };
                     }
                 }
@@ -98,14 +98,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (EPlanningJObject == null) return null;
-                    string varepianObject = JObject.Parse(EPlanningJObject).ToString();
-                    if (!string.IsNullOrEmpty(varepianObject))
+                    string ePlanningJson = JObject.Parse(EPlanningJObject).ToString();
+                    if (!string.IsNullOrEmpty(ePlanningJson))
                     {
-                        dynamic varepianobj = JsonConvert.DeserializeObject(varepianObject);
+                        dynamic ePlanningObj = JsonConvert.DeserializeObject(ePlanningJson);
                         return new BidDTO()
                         {
-                            Bidder = varepianobj.bidder,
-                            Params = JsonConvert.SerializeObject(varepianobj.@params)
+                            Bidder = ePlanningObj.bidder,
+                            Params = JsonConvert.SerializeObject(ePlanningObj.@params)
                         };
                     }
                 }
@@ -131,14 +131,14 @@ namespace Biding.Database.DTO
                 try
                 {
                     if (CriteoJObject == null) return null;
-                    string varcreateoObject = JObject.Parse(CriteoJObject).ToString();
-                    if (!string.IsNullOrEmpty(varcreateoObject))
+                    string criteoJson = JObject.Parse(CriteoJObject).ToString();
+                    if (!string.IsNullOrEmpty(criteoJson))
                     {
-                        dynamic varcreateoobj = JsonConvert.DeserializeObject(varcreateoObject);
+                        dynamic criteoObj = JsonConvert.DeserializeObject(criteoJson);
                         return new BidDTO()
                         {
-                            Bidder = varcreateoobj.bidder,
-                            Params = JsonConvert.SerializeObject(varcreateoobj.@params)
+                            Bidder = criteoObj.bidder,
+                            Params = JsonConvert.SerializeObject(criteoObj.@params)
                         };
                     }
                 }

@@ -23,11 +23,11 @@ namespace Biding.Database.DTO
                     {
                         // Dynamic access means a missing "bidder" or "params" key yields null
                         // rather than throwing; Params then becomes the text "null".
-                        dynamic me = Newtonsoft.Json.JsonConvert.DeserializeObject(json);
+                        dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeObject(json);
                         return new BidDTO()
                         {
-                           Bidder = me.bidder,
-                           Params = Newtonsoft.Json.JsonConvert.SerializeObject(me.@params)
+                           Bidder = jsonObj.bidder,
+                           Params = Newtonsoft.Json.JsonConvert.SerializeObject(jsonObj.@params)
                         };
                         
                     }
@@ -68,11 +68,11 @@ namespace Biding.Database.DTO
                     var json = Newtonsoft.Json.Linq.JObject.Parse(OperaJObject).ToString();
                     if(!String.IsNullOrEmpty(json))
                     {
-                        dynamic me = Newtonsoft.Json.JsonConvert.DeserializeObject(json);
+                        dynamic jsonObj = Newtonsoft.Json.JsonConvert.DeserializeObject(json);
                         return new BidDTO()
                         {
-                           Bidder = me.bidder,
-                           Params = Newtonsoft.Json.JsonConvert.SerializeObject(me.@params)
+                           Bidder = jsonObj.bidder,
+                           Params = Newtonsoft.Json.JsonConvert.SerializeObject(jsonObj.@params)
                         };
                         
                     }
