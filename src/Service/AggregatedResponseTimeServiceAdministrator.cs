@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -28,7 +29,7 @@ namespace Biding.Database.Service
         public async Task<List<AggregatedResponseTimeDTO.Result.Administrator>> GetByFilter(ResponseTimeFilter filter)
         {
             if (filter == null)
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 
             var aggregatedResponseTimes = await AggregatedResponseTimeRepository.GetByFilter(filter);
 

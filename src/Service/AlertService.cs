@@ -5,6 +5,7 @@ using AutoMapper;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Biding.Database.ApplicationException;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -36,7 +37,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<AlertDTO>(alertSaved);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AlertDTO> Create(AlertDTO alertDTO)
@@ -47,7 +48,7 @@ namespace Biding.Database.Service
                 // taken is rejected with ALREADY_EXIST rather than overwritten.
                 if (AlertRepository.Exist(alertDTO.Id))
                 {
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -55,7 +56,7 @@ namespace Biding.Database.Service
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AlertDTO> Update(AlertDTO alertDTO)
@@ -69,11 +70,11 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task Delete(string id)
@@ -86,11 +87,11 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         /// <summary>
@@ -104,7 +105,7 @@ namespace Biding.Database.Service
                 await AlertRepository.DeleteByCode(code);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AlertDTO> Get(string id)
@@ -116,7 +117,7 @@ namespace Biding.Database.Service
                 return alert != null ? Mapper.Map<AlertDTO>(alert) : null;
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<List<AlertDTO>> GetAll()

@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -45,7 +46,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<BidderParamDTO.Result.Administrator>(bidderParam);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderParamDTO.Result.Administrator> Create(BidderParamDTO.Request.Administrator bidderParamDTO)
@@ -55,14 +56,14 @@ namespace Biding.Database.Service
                 // The id is checked before saving, so creating with an existing id fails with
                 // ALREADY_EXIST.
                 if (BidderParamRepository.Exist(bidderParamDTO.Id))
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 else
                 {
                     return await Save(bidderParamDTO);
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderParamDTO.Result.Administrator> Update(BidderParamDTO.Request.Administrator bidderParamDTO)
@@ -77,11 +78,11 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task Delete(string id)
@@ -107,11 +108,11 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderParamDTO.Result.Administrator> Get(string id)
@@ -123,7 +124,7 @@ namespace Biding.Database.Service
                 return bidderParam != null ? Mapper.Map<BidderParamDTO.Result.Administrator>(bidderParam) : null;
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<List<BidderParamDTO.Result.Administrator>> GetAll()
@@ -144,7 +145,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<List<BidderParamDTO.Result.Administrator>>(bidderParams);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<List<BidderParamDTO.Result.Administrator>> GetByFormatId(string idFormat)
@@ -155,7 +156,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<List<BidderParamDTO.Result.Administrator>>(bidderParams);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<List<BidderParamDTO.Result.Administrator>> GetBidderParamsNotInFormat(string idFormat)
@@ -166,7 +167,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<List<BidderParamDTO.Result.Administrator>>(bidderParams);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<List<BidderParamDTO.Result.Administrator>> GetAllWithInactivesBySiteFormatId(string idSiteFormat)
@@ -177,7 +178,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<List<BidderParamDTO.Result.Administrator>>(bidderParams);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Biding.Database.DTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using Biding.Database.ApplicationException;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -62,7 +63,7 @@ namespace Biding.Database.Service
                         bidder = await BidderRepository.Save(bidder);
                     }
                     if (company == null || bidder == null)
-                        throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, 500);
+                        throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, StatusCodes.Status500InternalServerError);
                 }
                 else
                 {
@@ -85,7 +86,7 @@ namespace Biding.Database.Service
                     if (company != null)
                         bidder = await BidderRepository.Save(bidderToUpdate);
                     if (company == null || bidder == null)
-                        throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.UPDATE_FAILED, 500);
+                        throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.UPDATE_FAILED, StatusCodes.Status500InternalServerError);
                 }
                 if (bidder != null)
                 {
@@ -95,7 +96,7 @@ namespace Biding.Database.Service
                     if (newBidder)
                     {
                         if (bidderSites == null || bidderSites.Count == 0)
-                            throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, 500);
+                            throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, StatusCodes.Status500InternalServerError);
                     }
                 }
 
@@ -119,7 +120,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<BidderDTO.Result.Administrator>(bidder);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderDTO.Result.Administrator> Create(BidderDTO.Request.Administrator bidderDTO)
@@ -132,10 +133,10 @@ namespace Biding.Database.Service
                     return await Save(bidderDTO);
                 }
                 else
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderDTO.Result.Administrator> Update(BidderDTO.Request.Administrator bidderDTO)
@@ -147,10 +148,10 @@ namespace Biding.Database.Service
                     return await Save(bidderDTO);
                 }
                 else
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task Delete(string id)
@@ -168,14 +169,14 @@ namespace Biding.Database.Service
                             await BidderRepository.Delete(id);
                         }
                         else
-                            throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CANT_DELETE, 400);
+                            throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.CANT_DELETE, StatusCodes.Status400BadRequest);
                     
                 }
                 else
-                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 404);
+                    throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<BidderDTO.Result.Administrator> Get(string id)
@@ -187,7 +188,7 @@ namespace Biding.Database.Service
                 return Mapper.Map<BidderDTO.Result.Administrator>(bidder);
             }
             else
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
         }
 
         public async Task<System.Collections.Generic.List<BidderDTO.Result.Administrator>> GetAll()
@@ -217,7 +218,7 @@ namespace Biding.Database.Service
             // Both the prebid name and the advertiser are required. If either is empty,
             // PARAMETER_NULL is thrown before the lookup.
             if (string.IsNullOrEmpty(prebidName) || string.IsNullOrEmpty(idAdvertiser))
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             var bidder = await BidderRepository.GetByPrebidNameAndIdAdvertiser(prebidName, idAdvertiser);
             return Mapper.Map<BidderDTO.Result.Administrator>(bidder);
         }

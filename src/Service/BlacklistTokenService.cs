@@ -6,6 +6,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -79,7 +80,7 @@ namespace Biding.Database.Service
         public async Task<BlacklistTokenDTO> GetById(string id)
         {
             if (string.IsNullOrEmpty(id))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             BlacklistToken blacklistToken = await BlacklistTokenRepository.GetById(id);
 
@@ -95,7 +96,7 @@ namespace Biding.Database.Service
         public async Task<List<BlacklistTokenDTO>> GetByApplicationUserId(string ApplicationUserId)
         {
             if (string.IsNullOrEmpty(ApplicationUserId))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             List<BlacklistToken> blacklistToken = await BlacklistTokenRepository.GetByApplicationUserId(ApplicationUserId);
 

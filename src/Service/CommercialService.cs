@@ -6,6 +6,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Commercial = Biding.Database.Models.Commercial;
 
 namespace Biding.Database.Service
@@ -52,7 +53,7 @@ namespace Biding.Database.Service
                     // If the company saves but the commercial does not, the company row remains
                     // and CREATE_FAILED is thrown.
                     if (company == null || commercial == null)
-                        throw new ServiceException(ErrorCodes.CREATE_FAILED, 500);
+                        throw new ServiceException(ErrorCodes.CREATE_FAILED, StatusCodes.Status500InternalServerError);
                 }
                 else
                 {
@@ -68,12 +69,12 @@ namespace Biding.Database.Service
                         commercial = await CommercialRepository.Save(commercialToUpdate);
                     }
                     if (company == null || commercial == null)
-                        throw new ServiceException(ErrorCodes.UPDATE_FAILED, 500);
+                        throw new ServiceException(ErrorCodes.UPDATE_FAILED, StatusCodes.Status500InternalServerError);
                 }
 
                 return Mapper.Map<DTO.CommercialDTO.Result.Administrator>(commercial);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.CommercialDTO.Result.Administrator> Create(DTO.CommercialDTO.Request.Administrator commercialDTORequest)
@@ -87,9 +88,9 @@ namespace Biding.Database.Service
                     return await Save(commercialDTORequest);
                 }
                 else
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.CommercialDTO.Result.Administrator> Update(DTO.CommercialDTO.Request.Administrator commercialDTO)
@@ -100,9 +101,9 @@ namespace Biding.Database.Service
                 {
                     return await Save(commercialDTO);
                 }
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         /// <summary>
@@ -117,16 +118,16 @@ namespace Biding.Database.Service
                     await CommercialRepository.Delete(id);
                 }
                 else
-                    throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                    throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
             else
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.CommercialDTO.Result.Administrator> Get(string id)
         {
             if (string.IsNullOrEmpty(id))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             Commercial res = await CommercialRepository.GetById(id);
 

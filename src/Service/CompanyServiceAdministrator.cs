@@ -4,6 +4,7 @@ using static Biding.Database.DTO.CompanyDTO.Result;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -41,7 +42,7 @@ namespace Biding.Database.Service
                 Models.Company res = await CompanyRepository.Save(company);
                 return Mapper.Map<DTO.CompanyDTO.Result.Administrator>(res);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.CompanyDTO.Result.Administrator> Create(DTO.CompanyDTO.Request.Administrator companyDTORequest)
@@ -50,24 +51,24 @@ namespace Biding.Database.Service
             {
                 // An existing Id gives ALREADY_EXIST; an empty Id is saved as a new company.
                 if (CompanyRepository.Exist(companyDTORequest.Id))
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
 
                 Models.Company company = Mapper.Map<Models.Company>(companyDTORequest);
                 Models.Company res = await CompanyRepository.Save(company);
                 return Mapper.Map<DTO.CompanyDTO.Result.Administrator>(res);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.CompanyDTO.Result.Administrator> Update(DTO.CompanyDTO.Request.Administrator companyDTORequest)
         {
             if (companyDTORequest == null)
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 
             // A missing company gives NOT_FOUND with status 400, unlike CommercialService, which
             // uses 404.
             if (!CompanyRepository.Exist(companyDTORequest.Id))
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
 
             Models.Company company = Mapper.Map<Models.Company>(companyDTORequest);
             Models.Company res = await CompanyRepository.Save(company);
@@ -77,10 +78,10 @@ namespace Biding.Database.Service
         public async Task Delete(string id)
         {
             if (string.IsNullOrEmpty(id))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             if (!CompanyRepository.Exist(id))
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
 
             await CompanyRepository.Delete(id);
         }
@@ -91,7 +92,7 @@ namespace Biding.Database.Service
         public async Task<DTO.CompanyDTO.Result.Administrator> Get(string id)
         {
             if (string.IsNullOrEmpty(id))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             Models.Company res = await CompanyRepository.GetById(id);
 
@@ -160,7 +161,7 @@ namespace Biding.Database.Service
         public async Task<List<DTO.CompanyDTO.Result.Administrator>> GetByUserId(string idUser)
         {
             if (string.IsNullOrEmpty(idUser))
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             
             List<Models.Company> res = await CompanyRepository.GetByUserId(idUser);
 

@@ -4,6 +4,7 @@ using static Biding.Database.DTO.CompanyDTO.Result;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -38,7 +39,7 @@ namespace Biding.Database.Service
                     return Mapper.Map<DTO.CompanyDTO.Result.Commercial>(res);
                 }
                 else
-                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, 401);
+                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, StatusCodes.Status401Unauthorized);
             }
             return null;
         }
@@ -46,7 +47,7 @@ namespace Biding.Database.Service
         public async Task<List<DTO.CompanyDTO.Result.Commercial>> GetByUserId(string idUser)
         {
             if (string.IsNullOrEmpty(idUser))
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
            
             List<Models.Company> res = await CompanyRepository.GetByUserId(idUser);
 
@@ -71,7 +72,7 @@ namespace Biding.Database.Service
         public async Task<Commercial> Get(string id)
         {
             if (string.IsNullOrEmpty(id))
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 
             Models.Company res = await CompanyRepository.GetById(id);
 

@@ -5,6 +5,7 @@ using static Biding.Database.DTO.CompanyDTO.Result;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -38,7 +39,7 @@ namespace Biding.Database.Service
                     return Mapper.Map<DTO.CompanyDTO.Result.Publisher>(res);
                 }
                 else
-                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, 401);
+                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, StatusCodes.Status401Unauthorized);
             }
             return null;
         }
@@ -46,7 +47,7 @@ namespace Biding.Database.Service
         public async Task<List<DTO.CompanyDTO.Result.Publisher>> GetByUserId(string idUser)
         {
             if (string.IsNullOrEmpty(idUser))
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
 
             // Only active publisher companies of this user are returned.
             List<Models.Company> res = await CompanyRepository.GetActivesPublisherCompaniesByPublisherUserId(idUser);

@@ -5,6 +5,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -33,7 +34,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -46,7 +47,7 @@ namespace Biding.Database.Service
                 // ALREADY_EXIST and is never overwritten.
                 if (ContactRepository.Exist(contactDTO.Id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -56,7 +57,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -70,11 +71,11 @@ namespace Biding.Database.Service
         {
             if (contactDTO == null)
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             else if (!ContactRepository.Exist(contactDTO.Id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -90,11 +91,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (!ContactRepository.Exist(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await ContactRepository.Delete(id);
@@ -104,7 +105,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Contact contact = await ContactRepository.GetById(id);

@@ -5,6 +5,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -34,7 +35,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -46,7 +47,7 @@ namespace Biding.Database.Service
                 // existing contact type.
                 if (ContactTypeRepository.Exist(contactTypeDTO.Id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -56,7 +57,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -68,11 +69,11 @@ namespace Biding.Database.Service
         {
             if (contactTypeDTO == null)
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             else if (!ContactTypeRepository.Exist(contactTypeDTO.Id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -88,11 +89,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (!ContactTypeRepository.Exist(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await ContactTypeRepository.Delete(id);
@@ -102,7 +103,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             ContactType contactType = await ContactTypeRepository.GetById(id);

@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using Microsoft.AspNetCore.Http;
 using static Biding.Database.DTO.CountryDTO;
 
 namespace Biding.Database.Service
@@ -56,7 +57,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -70,7 +71,7 @@ namespace Biding.Database.Service
                 // Retourne une erreur si l'ID est déjà utilisé
                 if (CountryRepository.Exist(countryDTORequest.Id))
                 {
-                    throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -79,7 +80,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -87,12 +88,12 @@ namespace Biding.Database.Service
         {
             if (countryDTO == null)
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             // Update requires the Id to exist. Otherwise it throws NOT_FOUND with status 400.
             if (!CountryRepository.Exist(countryDTO.Id))
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(countryDTO);
         }
@@ -101,14 +102,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // A null or empty id and an unknown id are both rejected before the repository delete
             // runs.
             if (!CountryRepository.Exist(id))
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await CountryRepository.Delete(id);
@@ -118,7 +119,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new Database.ApplicationException.ServiceException(Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Country country = await CountryRepository.GetById(id);

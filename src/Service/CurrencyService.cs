@@ -5,6 +5,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using static Biding.Database.DTO.CurrencyDTO;
 
 namespace Biding.Database.Service
@@ -48,12 +49,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -69,7 +70,7 @@ namespace Biding.Database.Service
                 // Retourne une erreur si l'ID est déjà utilisé
                 if (CurrencyRepository.Exist(currencyDTO.Id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -80,13 +81,13 @@ namespace Biding.Database.Service
                     }
                     else
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, 500);
+                        throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                     }
                 }
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -100,11 +101,11 @@ namespace Biding.Database.Service
         {
             if (currencyDTO == null)
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             else if (!CurrencyRepository.Exist(currencyDTO.Id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -118,12 +119,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             // An empty id and an unknown id are both rejected before anything is removed.
             if (!CurrencyRepository.Exist(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await CurrencyRepository.Delete(id);
@@ -134,7 +135,7 @@ namespace Biding.Database.Service
             {
                 if (string.IsNullOrEmpty(id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
                 }
 
                 Currency currency = await CurrencyRepository.GetById(id);

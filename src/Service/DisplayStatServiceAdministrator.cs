@@ -10,6 +10,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -66,7 +67,7 @@ namespace Biding.Database.Service
         {
             if (displayStatDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             DisplayStat displayStat = this.Mapper.Map<DisplayStat>(displayStatDTO);
@@ -81,7 +82,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             await this.DisplayStatRepository.Delete(id);
@@ -117,7 +118,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             List<AdvertiserAdjustementPercentage> advertiserAdjustementPercentages = await this.AdvertiserAdjustementPercentageRepository.GetAll();
@@ -338,7 +339,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             IList<DisplayStat> displayStats = await DisplayStatRepository.GetByFilter(filter);
@@ -456,7 +457,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             IList<DisplayStat> displayStats = await DisplayStatRepository.GetByFilter(filter);
@@ -478,7 +479,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Same rule as the main filter method: rows dated after today (UTC) are excluded.

@@ -8,6 +8,7 @@ namespace Biding.Database.Service
     using Biding.Database.DTO;
     using Biding.Database.Models;
     using Biding.Database.Repository;
+    using Microsoft.AspNetCore.Http;
 
     public class DisplayStatServiceCommercial : IDisplayStatServiceCommercial
     {
@@ -63,19 +64,19 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // An empty company id is reported as COMPANY_NOT_FOUND and not as an empty-parameter
             // error.
             if (string.IsNullOrEmpty(filter.IdCompany))
             {
-                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // All adjustment rows are loaded and then filtered in memory. They are not filtered by
@@ -243,17 +244,17 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (string.IsNullOrEmpty(filter.IdCompany))
             {
-                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // The same cut-off as in GetByFilter applies: only days strictly before UTC yesterday

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 #endregion
 
@@ -37,15 +38,15 @@ namespace Biding.Database.Service
 
             if (filter == null)
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if(string.IsNullOrEmpty(filter.IdCompany))
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
             var allDivers = await AdvertiserAdjustementPercentageRepository.GetAll();
             if (filter.BeginDateTime != DateTime.MinValue)
@@ -173,15 +174,15 @@ namespace Biding.Database.Service
 
             if (filter == null)
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(filter.IdCompany))
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ApplicationException.ServiceException(ApplicationException.ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
             var results = (await this.DisplayStatRepository.GetByFilter(filter))?.ToList();
             if ((filter.IdUser != "46ad103a-96e5-4432-ab50-539067aa4c74"))

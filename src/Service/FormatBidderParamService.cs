@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using static Biding.Database.DTO.FormatBidderParamDTO;
 
 namespace Biding.Database.Service
@@ -51,7 +52,7 @@ namespace Biding.Database.Service
                 var alreadyExist = await FormatBidderParamRepository.GetByFormatIdAndBidderParamId(formatBidderParam.IdFormat, formatBidderParam.IdBidderParam);
                 if (alreadyExist != null)
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 formatBidderParam = await FormatBidderParamRepository.Save(formatBidderParam);
@@ -61,12 +62,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -82,7 +83,7 @@ namespace Biding.Database.Service
                 // Retourne une erreur si l'ID est déjà utilisé
                 if (FormatBidderParamRepository.Exist(formatBidderParamDTO.Id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
@@ -93,13 +94,13 @@ namespace Biding.Database.Service
                     }
                     else
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, 500);
+                        throw new ServiceException(ApplicationException.ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                     }
                 }
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -159,14 +160,14 @@ namespace Biding.Database.Service
                         {
                             // Throwing here stops the loop. Rows already saved for earlier formats
                             // are not undone by this method.
-                            throw new ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, 500);
+                            throw new ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, StatusCodes.Status500InternalServerError);
                         }
                     }
                 }
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -232,7 +233,7 @@ namespace Biding.Database.Service
                             {
                                 // As in CreateByBidderParam, a failure partway leaves earlier
                                 // copies and links in place.
-                                throw new ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, 500);
+                                throw new ServiceException(ApplicationException.ErrorCodes.CREATE_FAILED, StatusCodes.Status500InternalServerError);
                             }
                         }
                        
@@ -241,7 +242,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -255,11 +256,11 @@ namespace Biding.Database.Service
         {
             if (formatBidderParamDTO == null)
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             else if (!FormatBidderParamRepository.Exist(formatBidderParamDTO.Id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -271,12 +272,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             // Only the link row is deleted. This method does not touch BidderParam rows.
             if (!FormatBidderParamRepository.Exist(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await FormatBidderParamRepository.Delete(id);
@@ -287,7 +288,7 @@ namespace Biding.Database.Service
             {
                 if (string.IsNullOrEmpty(id))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
                 }
 
                 FormatBidderParam formatBidderParam = await FormatBidderParamRepository.GetById(id);
@@ -337,7 +338,7 @@ namespace Biding.Database.Service
                 // ID_IS_EMPTY before the lookup.
                 if (string.IsNullOrEmpty(idFormat) || string.IsNullOrEmpty(idBidderParam))
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                    throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
                 }
 
                 FormatBidderParam formatBidderParam = await FormatBidderParamRepository.GetByFormatIdAndBidderParamId(idFormat, idBidderParam);

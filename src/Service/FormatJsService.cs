@@ -6,6 +6,7 @@ using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 using DTORequestAdministrator = Biding.Database.DTO.FormatJsDTO.Request.Administrator;
 using DTOResultAdministrator = Biding.Database.DTO.FormatJsDTO.Result.Administrator;
 
@@ -44,10 +45,10 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Create(DTORequestAdministrator formatJsDTO)
@@ -59,7 +60,7 @@ namespace Biding.Database.Service
                 // so two concurrent creates with one Id can both pass it.
                 if (this.FormatJsRepository.Exist(formatJsDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 var formatJsSaved = await Save(formatJsDTO);
@@ -71,25 +72,25 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Update(DTORequestAdministrator formatJsDTO)
         {
             if (formatJsDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // A missing record is reported as NOT_FOUND with 400, not 404, so callers keyed on the
             // status code see it as a bad request.
             if (!this.FormatJsRepository.Exist(formatJsDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -101,14 +102,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // Delete fails with NOT_FOUND instead of quietly doing nothing, so deleting twice
             // throws on the second call.
             if (!this.FormatJsRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await this.FormatJsRepository.Delete(id);
@@ -118,7 +119,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             FormatJs formatJsDTO = await this.FormatJsRepository.GetById(id);

@@ -5,6 +5,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using static Biding.Database.DTO.FormatDTO.Request;
 using DTORequestAdministrator = Biding.Database.DTO.FormatDTO.Request.Administrator;
 using DTOResultAdministrator = Biding.Database.DTO.FormatDTO.Result.Administrator;
@@ -42,7 +43,7 @@ namespace Biding.Database.Service
                 format = await this.FormatRepository.Save(format);
                 return Mapper.Map<DTOResultAdministrator>(format);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Create(DTORequestAdministrator formatDTORequest)
@@ -53,28 +54,28 @@ namespace Biding.Database.Service
                 // is the only path for changing a saved format.
                 if (this.FormatRepository.Exist(formatDTORequest.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 else
                 {
                     return await Save(formatDTORequest);
                 }
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Update(DTORequestAdministrator formatDTORequest)
         {
             if (formatDTORequest == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update requires the Id to exist first; it never creates. A missing Id gives
             // NOT_FOUND with status 400.
             if (!this.FormatRepository.Exist(formatDTORequest.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -86,13 +87,13 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             // Checking existence first turns a missing id into NOT_FOUND instead of leaving the
             // outcome to the repository's Delete.
             if (!this.FormatRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             await this.FormatRepository.Delete(id);
         }
@@ -101,7 +102,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Format format = await this.FormatRepository.GetById(id);

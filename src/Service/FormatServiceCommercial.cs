@@ -5,6 +5,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using CommercialDTO = Biding.Database.DTO.FormatDTO.Result.Commercial;
 using CommercialRequestDTO = Biding.Database.DTO.FormatDTO.Request.Commercial;
 
@@ -52,7 +53,7 @@ namespace Biding.Database.Service
             // down.
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Format format = await this.FormatRepository.GetById(id);

@@ -4,6 +4,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using PublisherDTO = Biding.Database.DTO.FormatDTO.Result.Publisher;
 using PublisherRequestDTO = Biding.Database.DTO.FormatDTO.Request.Publisher;
 
@@ -51,7 +52,7 @@ namespace Biding.Database.Service
             // null.
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Format format = await this.FormatRepository.GetById(id);

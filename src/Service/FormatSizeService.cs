@@ -7,6 +7,7 @@ using AutoMapper;
 using Biding.Database.ApplicationException;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 using DTORequestAdministrator = Biding.Database.DTO.FormatSizeDTO.Request.Administrator;
 using DTOResultAdministrator = Biding.Database.DTO.FormatSizeDTO.Result.Administrator;
 
@@ -48,10 +49,10 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Create(DTORequestAdministrator formatSizeDTO)
@@ -63,7 +64,7 @@ namespace Biding.Database.Service
                 // stored twice under different Ids.
                 if (this.FormatSizeRepository.Exist(formatSizeDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 var formatSizeSaved = await Save(formatSizeDTO);
@@ -75,24 +76,24 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTOResultAdministrator> Update(DTORequestAdministrator formatSizeDTO)
         {
             if (formatSizeDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update never inserts: an unknown Id fails with NOT_FOUND, status 400.
             if (!this.FormatSizeRepository.Exist(formatSizeDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
@@ -104,14 +105,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // Checking first makes deleting an unknown id fail with NOT_FOUND, so a repeated
             // delete throws.
             if (!this.FormatSizeRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await this.FormatSizeRepository.Delete(id);
@@ -121,7 +122,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             FormatSize formatSizeDTO = await this.FormatSizeRepository.GetById(id);
@@ -153,7 +154,7 @@ namespace Biding.Database.Service
             // Delete.
             if (string.IsNullOrEmpty(idFormat))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             List<FormatSize> formatSizeDTO = await this.FormatSizeRepository.GetByFormatId(idFormat);
@@ -164,7 +165,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idSiteFormat))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             List<FormatSize> formatSizeDTO = await this.FormatSizeRepository.GetByIdSiteFormat(idSiteFormat);

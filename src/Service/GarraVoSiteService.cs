@@ -7,6 +7,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Biding.Database.ApplicationException;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -36,7 +37,7 @@ namespace Biding.Database.Service
             // The three lookups run before any HTTP call, so an unknown category, country code or
             // visitors id fails locally and nothing is sent.
             if (request == null)
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             List<SiteCategory> siteCategory = await SiteCategoryRepository.GetByGarraVoId(request.categoryId);
             if (siteCategory == null || siteCategory.Count == 0)
                 throw new Exception("La catégorie n'existe pas");

@@ -3,6 +3,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Request = Biding.Database.DTO.IdentifierSellerJSONDTO.Request;
 using Result = Biding.Database.DTO.IdentifierSellerJSONDTO.Result;
 
@@ -41,12 +42,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -58,7 +59,7 @@ namespace Biding.Database.Service
                 // with the same Id can both pass this check.
                 if (IdentifierSellerJSONRepository.Exist(identifierSellerJSONDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 Result.Administrator identifierSellerJSONNewDTO = await Save(identifierSellerJSONDTO);
@@ -70,12 +71,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -83,13 +84,13 @@ namespace Biding.Database.Service
         {
             if (identifierSellerJSONDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (!IdentifierSellerJSONRepository.Exist(identifierSellerJSONDTO.Id))
             {
                 // A missing record is reported with 400, not 404, matching the other services.
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             return await Save(identifierSellerJSONDTO);
@@ -100,12 +101,12 @@ namespace Biding.Database.Service
             // Null and empty ids are rejected the same way before any repository call.
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!IdentifierSellerJSONRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await IdentifierSellerJSONRepository.Delete(id);
@@ -115,7 +116,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             IdentifierSellerJSON identifierSellerJSON = await IdentifierSellerJSONRepository.GetById(id);

@@ -3,6 +3,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Request = Biding.Database.DTO.ParameterDTO.Request;
 using Result = Biding.Database.DTO.ParameterDTO.Result;
 
@@ -45,12 +46,12 @@ namespace Biding.Database.Service
                 else
                 {
                     // A null save result is turned into a 500 and skips the ad unit refresh.
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -61,7 +62,7 @@ namespace Biding.Database.Service
                 // Duplicate ids are rejected with 400 before anything is written.
                 if (ParameterRepository.Exist(parameterDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 Result.Administrator paramNewDTO = await Save(parameterDTO);
@@ -72,12 +73,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -85,13 +86,13 @@ namespace Biding.Database.Service
         {
             if (parameterDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (!ParameterRepository.Exist(parameterDTO.Id))
             {
                 // Update never inserts; an unknown Id is reported as NOT_FOUND with status 400.
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             return await Save(parameterDTO);
@@ -101,12 +102,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!ParameterRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             // Deleting does not call InitAdUnits, unlike saving.
@@ -117,7 +118,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Parameter parameter = await ParameterRepository.GetById(id);

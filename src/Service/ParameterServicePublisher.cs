@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Biding.Database.ApplicationException;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 using Result = Biding.Database.DTO.ParameterDTO.Result;
 
 namespace Biding.Database.Service
@@ -35,7 +36,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Parameter parameter = await ParameterRepository.GetById(id);

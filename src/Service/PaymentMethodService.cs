@@ -5,6 +5,7 @@ using Biding.Database.ApplicationException;
 using static Biding.Database.DTO.PaymentMethodDTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -38,7 +39,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -50,7 +51,7 @@ namespace Biding.Database.Service
                 // Id is what gets stored.
                 if (PaymentMethodRepository.Exist(paymentMethodDTORequest.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 PaymentMethod paymentMethod = Mapper.Map<PaymentMethod>(paymentMethodDTORequest);
@@ -60,20 +61,20 @@ namespace Biding.Database.Service
                 return Mapper.Map<Result>(paymentMethodSave);
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<Result> Update(Request paymentMethodDTORequest)
         {
             if (paymentMethodDTORequest == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update refuses to create: the Id must already exist.
             if (!PaymentMethodRepository.Exist(paymentMethodDTORequest.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             PaymentMethod paymentMethod = Mapper.Map<PaymentMethod>(paymentMethodDTORequest);
@@ -87,14 +88,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // Delete checks existence first so a missing id gives NOT_FOUND instead of a silent
             // no-op.
             if (!PaymentMethodRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await PaymentMethodRepository.Delete(id);
@@ -104,7 +105,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             PaymentMethod paymentMethod = await PaymentMethodRepository.GetById(id);

@@ -4,6 +4,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Request = Biding.Database.DTO.PublisherPaymentDTO.Request;
 using Result = Biding.Database.DTO.PublisherPaymentDTO.Result;
 
@@ -54,7 +55,7 @@ namespace Biding.Database.Service
                 // A site is required because publisher, sales contact and commission are all
                 // derived from it; missing site id gives 404.
                 if(string.IsNullOrEmpty(publisherPayment.IdSite))
-                    throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, 404);                    
+                    throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status404NotFound);                    
 
 
                 // Both lookups use the same site id; either may return null.
@@ -91,7 +92,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -102,7 +103,7 @@ namespace Biding.Database.Service
                 // Rejects an Id that already exists.
                 if (PublisherPaymentRepository.Exist(publisherPaymentDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 // Clearing the Id makes Save treat this as an insert and set CreationDate, and
@@ -114,19 +115,19 @@ namespace Biding.Database.Service
                 return publisherPaymentNewDTO;
 
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<Result.Administrator> Update(Request.Administrator publisherPaymentDTO)
         {
             if (publisherPaymentDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (!PublisherPaymentRepository.Exist(publisherPaymentDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             // Id is kept here, so Save stamps ModificationDate.
@@ -137,12 +138,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!PublisherPaymentRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await PublisherPaymentRepository.Delete(id);
@@ -152,7 +153,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             PublisherPayment publisherPayment = await PublisherPaymentRepository.GetById(id);
@@ -179,7 +180,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Unlike GetAll, the repository result is mapped without a null check.

@@ -4,6 +4,7 @@ using Biding.Database.Models;
 using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Result = Biding.Database.DTO.PublisherPaymentDTO.Result;
 
 namespace Biding.Database.Service
@@ -27,14 +28,14 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Sales staff queries must carry a user id; an empty one is refused with 400 before
             // the repository is queried.
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // The filter, including its user id, is handed to the repository as is; any

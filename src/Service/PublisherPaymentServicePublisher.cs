@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -47,14 +48,14 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // An empty user id would leave the query unscoped, so it fails with 400 rather than
             // returning payments for no one or everyone.
             if (string.IsNullOrEmpty(filter.IdUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             var payments = await PublisherPaymentRepository.GetByFilter(filter);

@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -72,7 +73,7 @@ namespace Biding.Database.Service
                     if (company == null || publisher == null)
                     {
                         throw new ServiceException(ErrorCodes.CREATE_FAILED,
-                            500);
+                            StatusCodes.Status500InternalServerError);
                     }
                 }
                 else
@@ -101,7 +102,7 @@ namespace Biding.Database.Service
                     if (company == null || publisher == null)
                     {
                         throw new ServiceException(ErrorCodes.UPDATE_FAILED,
-                            500);
+                            StatusCodes.Status500InternalServerError);
                     }
                 }
 
@@ -109,7 +110,7 @@ namespace Biding.Database.Service
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
         // --------------------------------------------------
 
@@ -126,11 +127,11 @@ namespace Biding.Database.Service
                 }
 
                 throw new ServiceException(ErrorCodes.ALREADY_EXIST,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -145,11 +146,11 @@ namespace Biding.Database.Service
                 }
 
                 throw new ServiceException(ErrorCodes.NOT_FOUND,
-                    404);
+                    StatusCodes.Status404NotFound);
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -165,13 +166,13 @@ namespace Biding.Database.Service
                 else
                 {
                     throw new ServiceException(ErrorCodes.NOT_FOUND,
-                         404);
+                         StatusCodes.Status404NotFound);
                 }
             }
             else
             {
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
         }
 
@@ -182,7 +183,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(id))
             {
                 throw new ServiceException(ErrorCodes.ID_IS_EMPTY,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             var publisher = await PublisherRepository.GetById(id);

@@ -7,6 +7,7 @@ using Biding.Database.Repository;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -54,13 +55,13 @@ namespace Biding.Database.Service
                 if (String.IsNullOrEmpty(idUser))
                 {
                     throw new ServiceException(ErrorCodes.USER_ID_EMPTY,
-                        400);
+                        StatusCodes.Status400BadRequest);
                 }
 
                 if (String.IsNullOrEmpty(publisherDTO.IdCommercial))
                 {
                     throw new ServiceException(ErrorCodes.ID_COMMERCIAL_EMPTY,
-                        400);
+                        StatusCodes.Status400BadRequest);
                 }
 
                 // The commercial must exist before its company can be used for the ownership check
@@ -69,7 +70,7 @@ namespace Biding.Database.Service
                 if(commercial == null)
                 {
                     throw new ServiceException(ErrorCodes.NOT_EXIST,
-                        400);
+                        StatusCodes.Status400BadRequest);
                 }
 
                 // A company is returned only when it is the commercial's company and linked to the
@@ -78,7 +79,7 @@ namespace Biding.Database.Service
                 if (company == null)
                 {
                     throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED,
-                        401);
+                        StatusCodes.Status401Unauthorized);
                 }
 
                 Company companyM = Mapper.Map<Company>(publisherDTO.Company);
@@ -106,7 +107,7 @@ namespace Biding.Database.Service
                     if (companyM == null || publisherM == null)
                     {
                         throw new ServiceException(ErrorCodes.CREATE_FAILED,
-                            500);
+                            StatusCodes.Status500InternalServerError);
                     }
                 }
                 else
@@ -117,7 +118,7 @@ namespace Biding.Database.Service
                     if (haveCommercialRights == false)
                     {
                         throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED,
-                            401);
+                            StatusCodes.Status401Unauthorized);
                     }
 
                     Publisher publisherToUpdate = await PublisherRepository.GetById(publisherM.Id);
@@ -144,7 +145,7 @@ namespace Biding.Database.Service
                     if (companyM == null || publisherM == null)
                     {
                         throw new ServiceException(ErrorCodes.UPDATE_FAILED,
-                            500);
+                            StatusCodes.Status500InternalServerError);
                     }
                 }
 
@@ -152,7 +153,7 @@ namespace Biding.Database.Service
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 // --------------------------------------------------
 
@@ -165,7 +166,7 @@ namespace Biding.Database.Service
                 if (String.IsNullOrEmpty(publisherDTORequest.IdCommercial))
                 {
                     throw new ServiceException(ErrorCodes.ID_COMMERCIAL_EMPTY,
-                        400);
+                        StatusCodes.Status400BadRequest);
                 }
 
                 if (PublisherRepository.Exist(publisherDTORequest.Id) == false)
@@ -175,11 +176,11 @@ namespace Biding.Database.Service
                 }
 
                 throw new ServiceException(ErrorCodes.ALREADY_EXIST,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -194,11 +195,11 @@ namespace Biding.Database.Service
                 }
 
                 throw new ServiceException(ErrorCodes.NOT_FOUND,
-                    404);
+                    StatusCodes.Status404NotFound);
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -208,7 +209,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(idUser))
             {
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             // The rights check runs before the existence check, so an unknown id reports
@@ -224,13 +225,13 @@ namespace Biding.Database.Service
                 else
                 {
                     throw new ServiceException(ErrorCodes.NOT_FOUND,
-                         404);
+                         StatusCodes.Status404NotFound);
                 }
             }
             else
             {
                 throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
         }
 
@@ -243,7 +244,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(idCommercialUser))
             {
                 throw new ServiceException(ErrorCodes.ID_IS_EMPTY,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             var publisher = await PublisherRepository.GetByIdAndCommercialUserId(id, idCommercialUser);
@@ -263,7 +264,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(companyId) || string.IsNullOrEmpty(idCommercialUser))
             {
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             var publisher = await PublisherRepository.GetByCompanyIdAndCommercialUserId(companyId, idCommercialUser);
@@ -277,7 +278,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(idCommercialCompany))
             {
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             // A missing user id is reported as unauthorized, with 401, rather than as a bad
@@ -285,7 +286,7 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(idCommercialUser))
             {
                 throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED,
-                    401);
+                    StatusCodes.Status401Unauthorized);
             }
 
             var publishers = await PublisherRepository.GetByCommercialCompanyId(idCommercialCompany, idCommercialUser);
@@ -300,7 +301,7 @@ namespace Biding.Database.Service
             if (String.IsNullOrEmpty(id))
             {
                 throw new ServiceException(ErrorCodes.ID_IS_EMPTY,
-                        400);
+                        StatusCodes.Status400BadRequest);
             }
 
             var publisher = await PublisherRepository.GetById(id);

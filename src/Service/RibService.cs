@@ -6,6 +6,7 @@ using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -36,7 +37,7 @@ namespace Biding.Database.Service
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -53,11 +54,11 @@ namespace Biding.Database.Service
                 }
 
                 throw new ServiceException(ErrorCodes.ALREADY_EXIST,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                400);
+                StatusCodes.Status400BadRequest);
         }
 
 // --------------------------------------------------
@@ -67,14 +68,14 @@ namespace Biding.Database.Service
             if (ribDTO == null)
             {
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             if (RibRepository.Exist(ribDTO.Id) == false)
             {
                 // A missing record returns 400 here, not 404 as the publisher services do.
                 throw new ServiceException(ErrorCodes.NOT_FOUND,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             return await this.Save(ribDTO);
@@ -87,13 +88,13 @@ namespace Biding.Database.Service
             if (string.IsNullOrEmpty(id) == true)
             {
                 throw new ServiceException(ErrorCodes.ID_IS_EMPTY,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             if (RibRepository.Exist(id) == false)
             {
                 throw new ServiceException(ErrorCodes.NOT_FOUND,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             await RibRepository.Delete(id);
@@ -106,7 +107,7 @@ namespace Biding.Database.Service
             if (String.IsNullOrEmpty(id))
             {
                 throw new ServiceException(ErrorCodes.ID_IS_EMPTY,
-                    400);
+                    StatusCodes.Status400BadRequest);
             }
 
             var rib = await RibRepository.GetById(id);

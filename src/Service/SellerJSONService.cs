@@ -8,6 +8,7 @@ using CsvHelper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -43,9 +44,9 @@ namespace Biding.Database.Service
                 {
                     return Mapper.Map<AdministratorResult>(sellerJSON);
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Create(AdministratorRequest sellerJSONDTO)
@@ -56,7 +57,7 @@ namespace Biding.Database.Service
                 // same Id can both pass this check.
                 if (SellerJSONRepository.Exist(sellerJSONDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 // Save never returns null, so the SAVE_FAILED branch below is reached only if that
@@ -66,23 +67,23 @@ namespace Biding.Database.Service
                 {
                     return savedSellerJSONDTO;
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Update(AdministratorRequest sellerJSONDTO)
         {
             if (sellerJSONDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (!SellerJSONRepository.Exist(sellerJSONDTO.Id))
             {
                 // A missing record is reported with 400, not 404, matching Delete.
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             return await Save(sellerJSONDTO);
@@ -95,12 +96,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!SellerJSONRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await SellerJSONRepository.Delete(id);
@@ -114,7 +115,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             var sellerJSON = await SellerJSONRepository.GetById(id);

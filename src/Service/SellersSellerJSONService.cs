@@ -8,6 +8,7 @@ using CsvHelper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -42,9 +43,9 @@ namespace Biding.Database.Service
                 {
                     return Mapper.Map<AdministratorResult>(sellersSellerJSON);
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Create(AdministratorRequest sellersSellerJSONDTO)
@@ -55,7 +56,7 @@ namespace Biding.Database.Service
                 // written.
                 if (SellersSellerJSONRepository.Exist(sellersSellerJSONDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
 
                 // Save throws on a null repository result, so this null check only guards against
@@ -65,23 +66,23 @@ namespace Biding.Database.Service
                 {
                     return savedSellersSellerJSONDTO;
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Update(AdministratorRequest sellersSellerJSONDTO)
         {
             if (sellersSellerJSONDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update needs an existing Id; the record is then saved whole from the request.
             if (!SellersSellerJSONRepository.Exist(sellersSellerJSONDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             return await Save(sellersSellerJSONDTO);
@@ -91,14 +92,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // Existence is checked first so an unknown id gives NOT_FOUND instead of reaching the
             // repository delete.
             if (!SellersSellerJSONRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await SellersSellerJSONRepository.Delete(id);
@@ -111,7 +112,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             var sellersSellerJSON = await SellersSellerJSONRepository.GetById(id);

@@ -11,6 +11,7 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
 using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -62,7 +63,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -74,13 +75,13 @@ namespace Biding.Database.Service
                 // a placement. A request with no id or an unknown id goes on to Save.
                 if (SiteFormatRepository.Exist(siteFormatDTORequest.Id))
                 {
-                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ALREADY_EXIST, 400);
+                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 return await Save(siteFormatDTORequest);
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -93,14 +94,14 @@ namespace Biding.Database.Service
         {
             if (siteFormatDTORequest == null)
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update needs an existing id. Without this check, Save could insert a new row for an
             // unknown id.
             if (!SiteFormatRepository.Exist(siteFormatDTORequest.Id))
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(siteFormatDTORequest);
         }
@@ -109,12 +110,12 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(id))
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!SiteFormatRepository.Exist(id))
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             await SiteFormatRepository.Delete(id);
         }
@@ -123,7 +124,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(id))
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // A missing placement returns null, not NOT_FOUND. Callers must check for null.
@@ -159,11 +160,11 @@ namespace Biding.Database.Service
                     // with a 500. No partial list is returned.
                     if (format == null)
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, 500);
+                        throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, StatusCodes.Status500InternalServerError);
                     }
                     if (site == null)
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, 500);
+                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status500InternalServerError);
                     }
 
                     var siteFormatDTOResult = Mapper.Map<Database.DTO.SiteFormatDTO.Result.Administrator>(siteFormat);
@@ -182,7 +183,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(idSite))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             List<SiteFormat> siteFormatList = await SiteFormatRepository.GetBySiteId(idSite);
@@ -195,7 +196,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(idFormat))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             List<SiteFormat> siteFormatList = await SiteFormatRepository.GetByFormatId(idFormat);
             return Mapper.Map<List<DTO.SiteFormatDTO.Result.Administrator>>(siteFormatList);
@@ -205,7 +206,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             // The entity is not checked for null here, so an unknown id passes null to the
@@ -219,7 +220,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             SiteFormat siteFormat = await SiteFormatRepository.UpdateAdUnitBySiteFormatId(id);
             return Mapper.Map<DTO.SiteFormatDTO.Result.Administrator>(siteFormat);
@@ -274,7 +275,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idSiteFormat) || string.IsNullOrEmpty(domainName))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             return await this.SiteFormatRepository.GetHardIntegrationTag(idSiteFormat, domainName);

@@ -9,6 +9,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -53,7 +54,7 @@ namespace Biding.Database.Service
             {
                 if (String.IsNullOrEmpty(userId))
                 {
-                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.USER_ID_EMPTY, 401);
+                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
                 }
 
                 // Ownership is checked before existence, so an unknown site reports 401, not
@@ -70,22 +71,22 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, 404);
+                            throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, StatusCodes.Status404NotFound);
                         }
                     }
                     else
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, 404);
+                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status404NotFound);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -99,7 +100,7 @@ namespace Biding.Database.Service
             {
                 if (String.IsNullOrEmpty(userId))
                 {
-                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.USER_ID_EMPTY, 401);
+                    throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
                 }
 
                 if (await SiteRepository.UserHaveSite(userId, siteFormatDTORequest.IdSite) && await UserHaveExistingSiteFormat(siteFormatDTORequest.Id, userId))
@@ -114,22 +115,22 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, 404);
+                            throw new ServiceException(ApplicationException.ErrorCodes.FORMAT_NOT_FOUND, StatusCodes.Status404NotFound);
                         }
                     }
                     else
                     {
-                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, 404);
+                        throw new ServiceException(ApplicationException.ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status404NotFound);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -147,14 +148,14 @@ namespace Biding.Database.Service
         {
             if (siteFormatDTORequest == null)
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Update requires an existing id, then runs the same ownership checks as Create
             // through Save.
             if (!SiteFormatRepository.Exist(siteFormatDTORequest.Id))
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(siteFormatDTORequest, userId);
         }
@@ -173,7 +174,7 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ApplicationException.ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
         }
@@ -221,7 +222,7 @@ namespace Biding.Database.Service
         {
             if (String.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             return await SiteFormatRepository.GetTagParamBySiteFormatId(id);
         }
@@ -230,7 +231,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idSiteFormat) || string.IsNullOrEmpty(domainName))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             return await this.SiteFormatRepository.GetHardIntegrationTag(idSiteFormat, domainName);
@@ -247,7 +248,7 @@ namespace Biding.Database.Service
             // here.
             if (string.IsNullOrEmpty(idSite) || string.IsNullOrEmpty(idFormat))
             {
-                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             List<SiteFormat> siteFormatList = await SiteFormatRepository.GetBySiteIdAndFormatId(idSite, idFormat);

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Biding.Database.ApplicationException;
+using Microsoft.AspNetCore.Http;
 using static Biding.Database.DTO.SiteFormatDTO;
 
 namespace Biding.Database.Service
@@ -45,7 +46,7 @@ namespace Biding.Database.Service
             {
                 if (string.IsNullOrEmpty(userId))
                 {
-                    throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                    throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
                 }
                 // Ownership is checked against the site id in the request, so this method alone
                 // does not stop a request from moving a format to another of the user's sites.
@@ -64,21 +65,21 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            throw new ServiceException(ErrorCodes.FORMAT_NOT_FOUND, 404);
+                            throw new ServiceException(ErrorCodes.FORMAT_NOT_FOUND, StatusCodes.Status404NotFound);
                         }
                     }
                     else
                     {
-                        throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, 404);
+                        throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status404NotFound);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         /// <summary>
@@ -90,7 +91,7 @@ namespace Biding.Database.Service
             {
                 if (string.IsNullOrEmpty(userId))
                 {
-                    throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                    throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
                 }
                 if (await SiteRepository.UserHaveSite(userId, siteFormatDTORequest.IdSite))
                 {
@@ -105,21 +106,21 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            throw new ServiceException(ErrorCodes.FORMAT_NOT_FOUND, 404);
+                            throw new ServiceException(ErrorCodes.FORMAT_NOT_FOUND, StatusCodes.Status404NotFound);
                         }
                     }
                     else
                     {
-                        throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, 404);
+                        throw new ServiceException(ErrorCodes.SITE_NOT_FOUND, StatusCodes.Status404NotFound);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
 
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         // interface
@@ -142,27 +143,27 @@ namespace Biding.Database.Service
         {
             if (siteFormatDTORequest == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             // A missing record is reported with 400, not 404, both here and after GetById.
             if (SiteFormatRepository.Exist(siteFormatDTORequest.Id) == false)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(userId))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             SiteFormat existingSiteFormat = await SiteFormatRepository.GetById(siteFormatDTORequest.Id);
             if (existingSiteFormat == null)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             // Uses the stored IdSite, not the request's, so the caller must already own the
             // existing record.
             if (!await SiteRepository.UserHaveSite(userId, existingSiteFormat.IdSite))
             {
-                throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, 401);
+                throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
             }
             return await Save(siteFormatDTORequest, userId);
         }
@@ -185,7 +186,7 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, 401);
+                    throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status401Unauthorized);
                 }
             }
         }
@@ -223,7 +224,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             return await SiteFormatRepository.GetTagParamBySiteFormatId(id);
         }
@@ -233,7 +234,7 @@ namespace Biding.Database.Service
             // Both arguments are required; an empty id or domain gives PARAMETER_NULL (400).
             if (string.IsNullOrEmpty(idSiteFormat) || string.IsNullOrEmpty(domainName))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             return await SiteFormatRepository.GetHardIntegrationTag(idSiteFormat, domainName);
         }

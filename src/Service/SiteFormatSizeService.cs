@@ -7,6 +7,7 @@ using Biding.Database.ApplicationException;
 using static Biding.Database.DTO.SiteFormatSizeDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -56,10 +57,10 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.SiteFormatSizeDTO.Result.Administrator> Create(DTO.SiteFormatSizeDTO.Request.Administrator siteFormatSizeDTO)
@@ -70,7 +71,7 @@ namespace Biding.Database.Service
                 // duplicate size on the same format is caught by GetModelError, not here.
                 if (SiteFormatSizeRepository.Exist(siteFormatSizeDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 DTO.SiteFormatSizeDTO.Result.Administrator siteFormatSizeDTOResult = await Save(siteFormatSizeDTO);
                 // Save never returns null (it throws instead), so this 500 branch is only a guard.
@@ -80,21 +81,21 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                    throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
                 }
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.SiteFormatSizeDTO.Result.Administrator> Update(DTO.SiteFormatSizeDTO.Request.Administrator siteFormatSizeDTO)
         {
             if (siteFormatSizeDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (SiteFormatSizeRepository.Exist(siteFormatSizeDTO.Id) == false)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(siteFormatSizeDTO);
         }
@@ -107,11 +108,11 @@ namespace Biding.Database.Service
         {
             if(string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (SiteFormatSizeRepository.Exist(id) == false)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             var siteFormatSize = await SiteFormatSizeRepository.GetById(id);
             if(siteFormatSize != null)
@@ -123,7 +124,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -131,7 +132,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             SiteFormatSize siteFormatSize = await SiteFormatSizeRepository.GetById(id);
             if (siteFormatSize != null)
@@ -164,7 +165,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idSiteFormat))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             List<SiteFormatSize> siteFormatSizes = await SiteFormatSizeRepository.GetBySiteFormatId(idSiteFormat);
             List<DTO.SiteFormatSizeDTO.Result.Administrator> siteFormatSizeDTOResult = Mapper.Map<List<DTO.SiteFormatSizeDTO.Result.Administrator>>(siteFormatSizes);

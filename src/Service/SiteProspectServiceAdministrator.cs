@@ -7,6 +7,7 @@ using static Biding.Database.DTO.SiteProspectDTO.Request;
 using static Biding.Database.DTO.SiteProspectDTO.Result;
 using Biding.Database.Models;
 using Biding.Database.Repository;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -46,7 +47,7 @@ namespace Biding.Database.Service
                 var result = Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
                 return result;
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.SiteProspectDTO.Result.Administrator> Create(DTO.SiteProspectDTO.Request.Administrator siteProspectDTO)
@@ -57,29 +58,29 @@ namespace Biding.Database.Service
                 // ALREADY_EXIST code, so the caller cannot tell which one failed.
                 if (SiteProspectRepository.Exist(siteProspectDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 if (await SiteProspectRepository.ExistByDomainName(siteProspectDTO.Domain))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 // The Id is blanked after the checks, so Save treats this as a new record and the
                 // repository assigns the Id.
                 siteProspectDTO.Id = "";
                 return await Save(siteProspectDTO);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<DTO.SiteProspectDTO.Result.Administrator> Update(DTO.SiteProspectDTO.Request.Administrator siteProspectDTO)
         {
             if (siteProspectDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (SiteProspectRepository.Exist(siteProspectDTO.Id) == false)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             // Update does not re-check domain uniqueness, so it can give a prospect a domain
             // already used by another one.
@@ -90,11 +91,11 @@ namespace Biding.Database.Service
         {
             if(string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (SiteProspectRepository.Exist(id) == false)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             await SiteProspectRepository.Delete(id);
         }
@@ -103,7 +104,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             SiteProspect siteProspect = await SiteProspectRepository.GetById(id);
             if (siteProspect != null)
@@ -130,7 +131,7 @@ namespace Biding.Database.Service
         {
             if(filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             List<SiteProspect> siteProspects = await SiteProspectRepository.GetByFilter(filter);
             var siteProspectDTOResults = Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
@@ -141,7 +142,7 @@ namespace Biding.Database.Service
         {
             if (filter == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             return await SiteProspectRepository.CountByFilter(filter);
         }

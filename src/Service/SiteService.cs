@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using AdministratorRequest = Biding.Database.DTO.SiteDTO.Request.Administrator;
 using AdministratorResult = Biding.Database.DTO.SiteDTO.Result.Administrator;
 
@@ -145,7 +146,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.CANT_DELETE, 401);
+                throw new ServiceException(ErrorCodes.CANT_DELETE, StatusCodes.Status401Unauthorized);
             }
         }
 

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 using CommercialRequest = Biding.Database.DTO.SiteDTO.Request.Commercial;
 using CommercialResult = Biding.Database.DTO.SiteDTO.Result.Commercial;
@@ -63,12 +64,12 @@ namespace Biding.Database.Service
                 {
                     // A missing site is reported here with PUBLISHER_NOT_FOUND, which differs from
                     // the NOT_FOUND that Update throws for the same situation.
-                    throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, 400);
+                    throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -77,14 +78,14 @@ namespace Biding.Database.Service
         {
             if (siteDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             // The existence check runs before Save, so an unknown id normally fails here with
             // NOT_FOUND. Save's own lookup only matters if the row disappears between the two
             // calls.
             if (!SiteRepository.Exist(siteDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(siteDTO);
         }
@@ -94,11 +95,11 @@ namespace Biding.Database.Service
             // over a missing publisher id.
             if (string.IsNullOrEmpty(idCommercialUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             if (string.IsNullOrEmpty(idPublisher))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             List<Site> sites = await SiteRepository.GetAllByPublisherIdAndCommercialUserId(idPublisher, idCommercialUser);
 
@@ -118,11 +119,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idCommercialUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             var site = await SiteRepository.GetByIdAndCommercialUserId(id, idCommercialUser);
 
@@ -140,14 +141,14 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idCommercialCompany))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             // Unlike the other lookups, a missing user id here answers with USER_UNAUTHORIZED and
             // status 400, not 401.
             if (string.IsNullOrEmpty(idCommercialUser))
             {
-                throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, 400);
+                throw new ServiceException(ErrorCodes.USER_UNAUTHORIZED, StatusCodes.Status400BadRequest);
             }
 
             List<Site> site = await SiteRepository.GetByCommercialCompanyIdAndCommercialUserId(idCommercialCompany, idCommercialUser);
@@ -189,7 +190,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             // The check runs synchronously despite the async signature.
             return SiteRepository.Exist(id);
@@ -220,7 +221,7 @@ namespace Biding.Database.Service
                         //verify domain
                         if (await SiteRepository.DomainExist(siteDTORequest.Domain))
                         {
-                            throw new ServiceException(ErrorCodes.DOMAIN_EXIST, 400);
+                            throw new ServiceException(ErrorCodes.DOMAIN_EXIST, StatusCodes.Status400BadRequest);
                         }
                         Publisher publisher = await PublisherRepository.GetByCompanyId(siteDTORequest.IdCompany);
                         if (publisher != null)
@@ -241,7 +242,7 @@ namespace Biding.Database.Service
                             // already stored is rejected rather than overwritten.
                             if (SiteRepository.Exist(siteDTORequest.Id))
                             {
-                                throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                                throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                             }
                             else
                             {
@@ -251,22 +252,22 @@ namespace Biding.Database.Service
                         }
                         else
                         {
-                            throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, 400);
+                            throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, StatusCodes.Status400BadRequest);
                         }
                     }
                     else
                     {
-                        throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, 400);
+                        throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, StatusCodes.Status400BadRequest);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, 400);
+                    throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
         /// <summary>
@@ -277,11 +278,11 @@ namespace Biding.Database.Service
         {
             if (siteDTORequest == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(idUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             if (await CompanyRepository.GetById(siteDTORequest.IdCompany) != null)
             {
@@ -292,7 +293,7 @@ namespace Biding.Database.Service
                     {
                         if (!SiteRepository.Exist(siteDTORequest.Id))
                         {
-                            throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                            throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                         }
                         Site existingSite = await SiteRepository.GetById(siteDTORequest.Id);
                         // The stored site must already belong to this company's publisher. This
@@ -300,7 +301,7 @@ namespace Biding.Database.Service
                         // sending its id.
                         if (existingSite == null || existingSite.IdPublisher != publisher.Id)
                         {
-                            throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                            throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
                         }
                         else
                         {
@@ -310,17 +311,17 @@ namespace Biding.Database.Service
                     }
                     else
                     {
-                        throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, 400);
+                        throw new ServiceException(ErrorCodes.PUBLISHER_NOT_FOUND, StatusCodes.Status400BadRequest);
                     }
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, 400);
+                    throw new ServiceException(ErrorCodes.USER_NOT_IN_COMPANY, StatusCodes.Status400BadRequest);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
         }
         /// <summary>
@@ -331,11 +332,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (!SiteRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             await SiteRepository.Delete(id);
         }
@@ -343,11 +344,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             if (string.IsNullOrEmpty(idCompany))
             {
-                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.COMPANY_NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             List<Site> sites = await SiteRepository.GetByUserIdAndCompanyId(idUser, idCompany);
 
@@ -366,11 +367,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(userId))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             // The site, when the user belongs to the company of its publisher.
             var site = await SiteRepository.GetById(id, userId);
@@ -384,11 +385,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(idUser))
             {
-                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, 401);
+                throw new ServiceException(ErrorCodes.USER_ID_EMPTY, StatusCodes.Status401Unauthorized);
             }
             // A site that is not found for this user answers 404, the same as a site that does not
             // exist, so callers cannot tell the two apart.
@@ -402,12 +403,12 @@ namespace Biding.Database.Service
                 }
                 else
                 {
-                    throw new ServiceException(ErrorCodes.CANT_DELETE, 400);
+                    throw new ServiceException(ErrorCodes.CANT_DELETE, StatusCodes.Status400BadRequest);
                 }
             }
             else
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
         }
 
@@ -419,7 +420,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             var site = await SiteRepository.GetById(id);
 
@@ -427,7 +428,7 @@ namespace Biding.Database.Service
             {
                 return Mapper.Map<PublisherResult>(site);
             }
-            throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+            throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
         }
 
         public async Task CheckAdsTxt(string idSite)

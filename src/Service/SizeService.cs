@@ -6,6 +6,7 @@ using Biding.Database.Repository;
 
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 using AdministratorRequest = Biding.Database.DTO.SizeDTO.Request.Administrator;
 using AdministratorResult = Biding.Database.DTO.SizeDTO.Result.Administrator;
@@ -49,7 +50,7 @@ namespace Biding.Database.Service
                     Size stored = string.IsNullOrEmpty(sizeDTO.Id) ? null : await SizeRepository.GetById(sizeDTO.Id);
                     if (stored == null || stored.Width != size.Width || stored.Height != size.Height)
                     {
-                        throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                        throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                     }
                 }
 
@@ -61,9 +62,9 @@ namespace Biding.Database.Service
                     await SiteFormatRepository.InitAdUnits();
                     return Mapper.Map<AdministratorResult>(size);
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Create(AdministratorRequest sizeDTO)
@@ -74,7 +75,7 @@ namespace Biding.Database.Service
                 // reported as ALREADY_EXIST before any size conflict.
                 if (SizeRepository.Exist(sizeDTO.Id))
                 {
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 }
                 AdministratorResult result = await Save(sizeDTO);
                 // Save either returns a value or throws, so this null branch is a second guard on
@@ -83,20 +84,20 @@ namespace Biding.Database.Service
                 {
                     return result;
                 }
-                throw new ServiceException(ErrorCodes.SAVE_FAILED, 500);
+                throw new ServiceException(ErrorCodes.SAVE_FAILED, StatusCodes.Status500InternalServerError);
             }
-            throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+            throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
 
         public async Task<AdministratorResult> Update(AdministratorRequest sizeDTO)
         {
             if (sizeDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (!SizeRepository.Exist(sizeDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await Save(sizeDTO);
         }
@@ -105,11 +106,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (!SizeRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             // Deleting a size does not refresh ad units, unlike saving one.
             await SizeRepository.Delete(id);
@@ -119,7 +120,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             Size size = await SizeRepository.GetById(id);
             // Returns null for an unknown id instead of throwing.

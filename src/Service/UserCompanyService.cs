@@ -5,6 +5,7 @@ using Biding.Database.Repository;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using AutoMapper;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -29,7 +30,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -39,12 +40,12 @@ namespace Biding.Database.Service
             {
                 var fonund = this.UserCompanyRepository.Exist(userCompanyDTORequest.Id);
                 if (fonund)
-                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, 400);
+                    throw new ServiceException(ErrorCodes.ALREADY_EXIST, StatusCodes.Status400BadRequest);
                 return await this.Save(userCompanyDTORequest);
             }
             else
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
         }
 
@@ -52,13 +53,13 @@ namespace Biding.Database.Service
         {
             if (userCompanyDTO == null)
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             bool fonund = this.UserCompanyRepository.Exist(userCompanyDTO.Id);
             if (!fonund)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             return await this.Save(userCompanyDTO);
         }
@@ -67,12 +68,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             if (!this.UserCompanyRepository.Exist(id))
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
 
             await this.UserCompanyRepository.Delete(id);
@@ -82,7 +83,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             UserCompany userCompany = await this.UserCompanyRepository.GetById(id);
@@ -114,7 +115,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser) || string.IsNullOrEmpty(idCompany))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             return await this.UserCompanyRepository.Exist(idUser, idCompany);
         }
@@ -123,7 +124,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser) || string.IsNullOrEmpty(idCompany))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             await this.UserCompanyRepository.Delete(idUser, idCompany);
         }

@@ -15,6 +15,7 @@ using System;
 using System.Net.Mail;
 using System.Net;
 using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -32,7 +33,7 @@ namespace Biding.Database.Service
         private async Task<Biding.Database.Models.User> RegisterUserDTOToUser(RegisterUserDTO registerUserDTO)
         {
             if (registerUserDTO == null)
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 
             Biding.Database.Models.User user = new Biding.Database.Models.User()
             {
@@ -44,7 +45,7 @@ namespace Biding.Database.Service
         public async Task<UserDTO.Result.Administrator> Create(RegisterUserDTO registerUserDTO)
         {
             if (registerUserDTO == null)
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, 400);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
                     
             Biding.Database.Models.User user = await RegisterUserDTOToUser(registerUserDTO);
             if (user != null)
@@ -55,7 +56,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.CREATE_USER_FAILED, 500);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.CREATE_USER_FAILED, StatusCodes.Status500InternalServerError);
             }
         }
 
@@ -65,7 +66,7 @@ namespace Biding.Database.Service
             if (commercials != null)
                 return this.Mapper.Map<List<UserDTO.Result.Administrator>>(commercials);
             else
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
         }
         public async Task<UserDTO.Result.Administrator> GetByUserMail(string mail)
         {
@@ -75,7 +76,7 @@ namespace Biding.Database.Service
             if (user != null)
                 return this.Mapper.Map<UserDTO.Result.Administrator>(user);
             else
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
         }
 
         public async Task<List<UserDTO.Result.Administrator>> GetByFilter(UserFilter filter)
@@ -93,7 +94,7 @@ namespace Biding.Database.Service
 
             if (string.IsNullOrEmpty(userDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Models.User user = Mapper.Map<Models.User>(userDTO);
@@ -105,7 +106,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.UPDATE_FAILED, 500);
+                throw new Biding.Database.ApplicationException.ServiceException(Biding.Database.ApplicationException.ErrorCodes.UPDATE_FAILED, StatusCodes.Status500InternalServerError);
             }
 
         }
@@ -120,7 +121,7 @@ namespace Biding.Database.Service
         public async Task<bool> UpdatePassword(string id, string oldPassword, string newPassword, string newPasswordConfirmed)
         {
             if(newPassword != newPasswordConfirmed)
-                throw new ServiceException(ErrorCodes.USER_NEW_PASSWORD_NOT_MATCHING, 400);
+                throw new ServiceException(ErrorCodes.USER_NEW_PASSWORD_NOT_MATCHING, StatusCodes.Status400BadRequest);
             return await this.UserRepository.UpdatePassword(id, oldPassword, newPassword, newPasswordConfirmed);
         }
 
@@ -133,7 +134,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Models.User user = await UserRepository.GetById(id);
@@ -144,7 +145,7 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             var user = await this.UserRepository.GetById(idUser);
@@ -187,7 +188,7 @@ namespace Biding.Database.Service
             }
             else
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
         }
 
@@ -195,12 +196,12 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(username))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             if (string.IsNullOrEmpty(password))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             var user = await this.UserRepository.ValidateUser(username, password);
@@ -219,11 +220,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(idRole))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             return await this.UserRepository.SetRole(idUser, idRole);
@@ -233,11 +234,11 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(userId))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(role))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
 
             return await this.UserRepository.DeleteRole(userId, role);
@@ -270,13 +271,13 @@ namespace Biding.Database.Service
         {
             if (string.IsNullOrEmpty(idUser) || string.IsNullOrEmpty(idRole))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             Models.User user = await UserRepository.DeleteUserRole(idUser, idRole);
             if (user == null)
             {
-                throw new ServiceException(ErrorCodes.USER_NOT_IN_ROLE, 400);
+                throw new ServiceException(ErrorCodes.USER_NOT_IN_ROLE, StatusCodes.Status400BadRequest);
             }
             return Mapper.Map<UserDTO.Result.Administrator>(user);
         }
@@ -285,11 +286,11 @@ namespace Biding.Database.Service
         {
             if (userDTO == null || string.IsNullOrEmpty(userDTO.Email))
             {
-                throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+                throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             if (string.IsNullOrEmpty(userDTO.Id))
             {
-                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+                throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
             }
 
             string userId = userDTO.Id;
@@ -302,11 +303,11 @@ namespace Biding.Database.Service
                 if (newUser != null)
                     return Mapper.Map<UserDTO.Result.Administrator>(newUser);
                 else
-                    throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+                    throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
             }
             else
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
         }
 
@@ -320,7 +321,7 @@ namespace Biding.Database.Service
             var user = (await UserRepository.GetByFilter(userFilter))?.FirstOrDefault();
             if(user == null)
             {
-                throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+                throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
             }
             var token = await UserRepository.GeneratePasswordResetTokenAsync(user);
 

@@ -15,6 +15,7 @@ using System.Net.Mail;
 using System.Security.Claims;
 using System.Text;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 
 namespace Biding.Database.Service
 {
@@ -37,7 +38,7 @@ namespace Biding.Database.Service
 
 			if (users is null)
 			{
-				throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+				throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
 
 			}
 
@@ -57,7 +58,7 @@ namespace Biding.Database.Service
 
 			if (user is null)
 			{
-				throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+				throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
 			}
 
 			return Mapper.Map<Administrator>(user);
@@ -78,7 +79,7 @@ namespace Biding.Database.Service
 
 			if (string.IsNullOrEmpty(userDTO.Id))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			var user = Mapper.Map<User>(userDTO);
@@ -87,7 +88,7 @@ namespace Biding.Database.Service
 
 			if (result is null)
 			{
-				throw new ServiceException(ErrorCodes.UPDATE_FAILED, 500);
+				throw new ServiceException(ErrorCodes.UPDATE_FAILED, StatusCodes.Status500InternalServerError);
 			}
 
 			return Mapper.Map<Administrator>(result);
@@ -97,7 +98,7 @@ namespace Biding.Database.Service
 		{
 			if (newPassword != newPasswordConfirmed)
 			{
-				throw new ServiceException(ErrorCodes.USER_NEW_PASSWORD_NOT_MATCHING, 400);
+				throw new ServiceException(ErrorCodes.USER_NEW_PASSWORD_NOT_MATCHING, StatusCodes.Status400BadRequest);
 			}
 
 			return await UserRepository.UpdatePassword(id, oldPassword, newPassword, newPasswordConfirmed);
@@ -112,7 +113,7 @@ namespace Biding.Database.Service
 		{
 			if (string.IsNullOrEmpty(id))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			var user = await UserRepository.GetById(id);
@@ -124,7 +125,7 @@ namespace Biding.Database.Service
 		{
 			if (string.IsNullOrEmpty(idUser))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			User user = await UserRepository.GetById(idUser);
@@ -166,19 +167,19 @@ namespace Biding.Database.Service
 				return tokenString;
 			}
 
-			throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+			throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
 		}
 
 		public async Task<Administrator> ValidateUser(string username, string password)
 		{
 			if (string.IsNullOrEmpty(username))
 			{
-				throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+				throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 			}
 
 			if (string.IsNullOrEmpty(password))
 			{
-				throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+				throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 			}
 
 			var applicationUser = await UserRepository.ValidateUser(username, password);
@@ -195,12 +196,12 @@ namespace Biding.Database.Service
 		{
 			if (string.IsNullOrEmpty(idUser))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			if (string.IsNullOrEmpty(idRole))
 			{
-				throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+				throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 			}
 
 			return await UserRepository.SetRole(idUser, idRole);
@@ -210,12 +211,12 @@ namespace Biding.Database.Service
 		{
 			if (string.IsNullOrEmpty(userId))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			if (string.IsNullOrEmpty(role))
 			{
-				throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+				throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 			}
 
 			return await UserRepository.DeleteRole(userId, role);
@@ -247,14 +248,14 @@ namespace Biding.Database.Service
 		{
 			if (string.IsNullOrEmpty(idUser) || string.IsNullOrEmpty(idRole))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			var user = await UserRepository.DeleteUserRole(idUser, idRole);
 
 			if (user is null)
 			{
-				throw new ServiceException(ErrorCodes.USER_NOT_IN_ROLE, 400);
+				throw new ServiceException(ErrorCodes.USER_NOT_IN_ROLE, StatusCodes.Status400BadRequest);
 			}
 
 			return Mapper.Map<Administrator>(user);
@@ -264,12 +265,12 @@ namespace Biding.Database.Service
 		{
 			if (userDTO is null || string.IsNullOrEmpty(userDTO.Email))
 			{
-				throw new ServiceException(ErrorCodes.PARAMETER_NULL, 400);
+				throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
 			}
 
 			if (string.IsNullOrEmpty(userDTO.Id))
 			{
-				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, 400);
+				throw new ServiceException(ErrorCodes.ID_IS_EMPTY, StatusCodes.Status400BadRequest);
 			}
 
 			string idUser = userDTO.Id;
@@ -285,10 +286,10 @@ namespace Biding.Database.Service
 					return Mapper.Map<Administrator>(result);
 				}
 
-				throw new ServiceException(ErrorCodes.NOT_FOUND, 400);
+				throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status400BadRequest);
 			}
 
-			throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+			throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
 		}
 
 		public async Task ForgotPassword(ForgotPasswordDTO forgotPasswordDto)
@@ -300,7 +301,7 @@ namespace Biding.Database.Service
 			var user = (await UserRepository.GetByFilter(filter))?.FirstOrDefault();
 			if (user == null)
 			{
-				throw new ServiceException(ErrorCodes.NOT_FOUND, 404);
+				throw new ServiceException(ErrorCodes.NOT_FOUND, StatusCodes.Status404NotFound);
 			}
 
 			var passwordResetToken = await UserRepository.GeneratePasswordResetTokenAsync(user);
