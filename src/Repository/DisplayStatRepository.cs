@@ -72,10 +72,10 @@ namespace Biding.Database.Repository
                     // percentage: 37 impressions on 120 bid requests gives 0.3083, rounded to
                     // 0.31, stored as 31. A zero request count yields 0 instead of dividing by
                     // zero.
-                    displayStat.FillRate = displayStat.BidRequests == 0 ? decimal.Zero : Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStat.Impressions) / Convert.ToDecimal(displayStat.BidRequests)), 2, MidpointRounding.AwayFromZero) * 100;
+                    displayStat.FillRate = displayStat.BidRequests == 0 ? decimal.Zero : Math.Round(Convert.ToDecimal(displayStat.Impressions) / Convert.ToDecimal(displayStat.BidRequests), 2, MidpointRounding.AwayFromZero) * 100;
                     // Prebid counts were just copied from the plain counts, so the prebid fill
                     // rate always equals the fill rate on a manual entry.
-                    displayStat.PrebidFillRate = displayStat.PrebidBidRequests == 0 ? decimal.Zero : Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStat.PrebidImpressions) / Convert.ToDecimal(displayStat.PrebidBidRequests)), 2, MidpointRounding.AwayFromZero) * 100;
+                    displayStat.PrebidFillRate = displayStat.PrebidBidRequests == 0 ? decimal.Zero : Math.Round(Convert.ToDecimal(displayStat.PrebidImpressions) / Convert.ToDecimal(displayStat.PrebidBidRequests), 2, MidpointRounding.AwayFromZero) * 100;
                     // eCPM is only computed when impressions and both currency revenues are
                     // non-zero; if any is zero, both currencies get 0 together, so euro and dollar
                     // eCPM never disagree on being set.

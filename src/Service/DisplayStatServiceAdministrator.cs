@@ -286,7 +286,7 @@ namespace Biding.Database.Service
                     // to 2 places before the *100. For example, 1234 impressions over 5000
                     // requests is 0.2468, which rounds to 0.25 and gives 25, not 24.68. Zero
                     // requests gives zero rather than a division error.
-                    displayStatDTO.FillRate = displayStatDTO.BidRequests != 0 ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStatDTO.Impressions) / Convert.ToDecimal(displayStatDTO.BidRequests)), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
+                    displayStatDTO.FillRate = displayStatDTO.BidRequests != 0 ? Math.Round(Convert.ToDecimal(displayStatDTO.Impressions) / Convert.ToDecimal(displayStatDTO.BidRequests), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
 
                     // eCPM here is recomputed from the group totals divided by the group
                     // impressions. This replaces the summed per-row eCPM set during grouping,
@@ -407,7 +407,7 @@ namespace Biding.Database.Service
             // NullReferenceException.
             foreach (var displayStatDTO in displayStatDTOs)
             {
-                displayStatDTO.FillRate = displayStatDTO.BidRequests != 0 ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStatDTO.Impressions) / Convert.ToDecimal(displayStatDTO.BidRequests)), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
+                displayStatDTO.FillRate = displayStatDTO.BidRequests != 0 ? Math.Round(Convert.ToDecimal(displayStatDTO.Impressions) / Convert.ToDecimal(displayStatDTO.BidRequests), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
 
                 if (displayStatDTO.Impressions != 0 && displayStatDTO.TotalCPMNetDollars != decimal.Zero && displayStatDTO.TotalCPMNetEuros != decimal.Zero)
                 {
@@ -430,7 +430,7 @@ namespace Biding.Database.Service
                 // Prebid fill rate follows the same rule as the main fill rate: it is rounded to 2
                 // places and then scaled to a percentage, and it is zero when there are no prebid
                 // requests.
-                displayStatDTO.PrebidFillRate = displayStatDTO.PrebidBidRequests != 0 ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStatDTO.PrebidImpressions) / Convert.ToDecimal(displayStatDTO.PrebidBidRequests)), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
+                displayStatDTO.PrebidFillRate = displayStatDTO.PrebidBidRequests != 0 ? Math.Round(Convert.ToDecimal(displayStatDTO.PrebidImpressions) / Convert.ToDecimal(displayStatDTO.PrebidBidRequests), 2, MidpointRounding.AwayFromZero) * 100 : decimal.Zero;
 
                 // The prebid eCPM branch is guarded on prebid impressions and on the two main
                 // currency totals, and both currencies are zeroed together otherwise.

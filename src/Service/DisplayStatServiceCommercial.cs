@@ -208,7 +208,7 @@ namespace Biding.Database.Service
                 foreach (var displayStatDTOCommercial in displayStatDTOCommercials)
                 {
                     // Fill rate = Impressions / BidRequests.
-                    displayStatDTOCommercial.FillRate = displayStatDTOCommercial.BidRequests != 0 ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStatDTOCommercial.Impressions) / Convert.ToDecimal(displayStatDTOCommercial.BidRequests)), 2, MidpointRounding.AwayFromZero)
+                    displayStatDTOCommercial.FillRate = displayStatDTOCommercial.BidRequests != 0 ? Math.Round(Convert.ToDecimal(displayStatDTOCommercial.Impressions) / Convert.ToDecimal(displayStatDTOCommercial.BidRequests), 2, MidpointRounding.AwayFromZero)
                             * 100 : decimal.Zero;
 
                     // The eCPM summed during grouping is thrown away here and recomputed as total
@@ -304,7 +304,7 @@ namespace Biding.Database.Service
             foreach (var displayStatDTOCommercial in displayStatDTOCommercials)
             {
                 // Fill rate = Impressions / BidRequests.
-                displayStatDTOCommercial.FillRate = displayStatDTOCommercial.BidRequests != 0 ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(displayStatDTOCommercial.Impressions) / Convert.ToDecimal(displayStatDTOCommercial.BidRequests)), 2, MidpointRounding.AwayFromZero)
+                displayStatDTOCommercial.FillRate = displayStatDTOCommercial.BidRequests != 0 ? Math.Round(Convert.ToDecimal(displayStatDTOCommercial.Impressions) / Convert.ToDecimal(displayStatDTOCommercial.BidRequests), 2, MidpointRounding.AwayFromZero)
                             * 100 : decimal.Zero;
 
                 if (displayStatDTOCommercial.Impressions != 0 && displayStatDTOCommercial.TotalCPMNetDollars != decimal.Zero && displayStatDTOCommercial.TotalCPMNetEuros != decimal.Zero)

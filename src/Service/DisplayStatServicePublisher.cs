@@ -149,8 +149,8 @@ namespace Biding.Database.Service
                 foreach (var elem in regrouped)
                 {
                     elem.FillRate = elem.BidRequests != 0
-                        ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(elem.Impressions) /
-                                                              Convert.ToDecimal(elem.BidRequests)), 2,
+                        ? Math.Round(Convert.ToDecimal(elem.Impressions) /
+                                                              Convert.ToDecimal(elem.BidRequests), 2,
                             MidpointRounding.AwayFromZero) * 100
                         : 0;
                     if (elem.Impressions != 0 && elem.TotalCPMNetDollars != 0 && elem.TotalCPMNetEuros != 0)
@@ -228,7 +228,7 @@ namespace Biding.Database.Service
             foreach (var elem in regrouped)
             {
                 elem.FillRate = elem.BidRequests != 0
-                    ? Math.Round(Convert.ToDecimal(Convert.ToDecimal(elem.Impressions) / Convert.ToDecimal(elem.BidRequests)), 2,
+                    ? Math.Round(Convert.ToDecimal(elem.Impressions) / Convert.ToDecimal(elem.BidRequests), 2,
                         MidpointRounding.AwayFromZero) * 100
                     : 0;
                 if (elem.Impressions != 0 && elem.TotalCPMNetDollars != 0 && elem.TotalCPMNetEuros != 0)
