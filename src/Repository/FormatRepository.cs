@@ -44,8 +44,7 @@ namespace Biding.Database.Repository
         public async Task<List<Format>> GetByName(string name)
         {
             // Matches names containing the given text, so "300" also returns "300x250" formats.
-            var formats = await Context.Formats.Where(f => f.Name.Contains(name))?.ToListAsync();
-            return formats;
+            return await Context.Formats.Where(f => f.Name.Contains(name))?.ToListAsync();
         }
 
         /// <summary>
@@ -55,8 +54,7 @@ namespace Biding.Database.Repository
         {
             using (BidingContext _context = ContextFactory.CreateDbContext())
             {
-                var formats = await _context.Formats.Join(_context.SiteFormats, f => f.Id, sf => sf.IdFormat, (f, sf) => new { f, sf }).Where(h0 => h0.sf.IdSite == idSite).Select(h0 => h0.f)?.Distinct()?.ToListAsync();
-                return formats;
+                return await _context.Formats.Join(_context.SiteFormats, f => f.Id, sf => sf.IdFormat, (f, sf) => new { f, sf }).Where(h0 => h0.sf.IdSite == idSite).Select(h0 => h0.f)?.Distinct()?.ToListAsync();
             }
         }
 

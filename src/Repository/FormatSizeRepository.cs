@@ -22,8 +22,7 @@ namespace Biding.Database.Repository
             if (String.IsNullOrEmpty(idFormat))
                 throw new CommonException(ErrorCodes.PARAMETER_NULL);
 
-            var formatSizeList = await Context.FormatSizes.Where(fs => fs.IdFormat == idFormat)?.ToListAsync();
-            return formatSizeList;
+            return await Context.FormatSizes.Where(fs => fs.IdFormat == idFormat)?.ToListAsync();
         }
 
         /// <summary>
@@ -34,8 +33,7 @@ namespace Biding.Database.Repository
         {
             using (BidingContext _context = ContextFactory.CreateDbContext())
             {
-                var formatSizeList = await _context.FormatSizes.Where(fs => _context.SiteFormatSizes.Any(sfs => sfs.IdSiteFormat == idSiteFormat && sfs.IdSize == fs.IdSize && _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdFormat == fs.IdFormat))).ToListAsync();
-                return formatSizeList;
+                return await _context.FormatSizes.Where(fs => _context.SiteFormatSizes.Any(sfs => sfs.IdSiteFormat == idSiteFormat && sfs.IdSize == fs.IdSize && _context.SiteFormats.Any(sf => sf.Id == idSiteFormat && sf.IdFormat == fs.IdFormat))).ToListAsync();
             }
         }
 
@@ -48,8 +46,7 @@ namespace Biding.Database.Repository
             if (String.IsNullOrEmpty(idFormat) || String.IsNullOrEmpty(idSize))
                 return null;
 
-            var formatSizeList = await Context.FormatSizes.Where(fs => fs.IdFormat == idFormat).Where(fs => fs.IdSize == idSize)?.ToListAsync();
-            return formatSizeList;
+            return await Context.FormatSizes.Where(fs => fs.IdFormat == idFormat).Where(fs => fs.IdSize == idSize)?.ToListAsync();
         }
     }
 }

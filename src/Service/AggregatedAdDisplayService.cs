@@ -166,8 +166,7 @@ namespace Biding.Database.Service
             }
 
             var completeListe = await AggregatedAdDisplayRepository.GetByFilter(filter);
-            var aggregatedAdDisplays = Mapper.Map<List<Result.Administrator>>(completeListe.Select(r => r.AggregatedAdDisplay));
-            return aggregatedAdDisplays;
+            return Mapper.Map<List<Result.Administrator>>(completeListe.Select(r => r.AggregatedAdDisplay));
         }
 
         public async Task<List<Result.Administrator>> GetByCommercialFilter(AggregatedAdDisplayFilterCommercial filter)

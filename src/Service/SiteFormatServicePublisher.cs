@@ -60,8 +60,7 @@ namespace Biding.Database.Service
                             // an update keeps what the request doesn't carry.
                             var siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat);
-                            var siteFormatDTOResult = Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
-                            return siteFormatDTOResult;
+                            return Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
                         }
                         else
                         {
@@ -101,8 +100,7 @@ namespace Biding.Database.Service
                         {
                             var siteFormat = Mapper.Map(siteFormatDTORequest, await SiteFormatRepository.GetById(siteFormatDTORequest.Id));
                             siteFormat = await SiteFormatRepository.Save(siteFormat, domainName);
-                            var siteFormatDTOResult = Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
-                            return siteFormatDTOResult;
+                            return Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
                         }
                         else
                         {
@@ -201,15 +199,13 @@ namespace Biding.Database.Service
             // No null check: when nothing matches id and userId, the result is whatever the mapper
             // returns for a null source.
             SiteFormat siteFormat = await SiteFormatRepository.GetByIdAndUserId(id, userId);
-            DTO.SiteFormatDTO.Result.Publisher siteFormatPublisher = Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
-            return siteFormatPublisher;
+            return Mapper.Map<DTO.SiteFormatDTO.Result.Publisher>(siteFormat);
         }
 
         public async Task<List<DTO.SiteFormatDTO.Result.Publisher>> GetAllBySiteIdAndUserId(string siteId, string userId)
         {
             List<SiteFormat> siteFormats = await SiteFormatRepository.GetAllBySiteIdAndUserId(siteId, userId);
-            List<DTO.SiteFormatDTO.Result.Publisher> result = Mapper.Map<List<DTO.SiteFormatDTO.Result.Publisher>>(siteFormats);
-            return result;
+            return Mapper.Map<List<DTO.SiteFormatDTO.Result.Publisher>>(siteFormats);
         }
 
         /// <summary>

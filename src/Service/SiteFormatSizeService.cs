@@ -137,8 +137,7 @@ namespace Biding.Database.Service
             SiteFormatSize siteFormatSize = await SiteFormatSizeRepository.GetById(id);
             if (siteFormatSize != null)
             {
-                DTO.SiteFormatSizeDTO.Result.Administrator siteFormatSizeDTOResult = Mapper.Map<DTO.SiteFormatSizeDTO.Result.Administrator>(siteFormatSize);
-                return siteFormatSizeDTOResult;
+                return Mapper.Map<DTO.SiteFormatSizeDTO.Result.Administrator>(siteFormatSize);
             }
             else
             {
@@ -152,8 +151,7 @@ namespace Biding.Database.Service
             List<SiteFormatSize> siteFormatSiteFormatSizees = await SiteFormatSizeRepository.GetAll();
             if(siteFormatSiteFormatSizees != null)
             {
-                List<DTO.SiteFormatSizeDTO.Result.Administrator> siteFormatSizeDTOResult = Mapper.Map<List<DTO.SiteFormatSizeDTO.Result.Administrator>>(siteFormatSiteFormatSizees);
-                return siteFormatSizeDTOResult;
+                return Mapper.Map<List<DTO.SiteFormatSizeDTO.Result.Administrator>>(siteFormatSiteFormatSizees);
             }
             else
             {
@@ -168,8 +166,7 @@ namespace Biding.Database.Service
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             List<SiteFormatSize> siteFormatSizes = await SiteFormatSizeRepository.GetBySiteFormatId(idSiteFormat);
-            List<DTO.SiteFormatSizeDTO.Result.Administrator> siteFormatSizeDTOResult = Mapper.Map<List<DTO.SiteFormatSizeDTO.Result.Administrator>>(siteFormatSizes);
-            return siteFormatSizeDTOResult;
+            return Mapper.Map<List<DTO.SiteFormatSizeDTO.Result.Administrator>>(siteFormatSizes);
         }
 
         /// <summary>

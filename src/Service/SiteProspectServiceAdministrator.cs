@@ -44,8 +44,7 @@ namespace Biding.Database.Service
                 }
 
                 siteProspect = await SiteProspectRepository.Save(siteProspect);
-                var result = Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
-                return result;
+                return Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
             }
             throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
         }
@@ -109,8 +108,7 @@ namespace Biding.Database.Service
             SiteProspect siteProspect = await SiteProspectRepository.GetById(id);
             if (siteProspect != null)
             {
-                var siteProspectDTOResult = Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
-                return siteProspectDTOResult;
+                return Mapper.Map<DTO.SiteProspectDTO.Result.Administrator>(siteProspect);
             }
             // A missing id returns null rather than throwing.
             return null;
@@ -121,8 +119,7 @@ namespace Biding.Database.Service
             List<SiteProspect> siteProspects = await SiteProspectRepository.GetAll();
             if(siteProspects != null)
             {
-                var siteProspectDTOResults = Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
-                return siteProspectDTOResults;
+                return Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
             }
             return null;
         }
@@ -134,8 +131,7 @@ namespace Biding.Database.Service
                 throw new ServiceException(ErrorCodes.PARAMETER_NULL, StatusCodes.Status400BadRequest);
             }
             List<SiteProspect> siteProspects = await SiteProspectRepository.GetByFilter(filter);
-            var siteProspectDTOResults = Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
-            return siteProspectDTOResults;
+            return Mapper.Map<List<DTO.SiteProspectDTO.Result.Administrator>>(siteProspects);
         }
 
         public async Task<int> CountByFilter(SiteProspectFilterAdministrator filter)
