@@ -31,7 +31,7 @@ namespace Biding.Database.Tests
             [typeof(Site)] = new[] { "Active" },
         };
 
-        // Maps the services call that no profile declared before (issue 4).
+        // Maps that the services call, which the profiles must declare.
         private static readonly (Type Source, Type Destination)[] Needed =
         {
             (typeof(SiteDTO.Request.Publisher), typeof(Site)),
