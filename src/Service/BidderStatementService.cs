@@ -175,6 +175,8 @@ namespace Biding.Database.Service
             {
                 // Rows are merged per (Partner, Url) pair, summing Total and Views, so that
                 // several rows for one partner and domain on the same day become a single figure.
+                // The partner name is trimmed because the comparison with the mapping names below
+                // is an exact, case-sensitive string equality.
                 // The Date is taken from the first row of the group. The descriptive text fields
                 // are blanked because nothing below reads them.
                 var garraVoStatistics = garraVoStatisticsResult
@@ -193,17 +195,9 @@ namespace Biding.Database.Service
                 });
 
                 // Each merged row is tested against every pair in the mapping below, and only the
-                // pair matching this bidder, partner and domain writes to the statement. If
-                // several merged rows match, the last one processed wins, because values are
-                // assigned rather than added.
+                // pair matching this bidder, partner and domain writes to the statement.
                 foreach (GarraVoStatisticsDTO garraVoStatistic in garraVoStatistics)
                 {
-                    // The partner name is trimmed before matching because the comparison with the
-                    // mapping names is an exact, case-sensitive string equality. A trailing space
-                    // would otherwise cause the row to be silently skipped.
-                    if (garraVoStatistic.Partner != null)
-                        garraVoStatistic.Partner = garraVoStatistic.Partner.Trim();
-
                     // Each call pairs the platform's prebid name for a bidder (left) with the name
                     // the statistics feed uses for that same bidder (right). To support a new
                     // bidder, add a line here. Both strings must match exactly, including case and

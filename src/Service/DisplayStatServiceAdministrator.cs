@@ -870,7 +870,8 @@ namespace Biding.Database.Service
                     {
                         // Several feed rows for the same partner, URL and format on one day are
                         // merged first, so that only one stored record results per combination.
-                        // The date of the first row in each group is kept.
+                        // The date of the first row in each group is kept. The partner name is
+                        // trimmed, so surrounding spaces in the feed do not miss the bidder.
                         IEnumerable<GarraVoStatisticsDTO> groupedData = garraVoStatistics.
                             GroupBy(st => new { Partner = st.Partner?.Trim(), st.Url, st.Format }).
                             Select(st => new GarraVoStatisticsDTO
@@ -892,14 +893,6 @@ namespace Biding.Database.Service
                             // already stored for them is left in place.
                             if (garraVoStatistic.Total > decimal.Zero && garraVoStatistic.Views > 0)
                             {
-                                if (garraVoStatistic.Partner != null)
-                                {
-                                    // The partner name is trimmed before it is lowercased for the
-                                    // bidder lookup, so surrounding spaces in the feed do not
-                                    // cause a miss.
-                                    garraVoStatistic.Partner = garraVoStatistic.Partner.Trim();
-                                }
-
                                 // The EUR rate is fetched again for every group, not once per day.
                                 List<Currency> currencies = await this.CurrencyRepository.GetLastCurrencies();
                                 Currency currency = currencies?.Where(c => c.ISOCode == "EUR")?.FirstOrDefault();
