@@ -418,8 +418,23 @@ namespace Biding.Database.Repository
 
             if (user != null)
             {
-                // Any result other than Failed counts as valid, including SuccessRehashNeeded.
-                return (UserManager.PasswordHasher.VerifyHashedPassword(user, user.PasswordHash, password) == PasswordVerificationResult.Failed) ? null : user;
+                // A locked-out user is refused, and each failure counts towards the lockout, as
+                // Identity's sign-in does. Any result other than Failed counts as valid, including
+                // SuccessRehashNeeded, and clears the failure count.
+                if (await UserManager.IsLockedOutAsync(user))
+                {
+                    return null;
+                }
+                if (UserManager.PasswordHasher.VerifyHashedPassword(user, user.PasswordHash, password) == PasswordVerificationResult.Failed)
+                {
+                    if (await UserManager.GetLockoutEnabledAsync(user))
+                    {
+                        await UserManager.AccessFailedAsync(user);
+                    }
+                    return null;
+                }
+                await UserManager.ResetAccessFailedCountAsync(user);
+                return user;
             }
             else
             {

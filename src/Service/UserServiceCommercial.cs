@@ -294,6 +294,13 @@ namespace Biding.Database.Service
 
 		public async Task ForgotPassword(ForgotPasswordDTO forgotPasswordDto)
 		{
+			// The reset link goes only to a client address that the host allows
+			// (PASSWORD_RESET_CLIENT_URIS, separated by ';'), never to one the request chooses.
+			if (!(Environment.GetEnvironmentVariable("PASSWORD_RESET_CLIENT_URIS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Contains(forgotPasswordDto.ClientURI))
+			{
+				throw new ServiceException(ErrorCodes.DB_NOT_VALID_PARAMETER, StatusCodes.Status400BadRequest);
+			}
+
 			var filter = new UserFilter
 			{
 				Mails = new List<string> { forgotPasswordDto.Email }

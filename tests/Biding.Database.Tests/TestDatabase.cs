@@ -34,6 +34,8 @@ namespace Biding.Database.Tests
             Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
             Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:9");
             Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1,localhost");
+            // The host's client addresses that a password reset link may point to.
+            Environment.SetEnvironmentVariable("PASSWORD_RESET_CLIENT_URIS", "https://app.test.example/reset;https://app.test.example/commercial");
             var builder = new NpgsqlConnectionStringBuilder(
                 Environment.GetEnvironmentVariable("BIDING_TEST_CONNECTION_STRING") ?? ExampleHost.DefaultConnectionString);
             builder.Database = "biding_test_" + DateTime.UtcNow.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N").Substring(0, 6);

@@ -118,6 +118,13 @@ namespace Biding.Database.Tests
             var generated = await Call(s => Task.FromResult(s.GeneratePassword()));
             Assert.True(await Call(s => s.GenerateNewPassword(user.Id, generated)));
             Assert.NotNull(await Call(s => s.ValidateUser(user.Email, generated)));
+
+            // Five wrong passwords in a row lock the account: then the right one is refused too.
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Null(await Call(s => s.ValidateUser(user.Email, "Wrong-1!pass")));
+            }
+            Assert.Null(await Call(s => s.ValidateUser(user.Email, generated)));
         }
 
         [Fact]
@@ -221,6 +228,8 @@ namespace Biding.Database.Tests
 
             var unknown = await Assert.ThrowsAsync<ServiceException>(() => scope.Get<IUserService>().ForgotPassword(new ForgotPasswordDTO { Email = Unique("nobody"), ClientURI = "https://app.test.example/reset" }));
             Assert.Equal(404, unknown.StatusCode);
+            // A client address that the host doesn't list gets no link.
+            Assert.Equal(400, (await Assert.ThrowsAsync<ServiceException>(() => scope.Get<IUserService>().ForgotPassword(new ForgotPasswordDTO { Email = user.Email, ClientURI = "https://foreign.example/reset" }))).StatusCode);
         }
 
         [Fact]
@@ -311,6 +320,7 @@ namespace Biding.Database.Tests
             Assert.True(await manager.VerifyUserTokenAsync(await manager.FindByIdAsync(user.Id), manager.Options.Tokens.PasswordResetTokenProvider, UserManager<User>.ResetPasswordTokenPurpose, token));
 
             Assert.Equal(404, (await Assert.ThrowsAsync<ServiceException>(() => service.ForgotPassword(new ForgotPasswordDTO { Email = Unique("nobody"), ClientURI = "https://app.test.example/commercial" }))).StatusCode);
+            Assert.Equal(400, (await Assert.ThrowsAsync<ServiceException>(() => service.ForgotPassword(new ForgotPasswordDTO { Email = user.Email, ClientURI = "https://foreign.example/commercial" }))).StatusCode);
         }
 
         [Fact]
