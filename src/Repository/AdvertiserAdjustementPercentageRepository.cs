@@ -192,16 +192,16 @@ namespace Biding.Database.Repository
                     // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
                     .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()));
+                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
+                    .GroupJoin(Context.Companies, x => x.a.IdBidder != null ? Context.Bidders.Find(x.a.IdBidder)?.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()));
 
                 // The name fields are filled on the loaded entities; the return enumerates again over
                 // those same instances, so the names reach the caller.
                 requestBuilder.ToList().ForEach(r =>
                 {
-                    // The advertiser name comes from the company joined on the site's IdCompany,
-                    // and the bidder name from the company joined on the advertiser's IdCompany. A
-                    // missing company gives a null name, not an error.
+                    // The advertiser name comes from the advertiser's company, and the bidder name
+                    // from the bidder's company. A missing company gives a null name, not an
+                    // error.
                     r.a.NameAdvertiser = r.subadvc?.Name;
                     r.a.NameSite = r.s.Domain;
                     r.a.NameBidder = r.subbc?.Name;
@@ -232,8 +232,8 @@ namespace Biding.Database.Repository
                       // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
                       .ToList()
                       .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
-                      .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
-                      .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
+                      .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
+                      .GroupJoin(Context.Companies, x => x.a.IdBidder != null ? Context.Bidders.Find(x.a.IdBidder)?.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
                       .Where(x => x.a.Id == id);
 
                 requestBuilder.ToList().ForEach(r =>
@@ -308,8 +308,8 @@ namespace Biding.Database.Repository
                     // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
                     .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
+                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
+                    .GroupJoin(Context.Companies, x => x.a.IdBidder != null ? Context.Bidders.Find(x.a.IdBidder)?.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
                     .Where(x => x.a.Day.Date == day.Date)
                     .Where(x => x.a.IdAdvertiser == idAdvertiser)
                     .Where(x => x.a.IdSite == idSite)
@@ -344,8 +344,8 @@ namespace Biding.Database.Repository
                     // EF Core can't translate the GroupJoins below: they run in memory on the loaded rows.
                     .ToList()
                     .GroupJoin(Context.Advertisers, x => x.a.IdAdvertiser, b => b.Id, (x, b) => new di<AdvertiserAdjustementPercentage, Site, Advertiser>(x.a, x.s, b.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.s.IdCompany, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
-                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
+                    .GroupJoin(Context.Companies, x => x.subadv != null ? x.subadv.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company>(x.a, x.s, x.subadv, c.FirstOrDefault()))
+                    .GroupJoin(Context.Companies, x => x.a.IdBidder != null ? Context.Bidders.Find(x.a.IdBidder)?.IdCompany : null, c => c.Id, (x, c) => new di<AdvertiserAdjustementPercentage, Site, Advertiser, Company, Company>(x.a, x.s, x.subadv, x.subadvc, c.FirstOrDefault()))
                     .Where(x => x.a.Day.Date == day.Date)
                     .Where(x => x.a.IdAdvertiser == idAdvertiser)
                     .Where(x => x.a.IdSite == idSite);
@@ -387,8 +387,8 @@ namespace Biding.Database.Repository
                     .GroupJoin(Context.Bidders, x => x.aap.IdBidder, b => b.Id, (x, b) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.aap, x.s, x.subadv, x.subp, x.subadvc, x.subcomp, b.FirstOrDefault(), null))
                     .GroupJoin(Context.Companies, x => x.subb != null ? x.subb.IdCompany : null, c => c.Id, (x, c) => new dr<AdvertiserAdjustementPercentage, Site, Advertiser, Publisher, Company, Company, Bidder, Company>(x.aap, x.s, x.subadv, x.subp, x.subadvc, x.subcomp, x.subb, c.FirstOrDefault()));
                 // Days are compared by calendar date only, so any time part on either side is
-                // ignored.
-                if (filter.SelectedDay != null)
+                // ignored. An unset day (the default date) means no day filter.
+                if (filter.SelectedDay != default)
                     requestBuilder = requestBuilder.Where(a => a.aap.Day.Date == filter.SelectedDay.Date);
                 if (!string.IsNullOrEmpty(filter.IdAdvertiser))
                     requestBuilder = requestBuilder.Where(a => a.aap.IdAdvertiser == filter.IdAdvertiser);

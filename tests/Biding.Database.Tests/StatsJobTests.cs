@@ -3,6 +3,7 @@ using System.Text;
 using Biding.Database.ApplicationException;
 using Biding.Database.DTO;
 using Biding.Database.Models;
+using Biding.Database.Repository;
 using Biding.Database.Service;
 using Xunit;
 using static Biding.Database.Tests.StatsData;
@@ -374,9 +375,15 @@ namespace Biding.Database.Tests
             var other = NewWorld();
             var day = Day();
             var advertiser = Id();
+            var advertiserCompany = new Company { Id = Id(), Name = "Advertiser " + w.Tag };
+            Seed(advertiserCompany, new Advertiser { Id = advertiser, IdCompany = advertiserCompany.Id });
             var a = await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(
                 s => s.Create(new AdjustmentRequest { IdAdvertiser = advertiser, IdSite = w.Site.Id, Day = day, Percentage = 0.1m }));
-            Assert.Equal(w.Site.Domain, (await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Get(a.Id))).NameSite);
+            var read = await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Get(a.Id));
+            Assert.Equal((w.Site.Domain, advertiserCompany.Name), (read.NameSite, read.NameAdvertiser));
+            // A bidder's adjustment is named after the bidder's company.
+            var ofBidder = await Call<IAdvertiserAdjustementPercentageService, AdjustmentResult>(s => s.Create(new AdjustmentRequest { IdBidder = w.Bidder.Id, IdSite = w.Site.Id, Day = day }));
+            Assert.Equal(w.BidderCompany.Name, (await Call<IAdvertiserAdjustementPercentageRepository, AdvertiserAdjustementPercentage>(r => r.GetById(ofBidder.Id))).NameBidder);
 
             // Saved for both of the named site and day range, one row a day.
             var many = await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(
@@ -387,6 +394,9 @@ namespace Biding.Database.Tests
             var onDay = await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(
                 s => s.GetByFilter(new AdvertiserAdjustementPercentageFilter { SelectedDay = day, IdAdvertiser = advertiser, from = -1, to = -1 }));
             Assert.Equal(new[] { 0.1m, -0.2m }.OrderBy(x => x), onDay.Select(x => x.Percentage).OrderBy(x => x));
+            // Without a day, every day of the advertiser.
+            Assert.Equal(3, (await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(
+                s => s.GetByFilter(new AdvertiserAdjustementPercentageFilter { IdAdvertiser = advertiser, from = -1, to = -1 }))).Count);
             Assert.Contains(await Call<IAdvertiserAdjustementPercentageService, List<AdjustmentResult>>(s => s.GetAll()), x => x.Id == a.Id);
 
             // An update keeps its own day, advertiser and site, but can't take another row's.
