@@ -334,18 +334,19 @@ namespace Biding.Database.Repository
             return result;
         }
         /// <summary>
-        /// Only active settings on active sites that have a non-empty advertiser are returned.
+        /// Only the site format's active settings on active sites that have a non-empty advertiser
+        /// are returned.
         /// </summary>
         public async Task<List<BidderParam>> GetBySiteFormatId(string idSiteFormat)
         {
             using BidingContext _context = this.ContextFactory.CreateDbContext();
             // This query runs synchronously, while the name lookups below are awaited.
-            var result = (from s in _context.Sites
+            var result = OfSiteFormat(_context, (from s in _context.Sites
                                where s.IdSiteStatus == ISiteStatusRepository.SiteStatusValide.Id
                                join bp in _context.BidderParams on s.Id equals bp.IdSite
                                where bp.IdAdvertiser != ""
                                where bp.Active
-                               select bp).ToList();
+                               select bp), idSiteFormat).ToList();
             foreach (var bidderParam in result)
             {
                 bidderParam.AdvertiserName = await (from p in _context.Advertisers
@@ -434,12 +435,12 @@ namespace Biding.Database.Repository
             return result;
         }
         /// <summary>
-        /// Returns every setting of the fixed advertiser used by the delete methods above.
+        /// Returns the site format's settings of the fixed advertiser used by the delete methods above.
         /// </summary>
         public async Task<List<BidderParam>> GetBidderParamsGarraVoBySiteFormatId(string idSiteFormat)
         {
             using BidingContext _context = this.ContextFactory.CreateDbContext();
-            var result = await _context.BidderParams.Where(bp => bp.IdAdvertiser == "fa83c294-382e-44ef-9107-eb6be6530bab").ToListAsync();
+            var result = await OfSiteFormat(_context, _context.BidderParams.Where(bp => bp.IdAdvertiser == "fa83c294-382e-44ef-9107-eb6be6530bab"), idSiteFormat).ToListAsync();
             foreach (var bidderParam in result)
             {
                 bidderParam.AdvertiserName = await (from p in _context.Advertisers

@@ -3,6 +3,7 @@ using Biding.Database.DTO;
 using Biding.Database.Models;
 using Biding.Database.Repository;
 using Biding.Database.Service;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -109,6 +110,18 @@ namespace Biding.Database.Tests
             Assert.Equal(a.Id, Assert.Single(await Filtered(bidder.Id, IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id)).Id);
             Assert.Empty(await Filtered(Guid.NewGuid().ToString(), IGarraVoFormatNameRepository.GarraVoFormatNamePAVEHAUT.Id));
             Assert.Empty(await Filtered(bidder.Id, IGarraVoFormatNameRepository.GarraVoFormatNameMEGABANNER.Id));
+            // The partner's params of a placement, and the active params of a validated site's placement, are those of its site.
+            var partnerParams = new List<string>();
+            foreach (var idSite in new[] { site, site2 })
+            {
+                var partner = NewParam(bidder.Id, idSite, "{}");
+                partner.IdAdvertiser = StatsData.GarraVoAdvertiser;
+                partnerParams.Add((await InScope(s => s.Get<IBidderParamService>().Create(partner))).Id);
+                await InScope(s => s.Get<IFormatBidderParamService>().Create(new FormatBidderParamDTO.Request.Administrator { IdFormat = format.Id, IdBidderParam = partnerParams.Last() }));
+                Db(scope).Sites.Where(x => x.Id == idSite).ExecuteUpdate(u => u.SetProperty(x => x.IdSiteStatus, ISiteStatusRepository.SiteStatusValide.Id));
+            }
+            Assert.Equal(partnerParams[0], Assert.Single(await InScope(s => s.Get<IBidderParamRepository>().GetBidderParamsGarraVoBySiteFormatId(placement.Id))).Id);
+            Assert.Equal(new[] { a.Id, partnerParams[0] }.OrderBy(i => i), (await InScope(s => s.Get<IBidderParamRepository>().GetBySiteFormatId(placement.Id))).Select(p => p.Id).OrderBy(i => i));
 
             var change = NewParam(bidder.Id, site, "{\"placementId\":3}");
             change.Id = b.Id;
